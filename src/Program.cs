@@ -1,0 +1,24 @@
+using System;
+using System.Windows.Forms;
+
+namespace Resale {
+	static class Program {
+		/// <summary>
+		/// アプリケーションのメイン エントリ ポイントです。
+		/// </summary>
+		[STAThread]
+		static void Main() {
+			// The named mutex lets only one copy run. A second start finds it held and exits
+			// without a window.
+			System.Threading.Mutex mtx = new System.Threading.Mutex(false, Application.ProductName);
+			if (mtx.WaitOne(0, false)) {
+				Application.EnableVisualStyles();
+				Application.SetCompatibleTextRenderingDefault(false);
+				try {
+					Application.Run(new Form1());
+				}catch (Exception) {
+				}
+			}
+		}
+	}
+}
