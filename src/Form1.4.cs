@@ -379,33 +379,33 @@ namespace Resale
 			}
 			else if (closeditem.busy)
 			{
-				if (closeditem.interrupt == InterruptType.None)
+				if (closeditem.interrupt == InterruptType.NA)
 				{
 					closeditem.interrupt = InterruptType.Ads;
 				}
 			}
 			else if (submititem.busy)
 			{
-				if (submititem.interrupt == InterruptType.None)
+				if (submititem.interrupt == InterruptType.NA)
 				{
 					submititem.interrupt = InterruptType.Ads;
 				}
 			}
 			else if (changestate.busy)
 			{
-				if (changestate.interrupt == InterruptType.None)
+				if (changestate.interrupt == InterruptType.NA)
 				{
 					changestate.interrupt = InterruptType.Ads;
 				}
 			}
 			else if (imageobj.busy)
 			{
-				if (imageobj.interrupt == InterruptType.None)
+				if (imageobj.interrupt == InterruptType.NA)
 				{
 					imageobj.interrupt = InterruptType.Ads;
 				}
 			}
-			else if (copyitem.interrupt == InterruptType.None)
+			else if (copyitem.interrupt == InterruptType.NA)
 			{
 				copyitem.interrupt = InterruptType.Ads;
 			}

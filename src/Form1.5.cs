@@ -946,25 +946,18 @@ namespace Resale
         //出品スレッド用の引数
         private partial class ClosedItem
         {
-            public delegate bool WaitClosedDelegate(string url);
             private WaitClosedDelegate waitClosed;
 
-            public delegate void SetItemDataDelegate(ItemData data);
             private SetItemDataDelegate setItemData; 
 
-            public delegate void SetItemUrlDelegate(string url,string date,string time);
             private SetItemUrlDelegate setItemUrl; 
 
-            public delegate void CompleteDelegate();
             private CompleteDelegate complete; 
 
-            public delegate void ExceptionExitDelegate(int value1, int value2);
             private ExceptionExitDelegate exceptionExit; 
 
-            public delegate void PermissionDeniedDelegate(string action);
             private PermissionDeniedDelegate permissionDenied; 
 
-            public delegate int AdsOpenDelegate(int mode);
             private AdsOpenDelegate adsOpen;
 
             private Form1 mainform;

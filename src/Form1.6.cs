@@ -21,51 +21,51 @@ public partial class Form1 : Form {
 		public delegate void	WaitClosedDelegate();
 		public	event	WaitClosedDelegate WaitClosed {
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			add		{ u += value; }
+			add		{ waitClosed += value; }
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			remove	{ u -= value; }
+			remove	{ waitClosed -= value; }
 		}
 		public delegate bool	SetItemDataDelegate(ItemData data);
 		public event SetItemDataDelegate    SetItemData {
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			add		{ v += value; }
+			add		{ setItemData += value; }
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			remove	{ v -= value; }
+			remove	{ setItemData -= value; }
 		}
 		public delegate void	SetItemUrlDelegate(string text, PageInfo info);
 		public	event	SetItemUrlDelegate SetItemUrl {
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			add		{ w += value; }
+			add		{ setItemUrl += value; }
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			remove	{ w -= value; }
+			remove	{ setItemUrl -= value; }
 		}
 		public delegate void	CompleteDelegate(string msg);
 		public	event	CompleteDelegate Complete {
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			add		{ z += value; }
+			add		{ complete += value; }
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			remove	{ z -= value; }
+			remove	{ complete -= value; }
 		}
 		public delegate void	ExceptionExitDelegate(string msg);
 		public	event	ExceptionExitDelegate ExceptionExit {
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			add		{ aa += value; }
+			add		{ exceptionExit += value; }
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			remove	{ aa -= value; }
+			remove	{ exceptionExit -= value; }
 		}
 		public delegate void	PermissionDeniedDelegate(object sender);
 		public	event	PermissionDeniedDelegate PermissionDenied {
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			add		{ ab += value; }
+			add		{ permissionDenied += value; }
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			remove	{ ab -= value; }
+			remove	{ permissionDenied -= value; }
 		}
 		public delegate int	AdsOpenDelegate();
 		public	event	AdsOpenDelegate AdsOpen {
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			add		{ ac += value; }
+			add		{ adsOpen += value; }
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			remove	{ ac -= value; }
+			remove	{ adsOpen -= value; }
 		}
 		public StopRequest stpreq = new StopRequest();
 		public WebUtility webutl = new WebUtility();
@@ -121,7 +121,7 @@ public partial class Form1 : Form {
 					}
 				}
 				{
-					u();
+					waitClosed();
 					webutl.InitRetry();
 					bool	wcread	= false;
 					int	hitcnt	= 0;
@@ -203,11 +203,11 @@ public partial class Form1 : Form {
 											}
 											if (!stpreq.stop) {
 												GetAuctionItem();
-												u();
+												waitClosed();
 												// nitem counts only items the window accepted. It
 												// decides whether the page is posted and how far idx
 												// moves.
-												if (v(data)) {
+												if (setItemData(data)) {
 													pginfo.nitem++;
 												}
 											}
@@ -220,9 +220,9 @@ public partial class Form1 : Form {
 												if (pginfo.nitem > 0) {
 													PostPage(param.dir);
 												}
-												z("停止しました。");
+												complete("停止しました。");
 											} catch (Exception ex) {
-												aa(ex.Message + "\n" + namestr);
+												exceptionExit(ex.Message + "\n" + namestr);
 											}
 											wcread = true;
 											signout = true;
@@ -230,7 +230,7 @@ public partial class Form1 : Form {
 										auctid = "";
 										title  = "";
 									} catch (Exception ex) {
-										aa(ex.Message + "\n" + namestr);
+										exceptionExit(ex.Message + "\n" + namestr);
 										wcread = true;
 										signout = true;
 									}
@@ -249,11 +249,11 @@ public partial class Form1 : Form {
 											// accepted on page 1 gives page 2, idx 20, nitem 0.
 											pginfo.SetMember(pginfo.page + 1, pginfo.idx + pginfo.nitem, 0);
 										} else {
-											z("完了しました。");
+											complete("完了しました。");
 											signout = true;
 										}
 									} catch (Exception ex) {
-										aa(ex.Message + "\n" + namestr);
+										exceptionExit(ex.Message + "\n" + namestr);
 										signout = true;
 									}
 									wcread = true;
@@ -280,12 +280,12 @@ public partial class Form1 : Form {
 									try {
 										mainform.GetRefleshToken(postfunc);
 									} catch (Exception) {
-										ab(this);
+										permissionDenied(this);
 										return;
 									}
 									break;
 								case "permission_denied":
-									ab(this);
+									permissionDenied(this);
 									return;
 								default:
 									errmsg += "\nOAuth oauth_problem=" + oautherr;
@@ -306,12 +306,12 @@ public partial class Form1 : Form {
 							signout = true;
 						}
 						if (signout) {
-							aa(errmsg + "\n" + namestr);
+							exceptionExit(errmsg + "\n" + namestr);
 						}
 					}
 					// Ads interrupts are served only between page requests.
 					if (interrupt == InterruptType.Ads) {
-						ac();
+						adsOpen();
 						interrupt = InterruptType.NA;
 					}
 				}
@@ -581,7 +581,7 @@ public partial class Form1 : Form {
 		private void PostPage(int hasWinner) {
 			try {
 				string	resstr	= webutl.GetPage("http://closeduser.auctions.yahoo.co.jp/jp/show/mystatus?alocale=0jp&select=closed&hasWinner=" + hasWinner.ToString() + "&apg=" + pginfo.page.ToString());
-				w(resstr, pginfo);
+				setItemUrl(resstr, pginfo);
 				manualEvent.WaitOne();
 				manualEvent.Reset();
 			} catch (Exception e) {

@@ -72,13 +72,13 @@ namespace Resale
                     {
                         if (error)
                         {
-                            this.aj("停止しました。");
+                            this.Complete("停止しました。");
                             break;
                         }
 
-                        if (!this.ad())
+                        if (!this.CheckItemData())
                         {
-                            this.aj("完了しました。");
+                            this.Complete("完了しました。");
                             break;
                         }
 
@@ -88,16 +88,16 @@ namespace Resale
                         {
                             if (stpreq.stop)
                             {
-                                this.aj("停止しました。");
+                                this.Complete("停止しました。");
                                 return;
                             }
                         }
 
-                        this.ag();          //商品データ提供要求イベント
+                        this.WaitSubmit();          //商品データ提供要求イベント
 
-                        if (!this.ae(item))
+                        if (!this.GetItemData(item))
                         {
-                            this.aj("完了しました。");
+                            this.Complete("完了しました。");
                             break;
                         }
 
@@ -123,7 +123,7 @@ namespace Resale
 
                             if ((s = GetFEParam("確認画面へ", text)) != "")
                             {
-                                if (ai(mode, item.RowIndex, sheader[nheader] + "失敗", s, text))
+                                if (ItemError(mode, item.RowIndex, sheader[nheader] + "失敗", s, text))
                                 {
                                     error = true;
                                 }
@@ -149,7 +149,7 @@ namespace Resale
 
                             if ((s = GetFEParam("確認画面へ", text)) != "")
                             {
-                                if (ai(mode, item.RowIndex, sheader[nheader] + "失敗", s, text))
+                                if (ItemError(mode, item.RowIndex, sheader[nheader] + "失敗", s, text))
                                 {
                                     error = true;
                                 }
@@ -218,7 +218,7 @@ namespace Resale
                             }
                             catch (Exception ex)
                             {
-                                if (ai(mode, item.RowIndex, sheader[nheader] + "失敗", ex.Message, ""))
+                                if (ItemError(mode, item.RowIndex, sheader[nheader] + "失敗", ex.Message, ""))
                                 {
                                     error = true;
                                 }
@@ -228,7 +228,7 @@ namespace Resale
                             text = MultipartPostData(server + "index", mem);
                             if ((s = GetFEParam("終了して戻る", text)) != "")
                             {
-                                if (ai(mode, item.RowIndex, sheader[nheader] + "失敗", s, text))
+                                if (ItemError(mode, item.RowIndex, sheader[nheader] + "失敗", s, text))
                                 {
                                     error = true;
                                 }
@@ -240,7 +240,7 @@ namespace Resale
                             text = webutl.PostData(server + "back", query);
                             if ((s = GetFEParam("商品情報入力に戻る", text)) != "")
                             {
-                                if (ai(mode, item.RowIndex, sheader[nheader] + "失敗", s, text))
+                                if (ItemError(mode, item.RowIndex, sheader[nheader] + "失敗", s, text))
                                 {
                                     error = true;
                                 }
@@ -253,7 +253,7 @@ namespace Resale
                             text = webutl.PostData(server, query);
                             if ((s = GetFEParam("確認画面へ", text)) != "")
                             {
-                                if (ai(mode, item.RowIndex, sheader[nheader] + "失敗", s, text))
+                                if (ItemError(mode, item.RowIndex, sheader[nheader] + "失敗", s, text))
                                 {
                                     error = true;
                                 }
@@ -400,7 +400,7 @@ namespace Resale
 
                             if ((s = GetFEParam("利用規約とガイドラインに同意して出品する", text2)) != "")
                             {
-                                if (ai(mode, item.RowIndex, sheader[nheader] + "失敗", s, text2))
+                                if (ItemError(mode, item.RowIndex, sheader[nheader] + "失敗", s, text2))
                                 {
                                     error = true;
                                 }
@@ -421,7 +421,7 @@ namespace Resale
                                 string sbt = GetSubmitUrl(feparam.tag);
                                 if (sbt == "")
                                 {
-                                    if (ai(mode, item.RowIndex, sheader[nheader] + "失敗", "出品URLが見つかりません", text2))
+                                    if (ItemError(mode, item.RowIndex, sheader[nheader] + "失敗", "出品URLが見つかりません", text2))
                                     {
                                         error = true;
                                     }
@@ -440,11 +440,11 @@ namespace Resale
                             // Success is recognised only by this text in the response.
                             if (text3.IndexOf("出品：完了") >= 0)
                             {
-                                ah(item.RowIndex);
+                                ItemComplete(item.RowIndex);
                             }
                             else
                             {
-                                if (ai(mode, item.RowIndex, sheader[nheader] + "失敗", "キーワードが見つかりません (出品：完了)", text3))
+                                if (ItemError(mode, item.RowIndex, sheader[nheader] + "失敗", "キーワードが見つかりません (出品：完了)", text3))
                                 {
                                     error = true;
                                 }
@@ -452,12 +452,12 @@ namespace Resale
                         }
                         else
                         {
-                            ah(item.RowIndex);
+                            ItemComplete(item.RowIndex);
                         }
                     }
                     catch (Exception ex)
                     {
-                        if (ai(mode, item.RowIndex, sheader[nheader] + "失敗", ex.Message + "\n" + sFunctionName, ""))
+                        if (ItemError(mode, item.RowIndex, sheader[nheader] + "失敗", ex.Message + "\n" + sFunctionName, ""))
                         {
                             error = true;
                         }
@@ -466,14 +466,14 @@ namespace Resale
                     // Stop is checked after every item, whether it succeeded or failed.
                     if (stpreq.stop)
                     {
-                        this.aj("停止しました。");
+                        this.Complete("停止しました。");
                         return;
                     }
 
                     // The Ads interrupt is handled only between items and is cleared once handled.
                     if (interrupt == InterruptType.Ads)
                     {
-                        this.ak();
+                        this.AdsOpen();
                         interrupt = InterruptType.NA;
                     }
                 }
@@ -533,7 +533,7 @@ namespace Resale
                 {
                     feparam.key = key;
                     feparam.elem.Clear();
-                    af(text, feparam);
+                    GetFormElement(text, feparam);
                     // Blocks until the other side signals. Reset before the next attempt, so a
                     // leftover signal cannot release the following wait early.
                     manualEvent.WaitOne();                          //シグナルが送られるまでずっと待つ

@@ -193,12 +193,12 @@ namespace Resale
                                                 }
                                                 catch (Exception)
                                                 {
-                                                    at.Invoke(this);
+                                                    PermissionDenied.Invoke(this);
                                                     return -1;
                                                 };
                                                 break;
                                             case "permission_denied": //認可取得の確認を促す
-                                                at.Invoke(this);
+                                                PermissionDenied.Invoke(this);
 												return -1;
 											default:
                                                 text = text + "\nOAuth oauth_problem=" + result;
@@ -360,7 +360,6 @@ namespace Resale
 		private delegate void ChangeStateCompleteDelegate();
 		private delegate void ChangeStateExceptionDelegate(string msg);
 		private delegate bool SetStateDelegate(ItemData.StateType newstate, ChangeState.RowData data);
-		private delegate void PermissionDeniedDelegate(object sender);
 
 		public delegate void DownloadImageDelegate(string url, string path);
 
@@ -376,13 +375,7 @@ namespace Resale
 		private delegate bool CheckItemDataDelegate();
 
 		private delegate void WaitClosedDelegate();
-		private delegate void StartRetryClosedDelegate(string msg);
-		private delegate void EndRetryClosedDelegate();
-		private delegate void ClosedItemCompleteDelegate(string msg);
-		private delegate void ClosedItemExceptionDelegate(string msg);
 		private delegate void ImageObjCompleteDelegate(int no);
-		private delegate bool SetItemDataDelegate(ItemData data);
-		private delegate void SetItemUrlDelegate(string text, ClosedItem.PageInfo info);
 		private delegate bool SetImageObjectDelegate(ImageObject.RowData data, string msg);
 
 		private enum AccessStatistics

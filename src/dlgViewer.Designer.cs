@@ -1,3 +1,4 @@
+using SourceViewer2 = Resale;
 namespace Resale
 {
 	partial class dlgViewer

@@ -1,3 +1,4 @@
+using SourceViewer2 = Resale;
 using System;
 using System.Data;
 using System.Drawing;
