@@ -124,9 +124,9 @@ namespace Resale {
 					DateTime now = DateTime.Now;
 					TimeSpan span = now.Subtract(expire);
 					// A negative span means the clock reads earlier than the stored start, and
-					// that is rejected. Example: limit 30 with one day elapsed leaves 2592000 -
-					// 86400 = 2505600 s, or 29 days.
-					if (span.TotalSeconds >= 0) {
+					// that is rejected, as is a span past limit days. Example: limit 30 with one
+					// day elapsed leaves 2592000 - 86400 = 2505600 s, or 29 days.
+					if (span.TotalSeconds >= 0 && span.TotalDays <= limit) {
 						DispMyMsg(GetRemainderMsg(limit * 24 * 3600 - (int)span.TotalSeconds), home);
 						return true;
 					}

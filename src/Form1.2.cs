@@ -548,6 +548,12 @@ namespace Resale
 			{
 				itm.Title = val;
 			}
+			else if (dgvItem.Columns[e.ColumnIndex].Name == "clmCategory")
+			{
+				// CellValidating has put the leaf's path into the tooltip.
+				itm.CategoryID = val;
+				itm.CategoryPath = dgvItem[e.ColumnIndex, e.RowIndex].ToolTipText;
+			}
 			else if (dgvItem.Columns[e.ColumnIndex].Name == "clmInitprice")
 			{
 				val = val.Replace(" 円", "");

@@ -402,11 +402,7 @@ namespace Resale
             tmrElapsed.Interval = setting.ElapsedInterval * 1000;
 
             Int32 nowhour = DateTime.Now.Hour;
-            Int32 endhour = submititem.initendhour + nowhour - submititem.starthour;
-            if (endhour >= 24)
-            {
-                endhour -= 24;
-            }
+            Int32 endhour = (submititem.initendhour + nowhour - submititem.starthour + 24) % 24;
 
             if (tcbClosingTime.SelectedIndex != endhour)
             {

@@ -176,7 +176,7 @@ namespace Resale
 		{
 			string[] clmnames =
 			{
-				"clmImage1", "clmImage2", "clmimage3"
+				"clmImage1", "clmImage2", "clmImage3"
 			};
 			bool visible = false;
 			for (Int32 i = 0; i < clmnames.Length; i++)
@@ -725,7 +725,7 @@ namespace Resale
 			elm.AttachEventHandler("onclick", dlg.DescriptionHTML_onclick);
 
 			elm = doc.GetElementById("category");
-			elm.InnerText = data.CategoryID;
+			elm.SetAttribute("value", data.CategoryID);
 			elm = doc.GetElementById("category_path");
 			elm.InnerText = data.CategoryPath;
 			elm = doc.GetElementById("Title");

@@ -509,7 +509,7 @@ namespace Resale
 			editor.Apply += HF_Apply;
 			editor.ApplyAll += HF_ApplyAll;
 			editor.NoticeResized += HF_NoticeResized;
-			editor.NoticeClose += ED_NoticeClose;
+			editor.NoticeClose += HF_NoticeClose;
 			EnableButtons(false);
 			editor.Show();
 		}
