@@ -111,6 +111,7 @@ public partial class Form1 : Form {
 			// This method's signature, appended to every error message.
 			string	namestr = tb.GetFrame(0).GetMethod().ToString();
 			pginfo.SetMember(1, param.idx, 0);
+			webutl.InitRetry();
 			wtctclosed.state = WaitCtrl.StateType.Go;
 			while (!signout) {
 				// Polls until the state leaves Wait. A stop request ends the thread here without
@@ -122,7 +123,6 @@ public partial class Form1 : Form {
 				}
 				{
 					waitClosed();
-					webutl.InitRetry();
 					bool	wcread	= false;
 					int	hitcnt	= 0;
 					string	txt		= "";
@@ -248,6 +248,7 @@ public partial class Form1 : Form {
 											// items accepted on this one. Example: idx 0 with 20
 											// accepted on page 1 gives page 2, idx 20, nitem 0.
 											pginfo.SetMember(pginfo.page + 1, pginfo.idx + pginfo.nitem, 0);
+											webutl.InitRetry();
 										} else {
 											complete("完了しました。");
 											signout = true;
@@ -295,7 +296,7 @@ public partial class Form1 : Form {
 								break;
 							case OAuthAPIError.Code.InternalError:
 								// Server errors retry the same page until Retry gives up. The
-								// retry count is reset per page at InitRetry.
+								// retry count is reset only when a new page begins.
 								signout = !webutl.Retry(e.Message);
 								break;
 							default:
@@ -509,15 +510,15 @@ public partial class Form1 : Form {
 								data.Reserved = txt.Split('.')[0];
 								break;
 							case "Size":
-								smems = mainform.optmems[1];
-								// Size and Weight map through optmems[1] and [2]. Unknown text
-								// leaves the field unchanged.
+								smems = mainform.optmems[(int)OptionType.Size];
+								// Size and Weight map through their OptionType lists. Unknown
+								// text leaves the field unchanged.
 								if ((smems.GetValues(txt) != null)) {
 									data.Size = smems.GetValues(txt)[0];
 								}
 								break;
 							case "Weight":
-								smems = mainform.optmems[2];
+								smems = mainform.optmems[(int)OptionType.Weight];
 								if ((smems.GetValues(txt) != null)) {
 									data.Weight = smems.GetValues(txt)[0];
 								}

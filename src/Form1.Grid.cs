@@ -209,7 +209,7 @@ namespace Resale
 		{
 			dlgProperty dlg = (dlgProperty)sender;
 			OpenFileDialog ofd = new OpenFileDialog();
-			ofd.Filter = "画像ファイル (*.jpg;*.jpeg;*.gif;*.png)|*.jpg;*.jpeg;*.gif;*.png";
+			ofd.Filter = "画像ファイル (*.jpg;*.jpeg;*.gif;*.png)|*.jpg;*.jpeg;*.gif;*.png|すべてのファイル (*.*)|*.*";
 			if (ofd.ShowDialog() != DialogResult.OK)
 				return;
 
@@ -227,7 +227,8 @@ namespace Resale
 				MessageBox.Show(ex.Message, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				return;
 			}
-			img.path = ofd.FileName;
+			// A local image is kept as a file URI, as SubmitItem reads it.
+			img.path = new Uri(ofd.FileName).AbsoluteUri;
 			dlg.SetImage(doc, no, img, true, true, noimg);
 			int n = Int32.Parse(no);
 			if (n < 3)

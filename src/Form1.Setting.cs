@@ -8,6 +8,8 @@ namespace Resale
 {
     public partial class Form1 : Form
     {
+        private Setting setting = new Setting();
+
         //設定ダイアログで設定されるデータ(<ProductName>.set に保存)
         public class Setting
         {
