@@ -1,9 +1,12 @@
 // Job 1, the start: Form1 loaded against the stand-in (config from the maker's server, the
 // application ID, the trial of the built-in one, saved settings and list).
 using System;
+using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Resale.Tests
@@ -78,6 +81,124 @@ namespace Resale.Tests
 				Assert.Equal(0, ((DataGridView)TestHost.Get(h.Form, "dgvItem")).Rows.Count);
 				Assert.DoesNotContain(h.Seen, s => s.Contains("終了してよろしいですか"));
 				Assert.Equal(saved, File.ReadAllBytes(AppDomain.CurrentDomain.BaseDirectory + "Resale.set"));
+			}
+		}
+
+		static void Xdotool(string args)
+		{
+			using (Process p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
+				p.WaitForExit();
+		}
+
+		[Fact]
+		public void F11HeldAtStartAsksForLicenceKeyThatServerRefuses()
+		{
+			TestHost.Run(F11HeldAtStartAsksForLicenceKeyThatServerRefuses_Body);
+		}
+
+		static void F11HeldAtStartAsksForLicenceKeyThatServerRefuses_Body()
+		{
+			TestHost.SetOwnAppId();
+			SavedF21();
+			using (TestHost h = new TestHost())
+			{
+				StringWriter log = new StringWriter();
+				h.Server.Log = log;
+				string entered = null;
+				h.OnDialog = f =>
+				{
+					if (f is dlgAuthenticate)
+					{
+						((TextBox)TestHost.Get(f, "txtKey")).Text = " ABCD-1234 ";
+						((Button)TestHost.Get(f, "btnOK")).PerformClick();
+						entered = ((dlgAuthenticate)f).key;
+					}
+					else
+						f.DialogResult = DialogResult.Cancel;
+				};
+				Xdotool("keydown F11");
+				try
+				{
+					h.Start();
+				}
+				finally
+				{
+					Xdotool("keyup F11");
+				}
+
+				Assert.Empty(h.Errors);
+				Assert.Equal("ABCD-1234", entered);
+				Assert.Contains(h.Seen, s => s.Contains("ライセンスキーが登録されていません。"));
+				Assert.Contains("POST http://www.vendor.example/dotnet/license", log.ToString());
+				// the refused key is not kept, and the start goes on to the main window
+				Assert.Equal("", Registry.LocalMachine.CreateSubKey("Software\\Resale\\Resale").GetValue("license", ""));
+				Assert.Equal("f21 - Resale", h.Ui(() => h.Form.Text));
+			}
+		}
+
+		[Fact]
+		public void NoConfigLeadsToHomepageAndEndsWithoutSaving()
+		{
+			TestHost.Run(NoConfigLeadsToHomepageAndEndsWithoutSaving_Body);
+		}
+
+		static void NoConfigLeadsToHomepageAndEndsWithoutSaving_Body()
+		{
+			TestHost.SetOwnAppId();
+			SavedF21();
+			byte[] saved = File.ReadAllBytes(AppDomain.CurrentDomain.BaseDirectory + "Resale.set");
+			using (TestHost h = new TestHost())
+			{
+				Directory.Delete(Path.Combine(h.DataDir, "maker", "dotnet", "config"), true);
+				string url = null, msg = null;
+				bool jump = false;
+				h.OnDialog = f =>
+				{
+					dlgLeadWebpage d = f as dlgLeadWebpage;
+					if (d != null)
+					{
+						url = d.Url;
+						msg = d.Msg;
+						jump = d.JumpClose;
+						d.JumpClose = false;    // no browser here
+					}
+					f.DialogResult = DialogResult.OK;
+				};
+				h.Start();
+
+				Assert.True(h.WaitClosed(), string.Join("\n", h.Seen));
+				Assert.Empty(h.Errors);
+				Assert.Equal("http://www.vendor.example/", url);
+				Assert.StartsWith("コンフィグの読み込みに失敗しました。", msg);
+				Assert.True(jump);
+				Assert.DoesNotContain(h.Seen, s => s.Contains("終了してよろしいですか"));
+				Assert.Equal(saved, File.ReadAllBytes(AppDomain.CurrentDomain.BaseDirectory + "Resale.set"));
+			}
+		}
+
+		[Fact]
+		public void WindowSizeIsRestoredAndTheNewOneSaved()
+		{
+			TestHost.Run(WindowSizeIsRestoredAndTheNewOneSaved_Body);
+		}
+
+		static void WindowSizeIsRestoredAndTheNewOneSaved_Body()
+		{
+			TestHost.SetOwnAppId();
+			SavedF21();
+			RegistryKey rk = Registry.CurrentUser.CreateSubKey("Software\\Resale\\Resale");
+			rk.SetValue("FormParam", "state=False&l=40&t=30&w=900&h=600");
+			using (TestHost h = new TestHost())
+			{
+				h.Start();
+				Assert.Equal(new Size(900, 600), h.Ui(() => h.Form.Size));
+
+				h.Ui(() => h.Form.Size = new Size(1000, 700));
+				Assert.True(h.CloseForm());
+
+				string param = (string)rk.GetValue("FormParam");
+				Assert.StartsWith("state=False&", param);
+				Assert.EndsWith("&w=1000&h=700", param);
 			}
 		}
 	}

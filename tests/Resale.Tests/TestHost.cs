@@ -49,6 +49,8 @@ namespace Resale.Tests
 		{
 			if (body.Target != null || !body.Method.IsStatic)
 				throw new ArgumentException("body must be a static method");
+			if (Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH") == null)
+				throw new InvalidOperationException("run the tests with test.runsettings (dotnet test), which gives them their own HOME");
 			if (!trusted)
 			{
 				StandIn.Cert.Trust(StandIn.Cert.DefaultDir);
@@ -111,10 +113,8 @@ namespace Resale.Tests
 			foreach (string f in Directory.GetFiles(bin, "*.dat").Concat(Directory.GetFiles(bin, "Resale.set")))
 				File.Delete(f);
 			DeleteDir(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Resale"));
-			DeleteDir(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".mono", "registry"));
-			string machine = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH");
-			if (machine != null)
-				DeleteDir(machine);
+			DeleteDir(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".mono", "registry", "CurrentUser", "software", "resale"));
+			DeleteDir(Path.Combine(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH"), "LocalMachine", "software", "resale"));
 		}
 
 		static void DeleteDir(string dir)
@@ -384,29 +384,33 @@ namespace Resale.Tests
 		}
 
 		/// <summary>
-		/// Closes the form if it is still open (the exit question answered Yes), waits for its
-		/// thread and stops the stand-in.
+		/// Closes the form if it is still open, answering Yes to the exit question, and waits for
+		/// its thread; true once it has ended.
 		/// </summary>
+		public bool CloseForm()
+		{
+			if (UiThread == null || !UiThread.IsAlive)
+				return true;
+			OnMessageBox = (c, t, b) => b == MessageBoxButtons.YesNo ? DialogResult.Yes : DefaultAnswer(c, t, b);
+			try
+			{
+				marshal.BeginInvoke((Action)(() =>
+				{
+					if (Form != null && !Form.IsDisposed)
+						Form.Close();
+				}));
+			}
+			catch (Exception) { }
+			if (UiThread.Join(TimeSpan.FromSeconds(30)))
+				return true;
+			try { marshal.BeginInvoke((Action)Application.ExitThread); } catch (Exception) { }
+			return UiThread.Join(TimeSpan.FromSeconds(10));
+		}
+
+		/// <summary>Closes the form (CloseForm) and stops the stand-in.</summary>
 		public void Dispose()
 		{
-			if (UiThread != null && UiThread.IsAlive)
-			{
-				OnMessageBox = (c, t, b) => b == MessageBoxButtons.YesNo ? DialogResult.Yes : DefaultAnswer(c, t, b);
-				try
-				{
-					marshal.BeginInvoke((Action)(() =>
-					{
-						if (Form != null && !Form.IsDisposed)
-							Form.Close();
-					}));
-				}
-				catch (Exception) { }
-				if (!UiThread.Join(TimeSpan.FromSeconds(30)))
-				{
-					try { marshal.BeginInvoke((Action)Application.ExitThread); } catch (Exception) { }
-					UiThread.Join(TimeSpan.FromSeconds(10));
-				}
-			}
+			CloseForm();
 			Server.Stop();
 			try { Directory.Delete(DataDir, true); } catch (Exception) { }
 		}

@@ -1,0 +1,354 @@
+// Jobs 4, 6, 7 and 16 (closed listings): import of sold and not-sold listings, change of state
+// (images saved locally, closed listing deleted), copy, and the deletion of unused images, all
+// through Form1 against the stand-in's Auctions module (data/auctions/f21).
+// The embedded browser raises no DocumentCompleted under Mono, so where the import thread waits
+// for the status page (PostPage) the test does what SetItemUrl would do: it gives the rows their
+// relist link and sets closeditem.manualEvent. The property page's options (optmems) are read
+// from the page source the program fetched, as the GetOption branch would.
+using System;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Resale.Tests
+{
+	public class ImportTests
+	{
+		const string Img = "http://auctions.c.yimg.jp/images.auctions.yahoo.co.jp/image/f21/";
+
+		static string ImageDir
+		{
+			get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "f21"); }
+		}
+
+		// Saved settings of f21 (no wait between Web API calls) and its saved list.
+		static void Prepare(Action<Form1.Setting> more, params Form1.ItemData[] rows)
+		{
+			if (Directory.Exists(ImageDir))
+				Directory.Delete(ImageDir, true);
+			TestHost.SetOwnAppId();
+			TestHost.SaveSetting(s =>
+			{
+				s.LoginData.Add("f21", "pass21");
+				s.SelectedLogin = 0;
+				s.WaitYDNApi = 0;
+				if (more != null)
+					more(s);
+			});
+			TestHost.SaveList("f21", rows);
+		}
+
+		static Form1.ItemData Row(int state, string id, string title, params string[] images)
+		{
+			Form1.ItemData d = new Form1.ItemData();
+			d.state = state;
+			d.AuctionID = id;
+			d.Title = title;
+			d.Resubmit = "0";
+			Form1.ItemData.ImageData[] slots = { d.Image1, d.Image2, d.Image3 };
+			for (int i = 0; i < images.Length; i++)
+				slots[i].path = images[i];
+			return d;
+		}
+
+		// Starts the form, fills optmems from the property page and gets f21's session handle
+		// through the program's GetRequestToken and GetAccessToken (the test accepts on the
+		// authorisation page in the browser's place).
+		static TestHost StartWithToken()
+		{
+			TestHost h = new TestHost();
+			h.Start();
+			Assert.Empty(h.Errors);
+			Form1 f = h.Form;
+			string source = (string)TestHost.Get(TestHost.Get(f, "property"), "source");
+			NameValueCollection[] opt = (NameValueCollection[])TestHost.Get(f, "optmems");
+			string[] ids = (string[])TestHost.Get(typeof(Form1), "optionids");
+			for (int i = 0; i < ids.Length; i++)
+			{
+				Match sel = Regex.Match(source, "<select id=\"" + ids[i] + "\"[^>]*>(.*?)</select>");
+				foreach (Match o in Regex.Matches(sel.Groups[1].Value, "<option value=\"([^\"]*)\">([^<]*)</option>"))
+					opt[i].Add(o.Groups[2].Value, o.Groups[1].Value);
+			}
+			Assert.True(opt[(int)Form1.OptionType.Size].Count > 0);
+
+			h.Ui(() => TestHost.Call(f, "GetRequestToken"));
+			NameValueCollection rt = (NameValueCollection)TestHost.Get(f, "reqtoken");
+			HttpWebRequest req = (HttpWebRequest)WebRequest.Create("https://auth.login.yahoo.co.jp/oauth/v2/request_auth");
+			req.Method = "POST";
+			req.ContentType = "application/x-www-form-urlencoded";
+			req.CookieContainer = (CookieContainer)TestHost.Get(f, "Cookies");
+			byte[] body = Encoding.ASCII.GetBytes("oauth_token=" + rt["oauth_token"] + "&accept=1");
+			using (Stream st = req.GetRequestStream())
+				st.Write(body, 0, body.Length);
+			string page;
+			using (WebResponse res = req.GetResponse())
+				page = new StreamReader(res.GetResponseStream()).ReadToEnd();
+			string verifier = Regex.Match(page, "id=\"verifier\">([^<]*)<").Groups[1].Value;
+			Assert.True(h.Ui(() => (bool)TestHost.Call(f, "GetAccessToken", verifier)), string.Join("\n", h.Seen));
+			return h;
+		}
+
+		static DataGridView Grid(TestHost h)
+		{
+			return (DataGridView)TestHost.Get(h.Form, "dgvItem");
+		}
+
+		static Form1.ItemData Data(TestHost h, string auctionId)
+		{
+			return h.Ui(() => Grid(h).Rows.Cast<DataGridViewRow>().Select(r => (Form1.ItemData)r.Tag).Single(d => d.AuctionID == auctionId));
+		}
+
+		static bool Busy(TestHost h, string worker)
+		{
+			return (bool)TestHost.Get(TestHost.Get(h.Form, worker), "busy");
+		}
+
+		// Runs tbtImport (combo index 0 = sold, 1 = not sold) until the thread waits for the status
+		// page with `rows` rows in the grid; then gives the listings in `relist` their relist link,
+		// lets the thread go on and waits for it to end.
+		static void Import(TestHost h, int kind, int rows, params string[] relist)
+		{
+			h.Ui(() => ((ToolStripComboBox)TestHost.Get(h.Form, "tcbClosedItem")).SelectedIndex = kind);
+			h.Ui(() => TestHost.Call(h.Form, "tbtImport_Click", null, EventArgs.Empty));
+			Assert.True(h.WaitFor(() => Grid(h).Rows.Count == rows, 30), string.Join("\n", h.Seen));
+			h.Ui(() =>
+			{
+				foreach (DataGridViewRow r in Grid(h).Rows)
+				{
+					Form1.ItemData d = (Form1.ItemData)r.Tag;
+					if (relist.Contains(d.AuctionID))
+						d.ItemUrl = "http://auctions.yahoo.co.jp/jp/show/resubmit?aID=" + d.AuctionID;
+				}
+			});
+			object ci = TestHost.Get(h.Form, "closeditem");
+			Assert.True(h.WaitFor(() => TestHost.Get(ci, "manualEvent") != null, 30));
+			((System.Threading.ManualResetEvent)TestHost.Get(ci, "manualEvent")).Set();
+			Assert.True(h.WaitFor(() => !Busy(h, "closeditem"), 30), string.Join("\n", h.Seen));
+		}
+
+		[Fact]
+		public void ImportOfSoldAndNotSoldFillsRows()
+		{
+			TestHost.Run(ImportOfSoldAndNotSoldFillsRows_Body);
+		}
+
+		static void ImportOfSoldAndNotSoldFillsRows_Body()
+		{
+			Prepare(s => s.DefaultResubmit = 2);
+			using (TestHost h = StartWithToken())
+			{
+				Import(h, 0, 2, "x100000001", "x100000002");
+				Assert.Contains(h.Seen, s => s.EndsWith("完了しました。"));
+
+				Form1.ItemData a = Data(h, "x100000001");
+				Assert.Equal(2, a.state);
+				Assert.Equal("ノートパソコン Windows 15インチ 中古", a.Title);
+				Assert.Equal("2084039760", a.CategoryID);
+				Assert.Equal(new[] { "15000", "30000", "18000" }, new[] { a.Initprice, a.Bidorbuy, a.Reserved });
+				// 4 days 1.5 hours
+				Assert.Equal("4", a.Duration);
+				Assert.Equal("2", a.Resubmit);
+				Assert.Equal(new[] { "13", "渋谷区" }, new[] { a.LocationCode, a.City });
+				// ～100cm and ～5kg are the third options of itemsize and itemweight
+				Assert.Equal(new[] { "3", "3" }, new[] { a.Size, a.Weight });
+				Assert.Equal(new[] { "buyer", "payment", "yes", "1", "yes" }, new[] { a.ChargeForShipping, a.ShipTime, a.YBankIcon, a.EasyPaymentIcon, a.Bank });
+				Assert.Equal(new[] { "ジャパンネット銀行", "ゆうちょ銀行", "" }, a.BankMethod.Take(3).ToArray());
+				Assert.Equal(new[] { "used", "動作確認済み", "0", "ノークレームでお願いします" }, new[] { a.Condition, a.ConditionComment, a.Allowed, a.AllowedComment });
+				Assert.Equal(new[] { "0", "yes", "", "2" }, new[] { a.IsBidderRestrictions, a.IsAutomaticExtension, a.IsEarlyClosing, a.BlindBusiness });
+				Assert.Equal(new[] { "ゆうパック", "1200", "宅急便", "1500" }, new[] { a.ShippingMethod[0].Name, a.ShippingMethod[0].SinglePrice, a.ShippingMethod[1].Name, a.ShippingMethod[1].SinglePrice });
+				Assert.Equal(Img + "x100000001-2.jpg", a.Image2.path);
+				Assert.Equal("サイズ：～100cm 重量：～5kg", h.Ui(() => (string)Grid(h).Rows.Cast<DataGridViewRow>().First(r => r.Tag == a).Cells["clmBaggageInfo"].Value));
+				Assert.Equal("15000 円", h.Ui(() => (string)Grid(h).Rows.Cast<DataGridViewRow>().First(r => r.Tag == a).Cells["clmInitprice"].Value));
+				// exactly 2 days stays 2
+				Assert.Equal(new[] { "2", "yes" }, new[] { Data(h, "x100000002").Duration, Data(h, "x100000002").IsEarlyClosing });
+
+				// not sold; x100000005 has no relist link, so the import drops it at the end
+				Import(h, 1, 5, "x100000003", "x100000004");
+				Assert.Equal(4, h.Ui(() => Grid(h).Rows.Count));
+				Assert.Equal("4", h.Ui(() => ((Label)TestHost.Get(h.Form, "lblItemCount")).Text));
+				Form1.ItemData b = Data(h, "x100000003");
+				// 2 days 13 hours
+				Assert.Equal(new[] { "500", "", "3", "close", "seller", "yes", "現金手渡し" }, new[] { b.Initprice, b.Bidorbuy, b.Duration, b.ShipTime, b.ChargeForShipping, b.CashOnDelivery, b.OtherMethod[0] });
+				Assert.Equal(new[] { "1", "1", "1" }, new[] { b.Size, b.Weight, b.Allowed });
+				Form1.ItemData c = Data(h, "x100000004");
+				// an offer listing loses its start price; はこBOON becomes YpkOK and frees its slot
+				Assert.Equal(new[] { "true", "", "5000", "1", "ゆうパック", "1" }, new[] { c.IsOffer, c.Initprice, c.Bidorbuy, c.YpkOK, c.ShippingMethod[0].Name, c.EscrowIcon });
+				Assert.Equal(Img + "x100000004-3.jpg", c.Image3.path);
+				Assert.Empty(h.Errors);
+			}
+		}
+
+		[Fact]
+		public void ImportDoesNotAddListingAlreadyInGrid()
+		{
+			TestHost.Run(ImportDoesNotAddListingAlreadyInGrid_Body);
+		}
+
+		static void ImportDoesNotAddListingAlreadyInGrid_Body()
+		{
+			Prepare(null, Row(0, "x100000001", "編集済みのノートパソコン"));
+			using (TestHost h = StartWithToken())
+			{
+				Import(h, 0, 2, "x100000002");
+				string[] ids = h.Ui(() => Grid(h).Rows.Cast<DataGridViewRow>().Select(r => ((Form1.ItemData)r.Tag).AuctionID).ToArray());
+				Assert.Equal(new[] { "x100000001", "x100000002" }, ids);
+				Assert.Equal("編集済みのノートパソコン", Data(h, "x100000001").Title);
+			}
+		}
+
+		[Fact]
+		public void ImportServerErrorIsRetriedThenReported()
+		{
+			TestHost.Run(ImportServerErrorIsRetriedThenReported_Body);
+		}
+
+		static void ImportServerErrorIsRetriedThenReported_Body()
+		{
+			Prepare(s => { s.Retry.maximum = 2; s.Retry.interval = 0; });
+			using (TestHost h = StartWithToken())
+			{
+				// a listing without its details: the stand-in answers 500 for the whole list
+				File.Delete(Path.Combine(h.DataDir, "auctions", "f21", "items", "x100000002.xml"));
+				StringWriter log = new StringWriter();
+				h.Server.Log = log;
+				h.Ui(() => ((ToolStripComboBox)TestHost.Get(h.Form, "tcbClosedItem")).SelectedIndex = 0);
+				h.Ui(() => TestHost.Call(h.Form, "tbtImport_Click", null, EventArgs.Empty));
+
+				Assert.True(h.WaitFor(() => !Busy(h, "closeditem"), 30), "still retrying: " + log);
+				string[] calls = log.ToString().Split('\n').Where(l => l.Contains("/V1/myCloseList")).ToArray();
+				// the first request and two retries, all of page 1
+				Assert.Equal(3, calls.Length);
+				Assert.All(calls, l => Assert.StartsWith("500 GET", l));
+				Assert.Contains(h.Seen, s => s.Contains("500"));
+				Assert.Equal(0, h.Ui(() => Grid(h).Rows.Count));
+				Assert.True(h.Ui(() => ((ToolStripButton)TestHost.Get(h.Form, "tbtImport")).Enabled));
+			}
+		}
+
+		[Fact]
+		public void ChangeToNewSavesImagesAndDeletesClosedListing()
+		{
+			TestHost.Run(ChangeToNewSavesImagesAndDeletesClosedListing_Body);
+		}
+
+		static void ChangeToNewSavesImagesAndDeletesClosedListing_Body()
+		{
+			Prepare(s => s.DelCloseOnChangeNew = true,
+				Row(2, "x100000004", "ゲームソフト 3本セット", Img + "x100000004-1.jpg", Img + "x100000004-2.jpg"),
+				Row(1, "", "テンプレート"));
+			using (TestHost h = StartWithToken())
+			{
+				h.Ui(() => { Grid(h).ClearSelection(); Grid(h).Rows[0].Selected = true; });
+				h.Ui(() => TestHost.Call(h.Form, "tmiNewState_Click_1", null, EventArgs.Empty));
+				Assert.True(h.WaitFor(() => !Busy(h, "changestate"), 30), string.Join("\n", h.Seen));
+
+				Form1.ItemData d = Data(h, "x100000004");
+				Assert.Equal(0, d.state);
+				Assert.Equal("", h.Ui(() => Grid(h).Rows[0].Cells["clmTitle"].ErrorText));
+				string local = new Uri(d.Image2.path).LocalPath;
+				Assert.Equal(Path.Combine(ImageDir, "x100000004-2.jpg"), local);
+				Assert.Equal(File.ReadAllBytes(Path.Combine(h.DataDir, "auctions", "f21", "images", "x100000004-2.jpg")), File.ReadAllBytes(local));
+				Assert.True(new Uri(d.Image1.path).IsFile);
+				// the closed listing is gone from the seller's list
+				Assert.Contains("f21/x100000004", (System.Collections.Generic.HashSet<string>)h.Server.State["auctions.deleted"]);
+				// the template is not counted
+				Assert.Equal("1", h.Ui(() => ((Label)TestHost.Get(h.Form, "lblItemCount")).Text));
+			}
+		}
+
+		[Fact]
+		public void FailedDeletionMarksRowAndKeepsState()
+		{
+			TestHost.Run(FailedDeletionMarksRowAndKeepsState_Body);
+		}
+
+		static void FailedDeletionMarksRowAndKeepsState_Body()
+		{
+			Prepare(s => s.DelCloseOnChangeTemplate = true,
+				Row(2, "x100000009", "すでに削除された終了分", Img + "x100000003-1.jpg"));
+			using (TestHost h = StartWithToken())
+			{
+				h.Ui(() => { Grid(h).ClearSelection(); Grid(h).Rows[0].Selected = true; });
+				h.Ui(() => TestHost.Call(h.Form, "tmiTemplateState_Click_1", null, EventArgs.Empty));
+				Assert.True(h.WaitFor(() => !Busy(h, "changestate"), 30), string.Join("\n", h.Seen));
+
+				Assert.Equal("商品削除失敗", h.Ui(() => Grid(h).Rows[0].Cells["clmTitle"].ErrorText));
+				Form1.ItemData d = Data(h, "x100000009");
+				Assert.Equal(2, d.state);
+				Assert.Equal(Img + "x100000003-1.jpg", d.Image1.path);
+			}
+		}
+
+		[Fact]
+		public void CopyAddsCopiesWithPrefix()
+		{
+			TestHost.Run(CopyAddsCopiesWithPrefix_Body);
+		}
+
+		static void CopyAddsCopiesWithPrefix_Body()
+		{
+			Form1.ItemData src = Row(2, "x100000003", "ワイヤレスマウス", Img + "x100000003-1.jpg");
+			src.Initprice = "500";
+			Prepare(null, src);
+			using (TestHost h = StartWithToken())
+			{
+				h.Ui(() =>
+				{
+					TestHost.Set(TestHost.Get(h.Form, "tudCopyCount"), "Value", 2m);
+					((ToolStripTextBox)TestHost.Get(h.Form, "ttxCopyPrefix")).Text = "【再】";
+					Grid(h).ClearSelection();
+					Grid(h).Rows[0].Selected = true;
+				});
+				h.Ui(() => TestHost.Call(h.Form, "tsbCopy_ButtonClick", null, EventArgs.Empty));
+				Assert.True(h.WaitFor(() => !Busy(h, "copyitem"), 30), string.Join("\n", h.Seen));
+
+				Form1.ItemData[] rows = h.Ui(() => Grid(h).Rows.Cast<DataGridViewRow>().Select(r => (Form1.ItemData)r.Tag).ToArray());
+				Assert.Equal(3, rows.Length);
+				Assert.Equal(Img + "x100000003-1.jpg", rows[0].Image1.path);
+				foreach (Form1.ItemData c in rows.Skip(1))
+				{
+					Assert.Equal("【再】ワイヤレスマウス", c.Title);
+					Assert.Equal(0, c.state);
+					Assert.Equal("", c.AuctionID);
+					Assert.Equal("500", c.Initprice);
+					Assert.Equal(Path.Combine(ImageDir, "x100000003-1.jpg"), new Uri(c.Image1.path).LocalPath);
+				}
+				Assert.True(File.Exists(Path.Combine(ImageDir, "x100000003-1.jpg")));
+				Assert.Equal("3", h.Ui(() => ((Label)TestHost.Get(h.Form, "lblItemCount")).Text));
+			}
+		}
+
+		[Fact]
+		public void ExitDeletesOnlyUnusedImages()
+		{
+			TestHost.Run(ExitDeletesOnlyUnusedImages_Body);
+		}
+
+		static void ExitDeletesOnlyUnusedImages_Body()
+		{
+			if (Directory.Exists(ImageDir))
+				Directory.Delete(ImageDir, true);
+			Directory.CreateDirectory(ImageDir);
+			string used = Path.Combine(ImageDir, "used.jpg");
+			string unused = Path.Combine(ImageDir, "unused.jpg");
+			File.WriteAllText(used, "1");
+			File.WriteAllText(unused, "2");
+			TestHost.SetOwnAppId();
+			TestHost.SaveSetting(s => { s.LoginData.Add("f21", "pass21"); s.SelectedLogin = 0; s.DelDisuseImage = true; });
+			TestHost.SaveList("f21", Row(0, "", "新規", new Uri(used).AbsoluteUri));
+			using (TestHost h = new TestHost())
+			{
+				h.Start();
+				Assert.Empty(h.Errors);
+			}
+			Assert.True(File.Exists(used));
+			Assert.False(File.Exists(unused));
+			Directory.Delete(ImageDir, true);
+		}
+	}
+}

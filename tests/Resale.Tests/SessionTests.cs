@@ -1,0 +1,379 @@
+// Jobs 2 and 3: the settings (dlgSetting, Resale.set), switching the Yahoo ID, and the Yahoo
+// session (login, OAuth 1.0 session handle per ID, its refresh on token_expired and
+// PermissionDenied), all through Form1 against the stand-in's YahooLogin and OAuthService.
+// The embedded browser loads nothing under Mono, so on Yahoo's authorisation page the test takes
+// the browser's part (log in, 同意する, read the verifier) and hands the verifier to the
+// program's GetAccessToken, as the AutoAccept branch would.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Web;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Resale.Tests
+{
+	public class SessionTests
+	{
+		static readonly Encoding Euc = Encoding.GetEncoding("EUC-JP");
+
+		static Form1.ItemData Row(string id, string title)
+		{
+			Form1.ItemData d = new Form1.ItemData();
+			d.AuctionID = id;
+			d.Title = title;
+			d.Resubmit = "0";
+			return d;
+		}
+
+		// f21 (selected) and m9 saved, each with a list of one row
+		static void SavedTwoIds(Action<Form1.Setting> more = null)
+		{
+			TestHost.SetOwnAppId();
+			TestHost.SaveSetting(s =>
+			{
+				s.LoginData.Add("f21", "pass21");
+				s.LoginData.Add("m9", "pass9");
+				s.SelectedLogin = 0;
+				s.WaitYDNApi = 0;
+				if (more != null)
+					more(s);
+			});
+			TestHost.SaveList("f21", Row("f100", "腕時計"));
+			TestHost.SaveList("m9", Row("m200", "掛け時計"));
+		}
+
+		static Form1.Setting Setting(TestHost h)
+		{
+			return (Form1.Setting)TestHost.Get(h.Form, "setting");
+		}
+
+		static NameValueCollection Token(TestHost h)
+		{
+			return (NameValueCollection)TestHost.Get(h.Form, "response");
+		}
+
+		static string SavedTokenFile(string id)
+		{
+			return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Resale", id + ".txt");
+		}
+
+		static string[] Titles(TestHost h)
+		{
+			DataGridView dgv = (DataGridView)TestHost.Get(h.Form, "dgvItem");
+			return h.Ui(() => dgv.Rows.Cast<DataGridViewRow>().Select(r => ((Form1.ItemData)r.Tag).Title).ToArray());
+		}
+
+		// The Yahoo ID that the stand-in's login session of the program's cookie belongs to.
+		static string SessionUser(TestHost h)
+		{
+			CookieContainer jar = (CookieContainer)TestHost.Get(h.Form, "Cookies");
+			Cookie y = jar.GetCookies(new Uri("https://login.yahoo.co.jp/"))["Y"];
+			Dictionary<string, string> ses = (Dictionary<string, string>)h.Server.State["yahoo.sessions"];
+			string id;
+			return y != null && ses.TryGetValue(y.Value, out id) ? id : null;
+		}
+
+		// A browser of its own: follows redirects, keeps its cookies, reads Yahoo's EUC-JP pages.
+		static string Fetch(CookieContainer jar, string url, string post)
+		{
+			HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
+			req.CookieContainer = jar;
+			if (post != null)
+			{
+				byte[] body = Encoding.ASCII.GetBytes(post);
+				req.Method = "POST";
+				req.ContentType = "application/x-www-form-urlencoded";
+				using (Stream st = req.GetRequestStream())
+					st.Write(body, 0, body.Length);
+			}
+			using (WebResponse res = req.GetResponse())
+				return new StreamReader(res.GetResponseStream(), Euc).ReadToEnd();
+		}
+
+		static string Field(string page, string name)
+		{
+			return HttpUtility.HtmlDecode(Regex.Match(page, "name=\"" + Regex.Escape(name) + "\" value=\"([^\"]*)\"").Groups[1].Value);
+		}
+
+		// GetRequestToken, then the browser's part on the authorisation page the program opens
+		// (login as id, 同意する), then the program's GetAccessToken with the verifier.
+		static void GetSessionHandle(TestHost h, string id, string pw)
+		{
+			Form1 f = h.Form;
+			h.Ui(() => TestHost.Call(f, "GetRequestToken"));
+			// tmrOAuth opens the authorisation page in webBrowser1 with the AutoAccept branch
+			object param = TestHost.Get(TestHost.Get(f, "webBrowser1"), "Tag");
+			Assert.True(h.WaitFor(() => TestHost.Get(param, "mode").ToString() == "AutoAccept", 10), string.Join("\n", h.Seen));
+			string url = (string)TestHost.Get(TestHost.Get(param, "tag"), "url");
+			CookieContainer jar = new CookieContainer();
+			string page = Fetch(jar, url, null);
+			Assert.Contains("name=\"passwd\"", page);
+			page = Fetch(jar, "https://login.yahoo.co.jp/config/login", "login=" + id + "&passwd=" + pw
+				+ "&.done=" + HttpUtility.UrlEncode(Field(page, ".done")));
+			Assert.Contains("同意する", page);
+			page = Fetch(jar, "https://auth.login.yahoo.co.jp/oauth/v2/request_auth", "oauth_token="
+				+ HttpUtility.UrlEncode(Field(page, "oauth_token")) + "&accept=" + HttpUtility.UrlEncode("同意する", Euc));
+			string verifier = Regex.Match(page, "id=\"verifier\">([^<]*)<").Groups[1].Value;
+			Assert.NotEqual("", verifier);
+			Assert.True(h.Ui(() => (bool)TestHost.Call(f, "GetAccessToken", verifier)), string.Join("\n", h.Seen));
+		}
+
+		[Fact]
+		public void FirstStartTakesIdFromSettingDialogAndExitSavesIt()
+		{
+			TestHost.Run(FirstStartTakesIdFromSettingDialogAndExitSavesIt_Body);
+		}
+
+		static void FirstStartTakesIdFromSettingDialogAndExitSavesIt_Body()
+		{
+			TestHost.SetOwnAppId();
+			using (TestHost h = new TestHost())
+			{
+				h.OnDialog = d =>
+				{
+					if (!(d is dlgSetting))
+					{
+						d.DialogResult = DialogResult.Cancel;
+						return;
+					}
+					((TextBox)TestHost.Get(d, "txtID")).Text = "f21";
+					((TextBox)TestHost.Get(d, "txtPassword")).Text = "pass21";
+					TestHost.Call(d, "btnAdd_Click", null, EventArgs.Empty);
+					((NumericUpDown)TestHost.Get(d, "nudRetryMax")).Value = 5;
+					((CheckBox)TestHost.Get(d, "chkDelCloseOnChangeNew")).Checked = true;
+					TestHost.Call(d, "btnOK_Click", null, EventArgs.Empty);
+				};
+				h.Start();
+				Assert.Empty(h.Errors);
+				Assert.Contains(h.Seen, s => s.StartsWith("dlgSetting"));
+				Assert.Equal("f21 - Resale", h.Ui(() => h.Form.Text));
+				Assert.Equal("f21", SessionUser(h));
+				Assert.True(h.CloseForm());
+			}
+			Form1.Setting saved = new Form1.Setting();
+			using (FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "Resale.set", FileMode.Open))
+				saved.Deserialize(fs, new BinaryFormatter());
+			Assert.Equal("f21", saved.YahooJapanID);
+			Assert.Equal("pass21", saved.Password);
+			Assert.Equal(5, saved.Retry.maximum);
+			Assert.True(saved.DelCloseOnChangeNew);
+			Assert.NotEmpty(saved.RTEFont);
+		}
+
+		[Fact]
+		public void SavedSettingsReachTheWorkersRetry()
+		{
+			TestHost.Run(SavedSettingsReachTheWorkersRetry_Body);
+		}
+
+		static void SavedSettingsReachTheWorkersRetry_Body()
+		{
+			SavedTwoIds(s => { s.Retry.maximum = 7; s.Retry.interval = 2; s.SelectedLogin = 1; });
+			using (TestHost h = new TestHost())
+			{
+				h.Start();
+				Assert.Empty(h.Errors);
+				Assert.Equal("m9", Setting(h).YahooJapanID);
+				Assert.Equal(new[] { "掛け時計" }, Titles(h));
+				// each worker's WebUtility keeps the setting's RetryParam from the constructor
+				foreach (string w in new[] { "closeditem", "submititem", "changestate" })
+				{
+					Form1.Setting.RetryParam rp = (Form1.Setting.RetryParam)TestHost.Get(TestHost.Get(TestHost.Get(h.Form, w), "webutl"), "retryparam");
+					Assert.Equal(7, rp.maximum);
+					Assert.Equal(2, rp.interval);
+				}
+			}
+		}
+
+		[Fact]
+		public void SwitchingIdSavesListLoadsTheOtherAndLogsInAgain()
+		{
+			TestHost.Run(SwitchingIdSavesListLoadsTheOtherAndLogsInAgain_Body);
+		}
+
+		static void SwitchingIdSavesListLoadsTheOtherAndLogsInAgain_Body()
+		{
+			SavedTwoIds();
+			using (TestHost h = new TestHost())
+			{
+				h.Start();
+				Assert.Empty(h.Errors);
+				Assert.Equal("f21", SessionUser(h));
+				CookieContainer old = (CookieContainer)TestHost.Get(h.Form, "Cookies");
+				string oldkey = old.GetCookies(new Uri("https://login.yahoo.co.jp/"))["Y"].Value;
+				DataGridView dgv = (DataGridView)TestHost.Get(h.Form, "dgvItem");
+				h.Ui(() => ((Form1.ItemData)dgv.Rows[0].Tag).Title = "腕時計(改)");
+
+				h.OnDialog = d =>
+				{
+					((ListBox)TestHost.Get(d, "lstID")).SelectedIndex = 1;
+					TestHost.Call(d, "btnOK_Click", null, EventArgs.Empty);
+				};
+				h.Ui(() => TestHost.Call(h.Form, "tbtSetting_Click", null, EventArgs.Empty));
+
+				Assert.Equal("m9 - Resale", h.Ui(() => h.Form.Text));
+				Assert.Equal(new[] { "掛け時計" }, Titles(h));
+				Assert.Equal("m9", SessionUser(h));
+				// the old session was logged out
+				Assert.False(((Dictionary<string, string>)h.Server.State["yahoo.sessions"]).ContainsKey(oldkey));
+				// m9 has no session handle yet: the program asked
+				Assert.Contains(h.Seen, s => s.Contains("'m9' は Session Handle を取得していません"));
+			}
+			// f21's list was saved with its change before the switch
+			using (FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "f21.dat", FileMode.Open))
+			{
+				BinaryFormatter brf = new BinaryFormatter();
+				brf.Deserialize(fs);
+				Assert.Equal(1, (int)brf.Deserialize(fs));
+				brf.Deserialize(fs);
+				Form1.ItemData d = new Form1.ItemData();
+				d.Deserialize(fs, brf);
+				Assert.Equal("腕時計(改)", d.Title);
+			}
+		}
+
+		[Fact]
+		public void LoginSetsSessionOnlyWithTheRightPassword()
+		{
+			TestHost.Run(LoginSetsSessionOnlyWithTheRightPassword_Body);
+		}
+
+		static void LoginSetsSessionOnlyWithTheRightPassword_Body()
+		{
+			SavedTwoIds();
+			using (TestHost h = new TestHost())
+			{
+				h.Start();
+				Assert.Empty(h.Errors);
+				Assert.Equal("", h.Ui(() => (string)TestHost.Call(h.Form, "LoginRaw", "m9", "pass9")));
+				Assert.Equal("m9", SessionUser(h));
+
+				string err = h.Ui(() => (string)TestHost.Call(h.Form, "LoginRaw", "m9", "pass21"));
+				Assert.Contains("m9", err);
+				Assert.False(h.Ui(() => (bool)TestHost.Call(h.Form, "IsLogin")));
+
+				// the window's Login shows the same text
+				Assert.False(h.Ui(() => (bool)TestHost.Call(h.Form, "Login", "f21", "wrong")));
+				Assert.Contains(h.Seen, s => s.Contains("'f21' でログインできませんでした"));
+			}
+		}
+
+		[Fact]
+		public void SessionHandleIsObtainedSavedPerIdAndLoadedAgain()
+		{
+			TestHost.Run(SessionHandleIsObtainedSavedPerIdAndLoadedAgain_Body);
+		}
+
+		static void SessionHandleIsObtainedSavedPerIdAndLoadedAgain_Body()
+		{
+			SavedTwoIds();
+			using (TestHost h = new TestHost())
+			{
+				h.Start();
+				Assert.Empty(h.Errors);
+				Assert.Equal(0, Token(h).Count);
+				GetSessionHandle(h, "f21", "pass21");
+
+				NameValueCollection tok = Token(h);
+				Assert.NotNull(tok["oauth_token"]);
+				Assert.NotNull(tok["oauth_session_handle"]);
+				Assert.Equal("f21", tok["xoauth_yahoo_guid"]);
+				Assert.Contains("oauth_token=" + tok["oauth_token"], File.ReadAllText(SavedTokenFile("f21")));
+				Assert.False(File.Exists(SavedTokenFile("m9")));
+
+				string token = tok["oauth_token"];
+				h.Ui(() => tok.Clear());
+				Assert.True(h.Ui(() => (bool)TestHost.Call(h.Form, "LoadResponse")));
+				Assert.Equal(token, Token(h)["oauth_token"]);
+				// import is ready: handle and login
+				Assert.True(h.Ui(() => (bool)TestHost.Call(h.Form, "ReadyOath")));
+			}
+		}
+
+		[Fact]
+		public void WrongConsumerSecretIsRefusedAndNoAuthorisationStarts()
+		{
+			TestHost.Run(WrongConsumerSecretIsRefusedAndNoAuthorisationStarts_Body);
+		}
+
+		static void WrongConsumerSecretIsRefusedAndNoAuthorisationStarts_Body()
+		{
+			SavedTwoIds();
+			TestHost.SetOwnAppId(secret: "not-the-secret");
+			using (TestHost h = new TestHost())
+			{
+				h.Start();
+				Assert.Empty(h.Errors);
+				h.Ui(() => TestHost.Call(h.Form, "GetRequestToken"));
+				Assert.Contains(h.Seen, s => s.Contains("Session Handle を取得できませんでした") && s.Contains("401"));
+				Assert.Equal(0, ((NameValueCollection)TestHost.Get(h.Form, "reqtoken")).Count);
+				Assert.False((bool)TestHost.Get(TestHost.Get(h.Form, "tmrOAuth"), "Enabled"));
+			}
+		}
+
+		[Fact]
+		public void ExpiredTokenIsRefreshedThroughSessionHandle()
+		{
+			TestHost.Run(ExpiredTokenIsRefreshedThroughSessionHandle_Body);
+		}
+
+		static void ExpiredTokenIsRefreshedThroughSessionHandle_Body()
+		{
+			SavedTwoIds();
+			using (TestHost h = new TestHost())
+			{
+				File.WriteAllText(Path.Combine(h.DataDir, "yahoo", "settings.txt"), "token_lifetime=2\n");
+				h.Start();
+				Assert.Empty(h.Errors);
+				GetSessionHandle(h, "f21", "pass21");
+				string old = Token(h)["oauth_token"];
+				string handle = Token(h)["oauth_session_handle"];
+				Thread.Sleep(2500);
+
+				// a signed Web API call of the program: 401 token_expired, GetRefleshToken, again
+				object cs = TestHost.Get(h.Form, "changestate");
+				Assert.Equal(0, (int)TestHost.Call(cs, "DeleteMyCloseList", "x999"));
+
+				Assert.NotEqual(old, Token(h)["oauth_token"]);
+				Assert.Equal(handle, Token(h)["oauth_session_handle"]);
+				Assert.Contains("oauth_token=" + Token(h)["oauth_token"], File.ReadAllText(SavedTokenFile("f21")));
+				Assert.DoesNotContain(h.Seen, s => s.Contains("有効期限を過ぎています"));
+			}
+		}
+
+		[Fact]
+		public void RevokedPermissionReachesPermissionDenied()
+		{
+			TestHost.Run(RevokedPermissionReachesPermissionDenied_Body);
+		}
+
+		static void RevokedPermissionReachesPermissionDenied_Body()
+		{
+			SavedTwoIds();
+			using (TestHost h = new TestHost())
+			{
+				h.Start();
+				Assert.Empty(h.Errors);
+				GetSessionHandle(h, "f21", "pass21");
+				Assert.True(File.Exists(SavedTokenFile("f21")));
+				StandIn.OAuthService.Revoke(h.Server, "f21", "standin-key");
+
+				object cs = TestHost.Get(h.Form, "changestate");
+				Assert.Equal(-1, (int)TestHost.Call(cs, "DeleteMyCloseList", "x999"));
+
+				// PermissionDenied: the saved handle is deleted, and answering No forgets it
+				Assert.True(h.WaitFor(() => h.Seen.Any(s => s.Contains("'f21' の Session Handle は有効期限を過ぎています")), 30));
+				Assert.True(h.WaitFor(() => Token(h).Count == 0, 30));
+				Assert.False(File.Exists(SavedTokenFile("f21")));
+			}
+		}
+	}
+}
