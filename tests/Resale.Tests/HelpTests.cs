@@ -214,11 +214,13 @@ namespace Resale.Tests
 				h.OnDialog = f =>
 				{
 					dlgViewer v = f as dlgViewer;
-					if (v == null || order != null)
+					if (v == null)
 					{
 						f.DialogResult = DialogResult.Cancel;
 						return;
 					}
+					if (order != null)
+						return;
 					order = v.pgctrl.doclst.Select(d => d.index).ToArray();
 					seen[0] = v.Text;
 					TestHost.Call(v, "tbtBack_Click", null, EventArgs.Empty);
@@ -401,8 +403,9 @@ namespace Resale.Tests
 					return h.Ui(() => xpr.Check("205", 30, "http://www.vendor.example/"));
 				};
 
-				Assert.True(check(DateTime.Now.AddDays(-1)));
-				Assert.StartsWith("デフォルトアプリケーションIDの有効期限は、残り 28日23時間", msg);
+				// 1 day 1.5 hours in: 28 days 22.5 hours left (less the seconds the check takes)
+				Assert.True(check(DateTime.Now.AddDays(-1).AddHours(-1.5)));
+				Assert.StartsWith("デフォルトアプリケーションIDの有効期限は、残り 28日22時間", msg);
 				// a clock set back before the start is refused
 				h.Seen.Clear();
 				Assert.False(check(DateTime.Now.AddDays(1)));

@@ -350,5 +350,74 @@ namespace Resale.Tests
 			Assert.False(File.Exists(unused));
 			Directory.Delete(ImageDir, true);
 		}
+
+		[Fact]
+		public void ImageMenuShowsReordersDeletesAndComments()
+		{
+			TestHost.Run(ImageMenuShowsReordersDeletesAndComments_Body);
+		}
+
+		static void ImageMenuShowsReordersDeletesAndComments_Body()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "resale-images-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			string[] uri = new string[3];
+			for (int i = 0; i < 3; i++)
+			{
+				string path = Path.Combine(dir, "p" + i.ToString() + ".png");
+				using (System.Drawing.Bitmap b = new System.Drawing.Bitmap(80, 60))
+					b.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+				uri[i] = new Uri(path).AbsoluteUri;
+			}
+			Form1.ItemData d = Row(0, "", "画像", uri);
+			d.Image2.comment = "二";
+			Prepare(null, d, Row(2, "x100000003", "終了分", Img + "x100000003-1.jpg"));
+			using (TestHost h = new TestHost())
+			{
+				h.Start();
+				Form1 f = h.Form;
+				Func<string, ToolStripItem> item = n => (ToolStripItem)TestHost.Get(f, n);
+				// opens the image menu on one cell, as dgvItem_MouseClick does
+				Action<string, int> open = (col, row) => h.Ui(() =>
+				{
+					DataGridView g = Grid(h);
+					g.Columns[col].Visible = true;
+					g.ClearSelection();
+					g[col, row].Selected = true;
+					TestHost.Call(f, "PresetImage", col);
+					TestHost.Set(TestHost.Get(f, "cmsImage"), "Tag", new System.Drawing.Point(g.Columns[col].Index, row));
+				});
+
+				open("clmImage1", 1);
+				// the images of an unsold listing are only shown
+				Assert.Equal(new[] { true, false, false }, h.Ui(() => new[] { item("tmiDispImage").Enabled, item("tmiReferImage").Enabled, item("tmiDeleteImage").Enabled }));
+
+				open("clmImage1", 0);
+				Assert.Equal(new[] { true, false, true }, h.Ui(() => new[] { item("tmiReferImage").Enabled, item("tmiReorderImage1").Enabled, item("tmiReorderImage3").Enabled }));
+				h.Ui(() => TestHost.Call(f, "tmiDispImage_Click", null, EventArgs.Empty));
+				Assert.True(h.WaitFor(() => !Busy(h, "imageobj"), 30));
+				Assert.Equal(128, h.Ui(() => ((System.Drawing.Image)Grid(h)["clmImage1", 0].Value).Width));
+
+				open("clmImage1", 0);
+				h.Ui(() => TestHost.Call(f, "tmiReorderImage3_Click", null, EventArgs.Empty));
+				Assert.Equal(new[] { uri[2], uri[1], uri[0] }, new[] { d.Image1.path, d.Image2.path, d.Image3.path });
+
+				open("clmImage2", 0);
+				h.Ui(() => TestHost.Call(f, "tmiDeleteImage_Click", null, EventArgs.Empty));
+				// the later image moves up
+				Assert.Equal(new[] { uri[2], uri[0], "" }, new[] { d.Image1.path, d.Image2.path, d.Image3.path });
+				Assert.Equal("", d.Image2.comment);
+
+				open("clmImage3", 0);
+				Assert.False(h.Ui(() => item("tmiDeleteImage").Enabled));
+				open("clmImage1", 0);
+				h.Ui(() => ((ToolStripTextBox)TestHost.Get(f, "ttxImageComment")).Text = "表");
+				h.Ui(() => TestHost.Call(f, "tmiImageComment_Click", null, EventArgs.Empty));
+				Assert.Equal("表", d.Image1.comment);
+				Assert.Equal("表", h.Ui(() => Grid(h)["clmImage1", 0].ToolTipText));
+				Assert.Empty(h.Errors);
+			}
+			Directory.Delete(dir, true);
+		}
 	}
 }
