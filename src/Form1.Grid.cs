@@ -396,8 +396,9 @@ namespace Resale
 
 		private void dgvItem_ColumnWidthChanged(object sender, DataGridViewColumnEventArgs e)
 		{
-			// The rows are as high as the image column is wide.
-			if (e.Column.Name.IndexOf("clmImage") >= 0)
+			// The rows are as high as the image column is wide. Widths set by InitializeComponent,
+			// before the window exists, are taken up by Load2's SetRowHeight.
+			if (IsHandleCreated && e.Column.Name.IndexOf("clmImage") >= 0)
 				SetRowHeight();
 		}
 

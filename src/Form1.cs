@@ -836,7 +836,7 @@ namespace Resale
             DataGridViewRow dgvrow = dgvItem.Rows[row];
             for (int j = 0; j < data.Objects.Length; j++)
             {
-                dgvItem["clmimage" + (j + 1).ToString(), row].Value = data.Objects[j];
+                dgvItem["clmImage" + (j + 1).ToString(), row].Value = data.Objects[j];
             }
             if (msg != "")
             {
