@@ -4,6 +4,10 @@
 //        data/auctions/categories.txt, with the 確認画面へ button, the hidden auction_server
 //        ("auctions.yahoo.co.jp/jp"), uploadserver, submit_description, Image1..3 fields and
 //        the item fields; POST to the same path shows the form again with the posted values.
+//   GET  /jp/show/resubmit?aID=<id>  the relist link of the closed-listing page (Auctions.cs): the
+//        same form filled from the signed-in account's closed listing
+//        (data/auctions/<ID>/items/<id>.xml), its images in ImageFullPath1..3; refused for a
+//        listing of another account or one deleted from the closed list.
 //   POST /jp/show/preview   checks the posted listing; when complete, the preview with the
 //        利用規約とガイドラインに同意して出品する button whose tag names the submit URL, else the
 //        form again with what is missing.
@@ -17,6 +21,7 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Text;
 using System.Web;
+using System.Xml;
 
 namespace StandIn
 {
@@ -28,6 +33,7 @@ namespace StandIn
 		public static void Register(Server s)
 		{
 			s.Route(Host, "/jp/show/submit", Form);
+			s.Route(Host, "/jp/show/resubmit", Resubmit);
 			s.Route(Host, "/jp/show/preview", Preview);
 			s.Route(Host, "/jp/config/submit", Submit);
 		}
@@ -40,6 +46,47 @@ namespace StandIn
 			if (!IsLeaf(req.Server, cat))
 				return Page("エラー", "<p class=\"error\">このカテゴリには出品できません。</p>");
 			return FormPage(cat, v, null);
+		}
+
+		static Response Resubmit(Request req)
+		{
+			string user = YahooLogin.User(req);
+			if (user == null) return Response.Redirect(YahooLogin.LoginPage(req.Url.AbsoluteUri));
+			string aid = req.Query["aID"] ?? "";
+			string file = Path.Combine(req.Server.DataDir, "auctions", user, "items", aid + ".xml");
+			object o;
+			bool gone = false;
+			lock (req.Server.State) req.Server.State.TryGetValue("auctions.deleted", out o);
+			if (o != null) lock (o) gone = ((HashSet<string>)o).Contains(user + "/" + aid);
+			if (aid == "" || aid.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || !File.Exists(file) || gone)
+				return Page("エラー", "<p class=\"error\">この商品は再出品できません。</p>");
+			var doc = new XmlDocument();
+			doc.Load(file);
+			Func<string, string> get = x => { XmlNode n = doc.SelectSingleNode("/Result/" + x); return n == null ? "" : n.InnerText; };
+			var v = new NameValueCollection();
+			v["Title"] = get("Title");
+			v["Description"] = get("Description");
+			v["StartPrice"] = Whole(get("Initprice"));
+			v["BidOrBuyPrice"] = Whole(get("Bidorbuy"));
+			v["Quantity"] = get("Quantity");
+			for (int i = 1; i <= 3; i++)
+			{
+				XmlElement img = doc.SelectSingleNode("/Result/Img/Image" + i) as XmlElement;
+				if (img == null) continue;
+				v["Image" + i] = Path.GetFileName(new Uri(img.InnerText).AbsolutePath);
+				v["ImageFullPath" + i] = img.InnerText;
+				v["ImageWidth" + i] = img.GetAttribute("width");
+				v["ImageHeight" + i] = img.GetAttribute("height");
+				v["Image" + i + "Uploaded"] = "1";
+			}
+			return FormPage(get("CategoryID"), v, null);
+		}
+
+		// "15000.00" -> "15000"
+		static string Whole(string price)
+		{
+			int dot = price.IndexOf('.');
+			return dot < 0 ? price : price.Substring(0, dot);
 		}
 
 		static Response Preview(Request req)

@@ -274,7 +274,11 @@ namespace Resale.Tests
 
 		static void CtrlShowsErrorDialogWhoseOkGoesOnAndOtherAnswerStops_Body()
 		{
-			Prepare(0, null, Listing("辞書"), Listing("図鑑"), Listing("地図"));
+			// the second an unsold listing, listed again from its relist link
+			Form1.ItemData unsold = Listing("図鑑");
+			unsold.state = (int)Form1.ItemData.StateType.Unsold;
+			unsold.ItemUrl = "http://auctions.yahoo.co.jp/jp/show/resubmit?aID=x100000001";
+			Prepare(0, null, Listing("辞書"), unsold, Listing("地図"));
 			StringWriter log = new StringWriter();
 			using (TestHost h = Start(log))
 			{
@@ -305,9 +309,12 @@ namespace Resale.Tests
 				Assert.Equal(new[] { "辞書", "図鑑" }, shown.Select(s => s[0]).ToArray());
 				Assert.Equal("商品・取得失敗", shown[0][1]);
 				Assert.Equal("読み込み完了タイムアウト", shown[0][2]);
-				// the page it got: the stand-in's listing form, reached with the login
+				// the pages it got, reached with the login: the category's blank listing form, and
+				// the form of the closed listing
 				Assert.Contains("確認画面へ", shown[0][3]);
-				Assert.Equal(2, Count(log.ToString(), "200 " + FormUrl));
+				Assert.Contains("ノートパソコン Windows 15インチ 中古", shown[1][3]);
+				Assert.Equal(1, Count(log.ToString(), "200 " + FormUrl));
+				Assert.Equal(1, Count(log.ToString(), "200 GET " + unsold.ItemUrl));
 				Assert.Contains(h.Seen, s => s.EndsWith("停止しました。"));
 				DataGridView g = Grid(h);
 				Assert.Equal(new object[] { false, false, true }, h.Ui(() => g.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["clmCheck"].Value).ToArray()));
