@@ -344,7 +344,9 @@ namespace Resale.Tests
 						((Button)TestHost.Get(f, "btnUp")).PerformClick();
 						ListBox lst = (ListBox)TestHost.Get(f, "lstCategory");
 						lst.SelectedIndex = lst.Items.IndexOf("パソコン >");
-						((Button)TestHost.Get(f, "btnOK")).PerformClick();
+						// OK answers with a MessageBox: clicked from the dialog's own loop, as
+						// Mono's timer does not tick again while this answer runs
+						f.BeginInvoke((Action)(() => ((Button)TestHost.Get(f, "btnOK")).PerformClick()));
 					}
 					else
 					{

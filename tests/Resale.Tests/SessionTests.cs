@@ -134,6 +134,8 @@ namespace Resale.Tests
 
 		static void FirstStartTakesIdFromSettingDialogAndExitSavesIt_Body()
 		{
+			// a first start: no settings file where the program keeps it
+			File.Delete(AppDomain.CurrentDomain.BaseDirectory + "Resale.set");
 			TestHost.SetOwnAppId();
 			using (TestHost h = new TestHost())
 			{
@@ -241,6 +243,48 @@ namespace Resale.Tests
 		}
 
 		[Fact]
+		public void SettingDialogOpensArgumentBuilderWithTheIds()
+		{
+			TestHost.Run(SettingDialogOpensArgumentBuilderWithTheIds_Body);
+		}
+
+		static void SettingDialogOpensArgumentBuilderWithTheIds_Body()
+		{
+			SavedTwoIds();
+			using (TestHost h = new TestHost())
+			{
+				h.Start();
+				Assert.Empty(h.Errors);
+				string[] ids = null;
+				string argument = null;
+				h.OnDialog = d =>
+				{
+					if (d is dlgSetting)
+					{
+						// opens dlgCommandArgument modally; the host's timer answers it in there
+						TestHost.Call(d, "btnCommand_Click", null, EventArgs.Empty);
+						d.DialogResult = DialogResult.Cancel;
+						return;
+					}
+					ids = (string[])TestHost.Get(d, "id");
+					DataGridView dgv = (DataGridView)TestHost.Get(d, "dgvParam");
+					DataGridViewRow r = dgv.Rows[dgv.Rows.Add()];
+					r.Cells["clmYahooJapanID"].Value = "m9";
+					r.Cells["clmClosingMode"].Value = "移動";
+					r.Cells["clmClosingTime"].Value = "21";
+					TestHost.Call(d, "tbtMake_Click", null, EventArgs.Empty);
+					argument = ((ToolStripTextBox)TestHost.Get(d, "ttxArgument")).Text;
+					d.DialogResult = DialogResult.Cancel;
+				};
+				h.Ui(() => TestHost.Call(h.Form, "tbtSetting_Click", null, EventArgs.Empty));
+				Assert.Equal(new[] { "f21", "m9" }, ids);
+				Assert.Equal("m9=m21", argument);
+				// cancelled: nothing changed
+				Assert.Equal("f21", Setting(h).YahooJapanID);
+			}
+		}
+
+		[Fact]
 		public void LoginSetsSessionOnlyWithTheRightPassword()
 		{
 			TestHost.Run(LoginSetsSessionOnlyWithTheRightPassword_Body);
@@ -279,7 +323,7 @@ namespace Resale.Tests
 			{
 				h.Start();
 				Assert.Empty(h.Errors);
-				Assert.Equal(0, Token(h).Count);
+				Assert.Empty(Token(h));
 				GetSessionHandle(h, "f21", "pass21");
 
 				NameValueCollection tok = Token(h);
@@ -314,7 +358,7 @@ namespace Resale.Tests
 				Assert.Empty(h.Errors);
 				h.Ui(() => TestHost.Call(h.Form, "GetRequestToken"));
 				Assert.Contains(h.Seen, s => s.Contains("Session Handle を取得できませんでした") && s.Contains("401"));
-				Assert.Equal(0, ((NameValueCollection)TestHost.Get(h.Form, "reqtoken")).Count);
+				Assert.Empty((NameValueCollection)TestHost.Get(h.Form, "reqtoken"));
 				Assert.False((bool)TestHost.Get(TestHost.Get(h.Form, "tmrOAuth"), "Enabled"));
 			}
 		}

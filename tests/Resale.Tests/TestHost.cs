@@ -40,6 +40,7 @@ namespace Resale.Tests
 		static extern int mono_runtime_set_main_args(int argc, string[] argv);
 
 		static bool trusted;
+		public const int TimeLimitSeconds = 300;
 
 		/// <summary>
 		/// Runs a static test body in a fresh AppDomain, with the command line "Resale.exe args".
@@ -68,18 +69,28 @@ namespace Resale.Tests
 			setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
 			setup.ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
 			AppDomain domain = AppDomain.CreateDomain("Resale test", null, setup);
+			bool done = false;
 			try
 			{
 				domain.SetData("body.type", body.Method.DeclaringType.AssemblyQualifiedName);
 				domain.SetData("body.method", body.Method.Name);
-				domain.DoCallBack(Trampoline);
+				// A body that hangs fails its test after the time limit instead of stopping the run.
+				Thread t = new Thread(() => domain.DoCallBack(Trampoline));
+				t.IsBackground = true;
+				t.Start();
+				if (!t.Join(TimeSpan.FromSeconds(TimeLimitSeconds)))
+					throw new Xunit.Sdk.XunitException("the test did not end within " + TimeLimitSeconds.ToString() + " s");
+				done = true;
 				string error = (string)domain.GetData("body.error");
 				if (error != null)
 					throw new Xunit.Sdk.XunitException(error);
 			}
 			finally
 			{
-				try { AppDomain.Unload(domain); } catch (Exception) { }
+				if (done)
+				{
+					try { AppDomain.Unload(domain); } catch (Exception) { }
+				}
 				mono_runtime_set_main_args(saved.Length, saved);
 				Environment.CurrentDirectory = cwd;
 				try { Directory.Delete(work, true); } catch (Exception) { }
@@ -296,12 +307,23 @@ namespace Resale.Tests
 		/// <summary>Runs f on the form's thread and answers its result.</summary>
 		public T Ui<T>(Func<T> f)
 		{
-			return (T)marshal.Invoke(f);
+			return (T)OnUi(f);
 		}
 
 		public void Ui(Action a)
 		{
-			marshal.Invoke(a);
+			OnUi(a);
+		}
+
+		object OnUi(Delegate d)
+		{
+			IAsyncResult ar = marshal.BeginInvoke(d);
+			while (!ar.AsyncWaitHandle.WaitOne(100))
+			{
+				if (!UiThread.IsAlive)
+					throw new InvalidOperationException("the form's thread has ended");
+			}
+			return marshal.EndInvoke(ar);
 		}
 
 		/// <summary>Waits until cond (run on the form's thread) holds; false after the timeout.</summary>
@@ -310,8 +332,17 @@ namespace Resale.Tests
 			DateTime end = DateTime.Now.AddSeconds(timeoutSeconds);
 			while (DateTime.Now < end)
 			{
-				if (!UiThread.IsAlive || Ui(cond))
-					return true;
+				try
+				{
+					if (!UiThread.IsAlive || Ui(cond))
+						return true;
+				}
+				catch (InvalidOperationException)
+				{
+					if (!UiThread.IsAlive)
+						return true;
+					throw;
+				}
 				Thread.Sleep(100);
 			}
 			return false;
