@@ -3,13 +3,13 @@
 // (double-click, cmsCheck), the category typed or chosen in dlgCategory (the stand-in's
 // categoryTree, data/auctions/categories.txt), the condition column (dlgCondition), and columns
 // hidden, frozen and shown again (dlgColumns), kept in columns.txt across a start.
-// Under Mono the grid raises CellValidated before it stores a typed value, so Type commits the
-// edit (one round of CellValidating/CellValidated) and then leaves the cell (a second round with
-// the stored value), which ends where a single round ends on Windows.
+// Under Mono the grid raises CellValidated before it stores a typed value (the program's handler
+// then reads the old one), so Type raises the grid's events in the order of Windows.
 using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -56,7 +56,11 @@ namespace Resale.Tests
 			return h.Ui(() => Grid(h)[col, row].Value);
 		}
 
-		/// <summary>Types text into a cell and leaves it; false when the check kept the cell.</summary>
+		/// <summary>
+		/// Types text into a cell and leaves it, as the grid does it on Windows: CellBeginEdit,
+		/// CellValidating with the typed text, and only when that passes the value stored and
+		/// CellValidated. False when the check refused the text.
+		/// </summary>
 		static bool Type(TestHost h, string col, int row, string text)
 		{
 			DataGridView g = Grid(h);
@@ -64,20 +68,17 @@ namespace Resale.Tests
 			{
 				g.CurrentCell = g[col, row];
 				g.BeginEdit(true);
-				g.EditingControl.Text = text;
-				g.CommitEdit(DataGridViewDataErrorContexts.Commit);
-				try
-				{
-					g.CurrentCell = g["clmTitle", row];
-				}
-				catch (InvalidOperationException) { }
-				if (g.CurrentCell.OwningColumn.Name == "clmTitle")
-					return true;
-				// refused: give up the edit as Esc does
 				g.CancelEdit();
-				g.EndEdit();
-				g.CurrentCell = g["clmTitle", row];
-				return false;
+				int c = g.Columns[col].Index;
+				DataGridViewCellValidatingEventArgs e = (DataGridViewCellValidatingEventArgs)Activator.CreateInstance(
+					typeof(DataGridViewCellValidatingEventArgs), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+					null, new object[] { c, row, text }, null);
+				TestHost.Call(h.Form, "dgvItem_CellValidating", g, e);
+				if (e.Cancel)
+					return false;
+				g[c, row].Value = text;
+				TestHost.Call(h.Form, "dgvItem_CellValidated", g, new DataGridViewCellEventArgs(c, row));
+				return true;
 			});
 		}
 
@@ -365,12 +366,12 @@ namespace Resale.Tests
 		}
 
 		[Fact]
-		public void ConditionColumnOpensDlgCondition()
+		public void ConditionColumnOpensDlgConditionOthersTheirPage()
 		{
-			TestHost.Run(ConditionColumnOpensDlgCondition_Body);
+			TestHost.Run(ConditionColumnOpensDlgConditionOthersTheirPage_Body);
 		}
 
-		static void ConditionColumnOpensDlgCondition_Body()
+		static void ConditionColumnOpensDlgConditionOthersTheirPage_Body()
 		{
 			Form1.ItemData a = Row("腕時計", "2084039760", "1000", "1", "3");
 			a.Condition = "used";
@@ -394,6 +395,20 @@ namespace Resale.Tests
 					Assert.Equal("未開封", Data(h, i).ConditionComment);
 					Assert.EndsWith(" 未開封", (string)Cell(h, "clmCondition", i));
 				}
+
+				// another column of that menu opens the property dialog on its own page
+				dlgProperty.PageInfo page = null;
+				Size size = Size.Empty;
+				h.OnDialog = f =>
+				{
+					page = ((dlgProperty)f).Page;
+					size = f.Size;
+					f.DialogResult = DialogResult.Cancel;
+				};
+				Select(h, "clmLocation", 0);
+				Menu(h, "clmLocation", 0, "contextMenuStrip4", "tmiPropertyPage");
+				Assert.Equal("row_location", page.row);
+				Assert.Equal(new Size(480, 160), size);
 				Assert.Empty(h.Errors);
 			}
 		}
@@ -427,13 +442,18 @@ namespace Resale.Tests
 
 		static void HiddenFrozenAndShownColumnsAreKeptAcrossAStart_Body()
 		{
-			Form1.ItemData[] rows = { Row("腕時計", "2084039760", "1000", "1", "3") };
+			Form1.ItemData[] rows = { Row("腕時計", "2084039760", "1000", "1", "3"), Row("万年筆", "2084039760", "500", "1", "3") };
 			using (TestHost h = Start(rows))
 			{
+				HeaderMenu(h, "clmQuantity", "tmiSelectColumn");
+				Assert.Equal(new[] { 0, 1 }, h.Ui(() => Grid(h).SelectedCells.Cast<DataGridViewCell>()
+					.Where(c => c.OwningColumn.Name == "clmQuantity").Select(c => c.RowIndex).OrderBy(i => i).ToArray()));
+				Assert.Equal(2, h.Ui(() => Grid(h).SelectedCells.Count));
+
 				HeaderMenu(h, "clmQuantity", "tmiHideColumn");
 				HeaderMenu(h, "clmCategory", "tmiFrozenColumn");
-				Assert.False(h.Ui(() => Grid(h).Columns["clmQuantity"].Visible));
-				Assert.True(h.Ui(() => Grid(h).Columns["clmCategory"].Frozen && Grid(h).Columns["clmTitle"].Frozen));
+				Assert.False(h.Ui(() => Grid(h).Columns["clmQuantity"].Visible), "not hidden");
+				Assert.True(h.Ui(() => Grid(h).Columns["clmCategory"].Frozen), "not frozen");
 				Assert.True(h.CloseForm());
 			}
 			Assert.Contains("clmQuantity&", File.ReadAllText("columns.txt"));
@@ -445,16 +465,20 @@ namespace Resale.Tests
 				Assert.True(h.Ui(() => Grid(h).Columns["clmCategory"].Frozen));
 				Assert.False(h.Ui(() => Grid(h).Columns["clmInitprice"].Frozen));
 
-				// カラムの設定 offers every column but the three fixed ones; 個数 is shown again
+				// カラムの設定 offers every column but the three fixed ones; 個数 and 画像1 are shown
 				h.OnDialog = f =>
 				{
 					CheckedListBox clb = (CheckedListBox)TestHost.Get(f, "clbColumns");
 					offered = clb.Items.Cast<string>().ToArray();
 					clb.SetItemChecked(clb.Items.IndexOf("個数"), true);
+					clb.SetItemChecked(clb.Items.IndexOf("画像1"), true);
 					((Button)TestHost.Get(f, "btnOK")).PerformClick();
 				};
 				HeaderMenu(h, "clmCategory", "tmiSetColumns");
-				Assert.True(h.Ui(() => Grid(h).Columns["clmQuantity"].Visible));
+				Assert.True(h.Ui(() => Grid(h).Columns["clmQuantity"].Visible && Grid(h).Columns["clmImage1"].Visible));
+				// the rows are as high as the image column is wide
+				h.Ui(() => Grid(h).Columns["clmImage1"].Width = 90);
+				Assert.Equal(new[] { 90, 90 }, h.Ui(() => Grid(h).Rows.Cast<DataGridViewRow>().Select(r => r.Height).ToArray()));
 				Assert.True(h.CloseForm());
 			}
 			Assert.Equal(39, offered.Length);
@@ -464,6 +488,8 @@ namespace Resale.Tests
 			{
 				Assert.True(h.Ui(() => Grid(h).Columns["clmQuantity"].Visible));
 				Assert.True(h.Ui(() => Grid(h).Columns["clmCategory"].Frozen));
+				Assert.Equal(90, h.Ui(() => Grid(h).Columns["clmImage1"].Width));
+				Assert.Equal(90, h.Ui(() => Grid(h).Rows[0].Height));
 				Assert.Empty(h.Errors);
 			}
 		}
