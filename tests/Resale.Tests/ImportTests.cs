@@ -376,6 +376,7 @@ namespace Resale.Tests
 			{
 				h.Start();
 				Form1 f = h.Form;
+				d = h.Ui(() => (Form1.ItemData)Grid(h).Rows[0].Tag);
 				Func<string, ToolStripItem> item = n => (ToolStripItem)TestHost.Get(f, n);
 				// opens the image menu on one cell, as dgvItem_MouseClick does
 				Action<string, int> open = (col, row) => h.Ui(() =>
