@@ -230,6 +230,11 @@ namespace Resale
         //認可ページの各段階: ログイン -> 同意 -> 認証コード -> アクセストークン
         private void AutoAccept(HtmlDocument doc, PutData data)
         {
+            //認証コードを読んだか、失敗した後
+            if (data.phase == UserPhase.AccessToken)
+            {
+                return;
+            }
             HtmlElement login = GetInput(doc, "login");
             HtmlElement passwd = GetInput(doc, "passwd");
             HtmlElement verifier = doc.GetElementById("verifier");

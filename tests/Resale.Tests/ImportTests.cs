@@ -23,7 +23,7 @@ namespace Resale.Tests
 
 		static string ImageDir
 		{
-			get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "f21"); }
+			get { return Path.Combine(TestHost.Bin, "f21"); }
 		}
 
 		// Saved settings of f21 (no wait between Web API calls) and its saved list.

@@ -135,7 +135,7 @@ namespace Resale.Tests
 		static void FirstStartTakesIdFromSettingDialogAndExitSavesIt_Body()
 		{
 			// a first start: no settings file where the program keeps it
-			File.Delete(AppDomain.CurrentDomain.BaseDirectory + "Resale.set");
+			File.Delete(TestHost.Bin + "Resale.set");
 			TestHost.SetOwnAppId();
 			using (TestHost h = new TestHost())
 			{
@@ -161,7 +161,7 @@ namespace Resale.Tests
 				Assert.True(h.CloseForm());
 			}
 			Form1.Setting saved = new Form1.Setting();
-			using (FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "Resale.set", FileMode.Open))
+			using (FileStream fs = new FileStream(TestHost.Bin + "Resale.set", FileMode.Open))
 				saved.Deserialize(fs, new BinaryFormatter());
 			Assert.Equal("f21", saved.YahooJapanID);
 			Assert.Equal("pass21", saved.Password);
@@ -230,7 +230,7 @@ namespace Resale.Tests
 				Assert.Contains(h.Seen, s => s.Contains("'m9' は Session Handle を取得していません"));
 			}
 			// f21's list was saved with its change before the switch
-			using (FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "f21.dat", FileMode.Open))
+			using (FileStream fs = new FileStream(TestHost.Bin + "f21.dat", FileMode.Open))
 			{
 				BinaryFormatter brf = new BinaryFormatter();
 				brf.Deserialize(fs);
@@ -257,13 +257,17 @@ namespace Resale.Tests
 				Assert.Empty(h.Errors);
 				string[] ids = null;
 				string argument = null;
+				bool opened = false;
 				h.OnDialog = d =>
 				{
 					if (d is dlgSetting)
 					{
-						// opens dlgCommandArgument modally; the host's timer answers it in there
-						TestHost.Call(d, "btnCommand_Click", null, EventArgs.Empty);
-						d.DialogResult = DialogResult.Cancel;
+						// the button opens dlgCommandArgument modally (answered below); then Cancel
+						if (!opened)
+							d.BeginInvoke((Action)(() => TestHost.Call(d, "btnCommand_Click", null, EventArgs.Empty)));
+						else
+							d.DialogResult = DialogResult.Cancel;
+						opened = true;
 						return;
 					}
 					ids = (string[])TestHost.Get(d, "id");

@@ -66,7 +66,7 @@ namespace Resale.Tests
 		static void BuiltInIdStopsAtExpiredTrial_Body()
 		{
 			SavedF21();
-			byte[] saved = File.ReadAllBytes(AppDomain.CurrentDomain.BaseDirectory + "Resale.set");
+			byte[] saved = File.ReadAllBytes(TestHost.Bin + "Resale.set");
 			using (TestHost h = new TestHost())
 			{
 				StringWriter log = new StringWriter();
@@ -80,7 +80,7 @@ namespace Resale.Tests
 				// nothing of the saved state was loaded, asked or written back
 				Assert.Equal(0, ((DataGridView)TestHost.Get(h.Form, "dgvItem")).Rows.Count);
 				Assert.DoesNotContain(h.Seen, s => s.Contains("終了してよろしいですか"));
-				Assert.Equal(saved, File.ReadAllBytes(AppDomain.CurrentDomain.BaseDirectory + "Resale.set"));
+				Assert.Equal(saved, File.ReadAllBytes(TestHost.Bin + "Resale.set"));
 			}
 		}
 
@@ -146,7 +146,7 @@ namespace Resale.Tests
 		{
 			TestHost.SetOwnAppId();
 			SavedF21();
-			byte[] saved = File.ReadAllBytes(AppDomain.CurrentDomain.BaseDirectory + "Resale.set");
+			byte[] saved = File.ReadAllBytes(TestHost.Bin + "Resale.set");
 			using (TestHost h = new TestHost())
 			{
 				Directory.Delete(Path.Combine(h.DataDir, "maker", "dotnet", "config"), true);
@@ -172,7 +172,7 @@ namespace Resale.Tests
 				Assert.StartsWith("コンフィグの読み込みに失敗しました。", msg);
 				Assert.True(jump);
 				Assert.DoesNotContain(h.Seen, s => s.Contains("終了してよろしいですか"));
-				Assert.Equal(saved, File.ReadAllBytes(AppDomain.CurrentDomain.BaseDirectory + "Resale.set"));
+				Assert.Equal(saved, File.ReadAllBytes(TestHost.Bin + "Resale.set"));
 			}
 		}
 

@@ -59,7 +59,7 @@ namespace Resale.Tests
 				if (more != null)
 					more(s);
 			});
-			using (FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "f21.dat", FileMode.Create))
+			using (FileStream fs = new FileStream(TestHost.Bin + "f21.dat", FileMode.Create))
 			{
 				BinaryFormatter brf = new BinaryFormatter();
 				brf.Serialize(fs, (string)TestHost.Get(typeof(Form1), "dataver"));

@@ -66,7 +66,7 @@ namespace Resale.Tests
 			Directory.CreateDirectory(work);
 			Environment.CurrentDirectory = work;   // columns.txt
 			AppDomainSetup setup = new AppDomainSetup();
-			setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory;
+			setup.ApplicationBase = Bin;
 			setup.ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
 			AppDomain domain = AppDomain.CreateDomain("Resale test", null, setup);
 			bool done = false;
@@ -118,9 +118,12 @@ namespace Resale.Tests
 
 		// The program's files and registry of an earlier test: Resale.set and <ID>.dat beside
 		// Resale.exe, ApplicationData\Resale, HKCU\Software\Resale, HKLM (MONO_REGISTRY_PATH).
+		/// <summary>The program's folder with its closing slash (vstest gives it without one).</summary>
+		public static string Bin { get { return AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/"; } }
+
 		static void CleanUp()
 		{
-			string bin = AppDomain.CurrentDomain.BaseDirectory;
+			string bin = Bin;
 			foreach (string f in Directory.GetFiles(bin, "*.dat").Concat(Directory.GetFiles(bin, "Resale.set")))
 				File.Delete(f);
 			DeleteDir(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Resale"));
@@ -164,7 +167,7 @@ namespace Resale.Tests
 
 		static string FindData()
 		{
-			for (DirectoryInfo d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
+			for (DirectoryInfo d = new DirectoryInfo(Bin); d != null; d = d.Parent)
 			{
 				string p = Path.Combine(d.FullName, "stubs", "StandIn", "data");
 				if (Directory.Exists(p))
@@ -213,14 +216,14 @@ namespace Resale.Tests
 		{
 			Form1.Setting s = new Form1.Setting();
 			fill(s);
-			using (FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "Resale.set", FileMode.Create))
+			using (FileStream fs = new FileStream(Bin + "Resale.set", FileMode.Create))
 				s.Serialize(fs, new BinaryFormatter());
 		}
 
 		/// <summary>The saved list of a Yahoo ID (&lt;ID&gt;.dat) in the form SaveData writes.</summary>
 		public static void SaveList(string id, params Form1.ItemData[] rows)
 		{
-			using (FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + id + ".dat", FileMode.Create))
+			using (FileStream fs = new FileStream(Bin + id + ".dat", FileMode.Create))
 			{
 				BinaryFormatter brf = new BinaryFormatter();
 				brf.Serialize(fs, (string)typeof(Form1).GetField("dataver", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
