@@ -411,7 +411,6 @@ namespace Resale
 			nud.Minimum = min;
 			nud.Maximum = max;
 			nud.Increment = inc;
-			nud.TextAlign = HorizontalAlignment.Right;
 			nud.Location = new Point(250, y);
 			nud.Size = new Size(90, 19);
 			grp.Controls.Add(nud);
