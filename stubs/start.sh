@@ -34,9 +34,10 @@ for i in $(seq 100); do [ -s "$WORK/port" ] && break; sleep 0.1; done
 PORT=$(head -1 "$WORK/port")
 [ -n "$PORT" ] || { echo "stand-in did not start" >&2; exit 1; }
 
-# Mono's WebRequest takes its proxy from http_proxy for http and https (CONNECT) alike.
+# Mono's WebRequest takes its proxy from http_proxy for http and https (CONNECT) alike; with
+# MONO_BROWSER_ENGINE=webkit Mono's WebBrowser loads the engine stand-in mono-webkit.dll beside Resale.exe.
 PROXY="http://127.0.0.1:$PORT"
-RUN=(env -u no_proxy -u NO_PROXY MONO_IOMAP=all http_proxy="$PROXY" HTTP_PROXY="$PROXY" https_proxy="$PROXY" HTTPS_PROXY="$PROXY"
+RUN=(env -u no_proxy -u NO_PROXY MONO_IOMAP=all MONO_BROWSER_ENGINE=webkit http_proxy="$PROXY" HTTP_PROXY="$PROXY" https_proxy="$PROXY" HTTPS_PROXY="$PROXY"
 	mono "$ROOT/src/bin/Debug/net48/Resale.exe" "$@")
 set +e
 if [ -z "$DISPLAY" ]; then xvfb-run -a "${RUN[@]}"; else "${RUN[@]}"; fi

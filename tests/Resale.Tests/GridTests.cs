@@ -396,17 +396,20 @@ namespace Resale.Tests
 					Assert.EndsWith(" 未開封", (string)Cell(h, "clmCondition", i));
 				}
 
-				// another column of that menu opens the property dialog on its own page
+				// another column of that menu opens the property dialog on its own page, whose
+				// script does not run here: it says so and closes
 				dlgProperty.PageInfo page = null;
 				Size size = Size.Empty;
-				h.OnDialog = f =>
+				h.OnMessageBox = (caption, text, buttons) =>
 				{
-					page = ((dlgProperty)f).Page;
-					size = f.Size;
-					f.DialogResult = DialogResult.Cancel;
+					dlgProperty p = Application.OpenForms.OfType<dlgProperty>().Single();
+					page = p.Page;
+					size = p.Size;
+					return DialogResult.OK;
 				};
 				Select(h, "clmLocation", 0);
 				Menu(h, "clmLocation", 0, "contextMenuStrip4", "tmiPropertyPage");
+				Assert.Contains(h.Seen, m => m.EndsWith("アクティブ スクリプトが有効ではありません。"));
 				Assert.Equal("row_location", page.row);
 				Assert.Equal(new Size(480, 160), size);
 				Assert.Empty(h.Errors);

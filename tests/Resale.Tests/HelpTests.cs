@@ -42,7 +42,7 @@ namespace Resale.Tests
 			return h;
 		}
 
-		// Mono's WebBrowser has no document, so UserControl2's CheckJavascript call fails and it
+		// The stand-in engine runs no script, so UserControl2's CheckJavascript call fails and it
 		// raises JavascriptError (which closes the viewer). Here that answer is replaced by what IE
 		// does with the viewer page: the script works and DocumentCompleted is raised.
 		static void PageScriptWorks(UserControl2 uc)
@@ -247,7 +247,18 @@ namespace Resale.Tests
 					dgv.ClearSelection();
 					dgv["clmDescription", 2].Selected = true;
 					dgv["clmDescription", 0].Selected = true;
-					TestHost.Call(h.Form, "tmiOpenViewer_Click", null, EventArgs.Empty);
+					// the viewer page's script runs in IE, not in the stand-in engine, whose pages
+					// end in the viewer's scripting message: the viewer's browsers get Mono's
+					// engine-less one, which raises no DocumentCompleted
+					Environment.SetEnvironmentVariable("MONO_BROWSER_ENGINE", null);
+					try
+					{
+						TestHost.Call(h.Form, "tmiOpenViewer_Click", null, EventArgs.Empty);
+					}
+					finally
+					{
+						Environment.SetEnvironmentVariable("MONO_BROWSER_ENGINE", "webkit");
+					}
 				});
 				Assert.Equal(new[] { 0, 2 }, order);
 				Assert.Equal("時計 - ビューワ", seen[0]);

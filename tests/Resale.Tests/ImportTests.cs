@@ -1,17 +1,12 @@
 // Jobs 4, 6, 7 and 16 (closed listings): import of sold and not-sold listings, change of state
 // (images saved locally, closed listing deleted), copy, and the deletion of unused images, all
 // through Form1 against the stand-in's Auctions module (data/auctions/f21).
-// The embedded browser raises no DocumentCompleted under Mono, so where the import thread waits
-// for the status page (PostPage) the test does what SetItemUrl would do: it gives the rows their
-// relist link and sets closeditem.manualEvent. The property page's options (optmems) are read
-// from the page source the program fetched, as the GetOption branch would.
+// The status page reaches the program's SetItemUrl, and the property page's options its GetOption,
+// through the embedded browser (the stand-in engine, stubs/mono-webkit).
 using System;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Text;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Xunit;
 
@@ -56,40 +51,16 @@ namespace Resale.Tests
 			return d;
 		}
 
-		// Starts the form, fills optmems from the property page and gets f21's session handle
-		// through the program's GetRequestToken and GetAccessToken (the test accepts on the
-		// authorisation page in the browser's place).
+		// Starts the form, waits for the property page's options (GetOption) and gets f21's
+		// session handle (AutoAccept).
 		static TestHost StartWithToken()
 		{
 			TestHost h = new TestHost();
 			h.Start();
 			Assert.Empty(h.Errors);
-			Form1 f = h.Form;
-			string source = (string)TestHost.Get(TestHost.Get(f, "property"), "source");
-			NameValueCollection[] opt = (NameValueCollection[])TestHost.Get(f, "optmems");
-			string[] ids = (string[])TestHost.Get(typeof(Form1), "optionids");
-			for (int i = 0; i < ids.Length; i++)
-			{
-				Match sel = Regex.Match(source, "<select id=\"" + ids[i] + "\"[^>]*>(.*?)</select>");
-				foreach (Match o in Regex.Matches(sel.Groups[1].Value, "<option value=\"([^\"]*)\">([^<]*)</option>"))
-					opt[i].Add(o.Groups[2].Value, o.Groups[1].Value);
-			}
-			Assert.True(opt[(int)Form1.OptionType.Size].Count > 0);
-
-			h.Ui(() => TestHost.Call(f, "GetRequestToken"));
-			NameValueCollection rt = (NameValueCollection)TestHost.Get(f, "reqtoken");
-			HttpWebRequest req = (HttpWebRequest)WebRequest.Create("https://auth.login.yahoo.co.jp/oauth/v2/request_auth");
-			req.Method = "POST";
-			req.ContentType = "application/x-www-form-urlencoded";
-			req.CookieContainer = (CookieContainer)TestHost.Get(f, "Cookies");
-			byte[] body = Encoding.ASCII.GetBytes("oauth_token=" + rt["oauth_token"] + "&accept=1");
-			using (Stream st = req.GetRequestStream())
-				st.Write(body, 0, body.Length);
-			string page;
-			using (WebResponse res = req.GetResponse())
-				page = new StreamReader(res.GetResponseStream()).ReadToEnd();
-			string verifier = Regex.Match(page, "id=\"verifier\">([^<]*)<").Groups[1].Value;
-			Assert.True(h.Ui(() => (bool)TestHost.Call(f, "GetAccessToken", verifier)), string.Join("\n", h.Seen));
+			NameValueCollection[] opt = (NameValueCollection[])TestHost.Get(h.Form, "optmems");
+			Assert.True(h.WaitFor(() => opt[(int)Form1.OptionType.Size].Count > 0, 30));
+			Assert.EndsWith("を取得しました。", h.GetSessionHandle());
 			return h;
 		}
 
@@ -108,26 +79,11 @@ namespace Resale.Tests
 			return (bool)TestHost.Get(TestHost.Get(h.Form, worker), "busy");
 		}
 
-		// Runs tbtImport (combo index 0 = sold, 1 = not sold) until the thread waits for the status
-		// page with `rows` rows in the grid; then gives the listings in `relist` their relist link,
-		// lets the thread go on and waits for it to end.
-		static void Import(TestHost h, int kind, int rows, params string[] relist)
+		// Runs tbtImport (combo index 0 = sold, 1 = not sold) and waits for it to end.
+		static void Import(TestHost h, int kind)
 		{
 			h.Ui(() => ((ToolStripComboBox)TestHost.Get(h.Form, "tcbClosedItem")).SelectedIndex = kind);
 			h.Ui(() => TestHost.Call(h.Form, "tbtImport_Click", null, EventArgs.Empty));
-			Assert.True(h.WaitFor(() => Grid(h).Rows.Count == rows, 30), string.Join("\n", h.Seen));
-			h.Ui(() =>
-			{
-				foreach (DataGridViewRow r in Grid(h).Rows)
-				{
-					Form1.ItemData d = (Form1.ItemData)r.Tag;
-					if (relist.Contains(d.AuctionID))
-						d.ItemUrl = "http://auctions.yahoo.co.jp/jp/show/resubmit?aID=" + d.AuctionID;
-				}
-			});
-			object ci = TestHost.Get(h.Form, "closeditem");
-			Assert.True(h.WaitFor(() => TestHost.Get(ci, "manualEvent") != null, 30));
-			((System.Threading.ManualResetEvent)TestHost.Get(ci, "manualEvent")).Set();
 			Assert.True(h.WaitFor(() => !Busy(h, "closeditem"), 30), string.Join("\n", h.Seen));
 		}
 
@@ -142,8 +98,9 @@ namespace Resale.Tests
 			Prepare(s => s.DefaultResubmit = 2);
 			using (TestHost h = StartWithToken())
 			{
-				Import(h, 0, 2, "x100000001", "x100000002");
+				Import(h, 0);
 				Assert.Contains(h.Seen, s => s.EndsWith("完了しました。"));
+				Assert.Equal(2, h.Ui(() => Grid(h).Rows.Count));
 
 				Form1.ItemData a = Data(h, "x100000001");
 				Assert.Equal(2, a.state);
@@ -162,15 +119,17 @@ namespace Resale.Tests
 				Assert.Equal(new[] { "0", "yes", "", "2" }, new[] { a.IsBidderRestrictions, a.IsAutomaticExtension, a.IsEarlyClosing, a.BlindBusiness });
 				Assert.Equal(new[] { "ゆうパック", "1200", "宅急便", "1500" }, new[] { a.ShippingMethod[0].Name, a.ShippingMethod[0].SinglePrice, a.ShippingMethod[1].Name, a.ShippingMethod[1].SinglePrice });
 				Assert.Equal(Img + "x100000001-2.jpg", a.Image2.path);
+				// the relist link of the status page (SetItemUrl)
+				Assert.Equal("http://auctions.yahoo.co.jp/jp/show/resubmit?aID=x100000001", a.ItemUrl);
 				Assert.Equal("サイズ：～100cm 重量：～5kg", h.Ui(() => (string)Grid(h).Rows.Cast<DataGridViewRow>().First(r => r.Tag == a).Cells["clmBaggageInfo"].Value));
 				Assert.Equal("15000 円", h.Ui(() => (string)Grid(h).Rows.Cast<DataGridViewRow>().First(r => r.Tag == a).Cells["clmInitprice"].Value));
 				// exactly 2 days stays 2
 				Assert.Equal(new[] { "2", "yes" }, new[] { Data(h, "x100000002").Duration, Data(h, "x100000002").IsEarlyClosing });
 
-				// not sold; x100000005 has no relist link, so the import drops it at the end
-				Import(h, 1, 5, "x100000003", "x100000004");
-				Assert.Equal(4, h.Ui(() => Grid(h).Rows.Count));
-				Assert.Equal("4", h.Ui(() => ((Label)TestHost.Get(h.Form, "lblItemCount")).Text));
+				Import(h, 1);
+				Assert.Equal(5, h.Ui(() => Grid(h).Rows.Count));
+				Assert.Equal("5", h.Ui(() => ((Label)TestHost.Get(h.Form, "lblItemCount")).Text));
+				Assert.Equal("http://auctions.yahoo.co.jp/jp/show/resubmit?aID=x100000005", Data(h, "x100000005").ItemUrl);
 				Form1.ItemData b = Data(h, "x100000003");
 				// 2 days 13 hours
 				Assert.Equal(new[] { "500", "", "3", "close", "seller", "yes", "現金手渡し" }, new[] { b.Initprice, b.Bidorbuy, b.Duration, b.ShipTime, b.ChargeForShipping, b.CashOnDelivery, b.OtherMethod[0] });
@@ -194,7 +153,7 @@ namespace Resale.Tests
 			Prepare(null, Row(0, "x100000001", "編集済みのノートパソコン"));
 			using (TestHost h = StartWithToken())
 			{
-				Import(h, 0, 2, "x100000002");
+				Import(h, 0);
 				string[] ids = h.Ui(() => Grid(h).Rows.Cast<DataGridViewRow>().Select(r => ((Form1.ItemData)r.Tag).AuctionID).ToArray());
 				Assert.Equal(new[] { "x100000001", "x100000002" }, ids);
 				Assert.Equal("編集済みのノートパソコン", Data(h, "x100000001").Title);

@@ -1,9 +1,9 @@
 // Jobs 2 and 3: the settings (dlgSetting, Resale.set), switching the Yahoo ID, and the Yahoo
 // session (login, OAuth 1.0 session handle per ID, its refresh on token_expired and
 // PermissionDenied), all through Form1 against the stand-in's YahooLogin and OAuthService.
-// The embedded browser loads nothing under Mono, so on Yahoo's authorisation page the test takes
-// the browser's part (log in, 同意する, read the verifier) and hands the verifier to the
-// program's GetAccessToken, as the AutoAccept branch would.
+// The session handle is got as the program gets it: its embedded browser (the stand-in engine,
+// stubs/mono-webkit) opens Yahoo's authorisation page and AutoAccept logs in, accepts and reads
+// the verifier.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -11,10 +11,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Runtime.Serialization.Formatters.Binary;
-using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
-using System.Web;
 using System.Windows.Forms;
 using Xunit;
 
@@ -22,8 +19,6 @@ namespace Resale.Tests
 {
 	public class SessionTests
 	{
-		static readonly Encoding Euc = Encoding.GetEncoding("EUC-JP");
-
 		static Form1.ItemData Row(string id, string title)
 		{
 			Form1.ItemData d = new Form1.ItemData();
@@ -81,49 +76,10 @@ namespace Resale.Tests
 			return y != null && ses.TryGetValue(y.Value, out id) ? id : null;
 		}
 
-		// A browser of its own: follows redirects, keeps its cookies, reads Yahoo's EUC-JP pages.
-		static string Fetch(CookieContainer jar, string url, string post)
+		// the session handle of the selected ID, through the program's AutoAccept (TestHost)
+		static void GetSessionHandle(TestHost h)
 		{
-			HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
-			req.CookieContainer = jar;
-			if (post != null)
-			{
-				byte[] body = Encoding.ASCII.GetBytes(post);
-				req.Method = "POST";
-				req.ContentType = "application/x-www-form-urlencoded";
-				using (Stream st = req.GetRequestStream())
-					st.Write(body, 0, body.Length);
-			}
-			using (WebResponse res = req.GetResponse())
-				return new StreamReader(res.GetResponseStream(), Euc).ReadToEnd();
-		}
-
-		static string Field(string page, string name)
-		{
-			return HttpUtility.HtmlDecode(Regex.Match(page, "name=\"" + Regex.Escape(name) + "\" value=\"([^\"]*)\"").Groups[1].Value);
-		}
-
-		// GetRequestToken, then the browser's part on the authorisation page the program opens
-		// (login as id, 同意する), then the program's GetAccessToken with the verifier.
-		static void GetSessionHandle(TestHost h, string id, string pw)
-		{
-			Form1 f = h.Form;
-			h.Ui(() => TestHost.Call(f, "GetRequestToken"));
-			// tmrOAuth opens the authorisation page in webBrowser1 with the AutoAccept branch
-			object param = TestHost.Get(TestHost.Get(f, "webBrowser1"), "Tag");
-			Assert.True(h.WaitFor(() => TestHost.Get(param, "mode").ToString() == "AutoAccept", 10), string.Join("\n", h.Seen));
-			string url = (string)TestHost.Get(TestHost.Get(param, "tag"), "url");
-			CookieContainer jar = new CookieContainer();
-			string page = Fetch(jar, url, null);
-			Assert.Contains("name=\"passwd\"", page);
-			page = Fetch(jar, "https://login.yahoo.co.jp/config/login", "login=" + id + "&passwd=" + pw
-				+ "&.done=" + HttpUtility.UrlEncode(Field(page, ".done")));
-			Assert.Contains("同意する", page);
-			page = Fetch(jar, "https://auth.login.yahoo.co.jp/oauth/v2/request_auth", "oauth_token="
-				+ HttpUtility.UrlEncode(Field(page, "oauth_token")) + "&accept=" + HttpUtility.UrlEncode("同意する", Euc));
-			string verifier = Regex.Match(page, "id=\"verifier\">([^<]*)<").Groups[1].Value;
-			Assert.NotEqual("", verifier);
-			Assert.True(h.Ui(() => (bool)TestHost.Call(f, "GetAccessToken", verifier)), string.Join("\n", h.Seen));
+			Assert.EndsWith("'f21' の Session Handle を取得しました。", h.GetSessionHandle());
 		}
 
 		[Fact]
@@ -328,7 +284,7 @@ namespace Resale.Tests
 				h.Start();
 				Assert.Empty(h.Errors);
 				Assert.Empty(Token(h));
-				GetSessionHandle(h, "f21", "pass21");
+				GetSessionHandle(h);
 
 				NameValueCollection tok = Token(h);
 				Assert.NotNull(tok["oauth_token"]);
@@ -343,6 +299,26 @@ namespace Resale.Tests
 				Assert.Equal(token, Token(h)["oauth_token"]);
 				// import is ready: handle and login
 				Assert.True(h.Ui(() => (bool)TestHost.Call(h.Form, "ReadyOath")));
+			}
+		}
+
+		[Fact]
+		public void AutoAcceptWithWrongPasswordAsksToCheckThem()
+		{
+			TestHost.Run(AutoAcceptWithWrongPasswordAsksToCheckThem_Body);
+		}
+
+		static void AutoAcceptWithWrongPasswordAsksToCheckThem_Body()
+		{
+			SavedTwoIds(s => s.LoginData["f21"] = "wrong");
+			using (TestHost h = new TestHost())
+			{
+				h.Start();
+				Assert.Empty(h.Errors);
+				// the login page comes back with its error: neither accepted nor a verifier
+				Assert.EndsWith("'f21' の Session Handle を取得できませんでした。\nIDとパスワードを確認してください。", h.GetSessionHandle());
+				Assert.Empty(Token(h));
+				Assert.False(File.Exists(SavedTokenFile("f21")));
 			}
 		}
 
@@ -381,7 +357,7 @@ namespace Resale.Tests
 				File.WriteAllText(Path.Combine(h.DataDir, "yahoo", "settings.txt"), "token_lifetime=2\n");
 				h.Start();
 				Assert.Empty(h.Errors);
-				GetSessionHandle(h, "f21", "pass21");
+				GetSessionHandle(h);
 				string old = Token(h)["oauth_token"];
 				string handle = Token(h)["oauth_session_handle"];
 				Thread.Sleep(2500);
@@ -410,7 +386,7 @@ namespace Resale.Tests
 			{
 				h.Start();
 				Assert.Empty(h.Errors);
-				GetSessionHandle(h, "f21", "pass21");
+				GetSessionHandle(h);
 				Assert.True(File.Exists(SavedTokenFile("f21")));
 				StandIn.OAuthService.Revoke(h.Server, "f21", "standin-key");
 

@@ -2,9 +2,8 @@
 // the stand-in (its login and its listing form, stubs/StandIn/SubmitForm.cs): the required
 // fields, the closing date and hour in fixed and move mode, the debug-mode error dialog
 // (dlgErrorInfo), Stop, and the command line with its log file.
-// The embedded browser raises no DocumentCompleted under Mono, so a listing goes as far as the
-// listing form it fetched: reading the form times out (tmrDoc) and the listing fails at
-// 商品・取得, which is what these runs record.
+// The listing form and the preview are read by the program's GetFormElement through the embedded
+// browser (the stand-in engine, stubs/mono-webkit); the stand-in records what is listed.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -274,11 +273,14 @@ namespace Resale.Tests
 
 		static void CtrlShowsErrorDialogWhoseOkGoesOnAndOtherAnswerStops_Body()
 		{
-			// the second an unsold listing, listed again from its relist link
+			// the first in a category that is not a leaf, the second an unsold listing whose relist
+			// link is another seller's: neither form has the 確認画面へ button
+			Form1.ItemData branch = Listing("辞書");
+			branch.CategoryID = "2084039759";
 			Form1.ItemData unsold = Listing("図鑑");
 			unsold.state = (int)Form1.ItemData.StateType.Unsold;
-			unsold.ItemUrl = "http://auctions.yahoo.co.jp/jp/show/resubmit?aID=x100000001";
-			Prepare(0, null, Listing("辞書"), unsold, Listing("地図"));
+			unsold.ItemUrl = "http://auctions.yahoo.co.jp/jp/show/resubmit?aID=m200000001";
+			Prepare(0, null, branch, unsold, Listing("地図"));
 			StringWriter log = new StringWriter();
 			using (TestHost h = Start(log))
 			{
@@ -308,12 +310,10 @@ namespace Resale.Tests
 				Assert.Empty(h.Errors);
 				Assert.Equal(new[] { "辞書", "図鑑" }, shown.Select(s => s[0]).ToArray());
 				Assert.Equal("商品・取得失敗", shown[0][1]);
-				Assert.Equal("読み込み完了タイムアウト", shown[0][2]);
-				// the pages it got, reached with the login: the category's blank listing form, and
-				// the form of the closed listing
-				Assert.Contains("確認画面へ", shown[0][3]);
-				Assert.Contains("ノートパソコン Windows 15インチ 中古", shown[1][3]);
-				Assert.Equal(1, Count(log.ToString(), "200 " + FormUrl));
+				Assert.Equal("キーワードが見つかりません (確認画面へ)", shown[0][2]);
+				// the pages it got, reached with the login
+				Assert.Contains("このカテゴリには出品できません。", shown[0][3]);
+				Assert.Contains("この商品は再出品できません。", shown[1][3]);
 				Assert.Equal(1, Count(log.ToString(), "200 GET " + unsold.ItemUrl));
 				Assert.Contains(h.Seen, s => s.EndsWith("停止しました。"));
 				DataGridView g = Grid(h);
@@ -324,12 +324,12 @@ namespace Resale.Tests
 		}
 
 		[Fact]
-		public void StopDuringTheIntervalEndsTheRunBeforeTheNextListing()
+		public void FirstListingIsListedAndStopDuringTheIntervalKeepsTheNext()
 		{
-			TestHost.Run(StopDuringTheIntervalEndsTheRunBeforeTheNextListing_Body);
+			TestHost.Run(FirstListingIsListedAndStopDuringTheIntervalKeepsTheNext_Body);
 		}
 
-		static void StopDuringTheIntervalEndsTheRunBeforeTheNextListing_Body()
+		static void FirstListingIsListedAndStopDuringTheIntervalKeepsTheNext_Body()
 		{
 			Prepare(300, null, Listing("辞書"), Listing("図鑑"));
 			StringWriter log = new StringWriter();
@@ -337,8 +337,12 @@ namespace Resale.Tests
 			{
 				DataGridView g = Grid(h);
 				h.Ui(() => TestHost.Call(h.Form, "tbtSubmit_Click", null, EventArgs.Empty));
-				// the first listing fails without Ctrl (no dialog), then the 300 s interval runs
-				Assert.True(h.WaitFor(() => g.Rows[0].Cells["clmTitle"].ErrorText != "", 30));
+				// the first listing goes through the form, the preview and the submit, and its row
+				// leaves the grid; then the 300 s interval runs
+				Assert.True(h.WaitFor(() => g.Rows.Count == 1, 30), string.Join("\n", h.Seen));
+				System.Collections.Specialized.NameValueCollection listed = ((System.Collections.Generic.List<System.Collections.Specialized.NameValueCollection>)h.Server.State["auctions.submitted"]).Single();
+				Assert.Equal(new[] { "f21", "辞書", "21601", "100", "3", "13" },
+					new[] { listed["YahooID"], listed["Title"], listed["category"], listed["StartPrice"], listed["Duration"], listed["loc_cd"] });
 				Assert.True(h.Ui(() => (bool)TestHost.Get(Submit(h), "busy")));
 				h.Ui(() => TestHost.Call(h.Form, "tbtStop_Click", null, EventArgs.Empty));
 				Assert.True(h.WaitFor(() => !(bool)TestHost.Get(Submit(h), "busy"), 30), string.Join("\n", h.Seen));
@@ -347,8 +351,9 @@ namespace Resale.Tests
 				Assert.Contains(h.Seen, s => s.EndsWith("停止しました。"));
 				Assert.DoesNotContain(h.Seen, s => s.StartsWith("dlgErrorInfo"));
 				Assert.Equal(1, Count(log.ToString(), FormUrl));
-				Assert.Equal(true, h.Ui(() => g.Rows[1].Cells["clmCheck"].Value));
-				Assert.Equal("", h.Ui(() => g.Rows[1].Cells["clmTitle"].ErrorText));
+				Assert.Equal("図鑑", h.Ui(() => g.Rows[0].Cells["clmTitle"].Value));
+				Assert.Equal(true, h.Ui(() => g.Rows[0].Cells["clmCheck"].Value));
+				Assert.Equal("", h.Ui(() => g.Rows[0].Cells["clmTitle"].ErrorText));
 			}
 		}
 
@@ -381,12 +386,12 @@ namespace Resale.Tests
 		}
 
 		[Fact]
-		public void CommandLineRunLogsUnknownIdAndTheFailedListingOfTheGoodOne()
+		public void CommandLineRunLogsUnknownIdAndListsForTheGoodOne()
 		{
-			TestHost.Run(CommandLineRunLogsUnknownIdAndTheFailedListingOfTheGoodOne_Body, "nobody=f5&f21=M7");
+			TestHost.Run(CommandLineRunLogsUnknownIdAndListsForTheGoodOne_Body, "nobody=f5&f21=M7");
 		}
 
-		static void CommandLineRunLogsUnknownIdAndTheFailedListingOfTheGoodOne_Body()
+		static void CommandLineRunLogsUnknownIdAndListsForTheGoodOne_Body()
 		{
 			string path = LogPath();
 			Prepare(0, s => { s.LogFile = path; s.SelectedLogin = 1; }, Listing("辞書"));
@@ -414,8 +419,8 @@ namespace Resale.Tests
 				int nobody = text.IndexOf("nobody\n</font></th>"), f21 = text.IndexOf("f21\n</font></th>");
 				Assert.True(nobody >= 0 && f21 > nobody, text);
 				Assert.Contains("登録されている Yahoo JAPAN ID の中に一致するものがありませんでした。", text.Substring(nobody, f21 - nobody));
-				Assert.Contains("辞書 (商品・取得失敗)", text.Substring(f21));
-				Assert.DoesNotContain("正常に出品されました。", text);
+				Assert.Contains("正常に出品されました。", text.Substring(f21));
+				Assert.Equal("辞書", ((System.Collections.Generic.List<System.Collections.Specialized.NameValueCollection>)h.Server.State["auctions.submitted"]).Single()["Title"]);
 			}
 		}
 	}

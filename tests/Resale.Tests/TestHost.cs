@@ -357,6 +357,19 @@ namespace Resale.Tests
 			return UiThread.Join(TimeSpan.FromSeconds(timeoutSeconds));
 		}
 
+		/// <summary>
+		/// The program's own GetRequestToken; tmrOAuth opens Yahoo's authorisation page in
+		/// webBrowser1, whose DocumentCompleted (AutoAccept) logs in with the selected ID, accepts
+		/// and reads the verifier; answers the message that ends it.
+		/// </summary>
+		public string GetSessionHandle()
+		{
+			Func<string, bool> end = s => s.Contains("Session Handle を取得しました") || s.Contains("Session Handle を取得できませんでした");
+			Ui(() => Call(Form, "GetRequestToken"));
+			Assert.True(WaitFor(() => Seen.Any(end), 30), string.Join("\n", Seen));
+			return Seen.Last(end);
+		}
+
 		// ---- reflection ----
 
 		const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
