@@ -3,13 +3,10 @@
 // (double-click, cmsCheck), the category typed or chosen in dlgCategory (the stand-in's
 // categoryTree, data/auctions/categories.txt), the condition column (dlgCondition), and columns
 // hidden, frozen and shown again (dlgColumns), kept in columns.txt across a start.
-// Under Mono the grid raises CellValidated before it stores a typed value (the program's handler
-// then reads the old one), so Type raises the grid's events in the order of Windows.
 using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -57,9 +54,8 @@ namespace Resale.Tests
 		}
 
 		/// <summary>
-		/// Types text into a cell and leaves it, as the grid does it on Windows: CellBeginEdit,
-		/// CellValidating with the typed text, and only when that passes the value stored and
-		/// CellValidated. False when the check refused the text.
+		/// Types text into a cell and leaves it through the grid, as a user does. False when the
+		/// check refused the text (the edit is then cancelled).
 		/// </summary>
 		static bool Type(TestHost h, string col, int row, string text)
 		{
@@ -68,17 +64,11 @@ namespace Resale.Tests
 			{
 				g.CurrentCell = g[col, row];
 				g.BeginEdit(true);
+				g.EditingControl.Text = text;
+				if (g.EndEdit())
+					return true;
 				g.CancelEdit();
-				int c = g.Columns[col].Index;
-				DataGridViewCellValidatingEventArgs e = (DataGridViewCellValidatingEventArgs)Activator.CreateInstance(
-					typeof(DataGridViewCellValidatingEventArgs), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
-					null, new object[] { c, row, text }, null);
-				TestHost.Call(h.Form, "dgvItem_CellValidating", g, e);
-				if (e.Cancel)
-					return false;
-				g[c, row].Value = text;
-				TestHost.Call(h.Form, "dgvItem_CellValidated", g, new DataGridViewCellEventArgs(c, row));
-				return true;
+				return false;
 			});
 		}
 
