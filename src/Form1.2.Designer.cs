@@ -665,6 +665,7 @@ namespace Resale
 			// 
 			this.clmImage1.HeaderText = "画像1";
 			this.clmImage1.ImageLayout = System.Windows.Forms.DataGridViewImageCellLayout.Zoom;
+			this.clmImage1.MinimumWidth = 22;
 			this.clmImage1.Name = "clmImage1";
 			this.clmImage1.ReadOnly = true;
 			this.clmImage1.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.Automatic;

@@ -435,6 +435,8 @@ namespace Resale.Tests
 			Form1.ItemData[] rows = { Row("腕時計", "2084039760", "1000", "1", "3"), Row("万年筆", "2084039760", "500", "1", "3") };
 			using (TestHost h = Start(rows))
 			{
+				// no image column shows at first start: rows of the grid's ordinary height
+				Assert.Equal(22, h.Ui(() => Grid(h).Rows[0].Height));
 				HeaderMenu(h, "clmQuantity", "tmiSelectColumn");
 				Assert.Equal(new[] { 0, 1 }, h.Ui(() => Grid(h).SelectedCells.Cast<DataGridViewCell>()
 					.Where(c => c.OwningColumn.Name == "clmQuantity").Select(c => c.RowIndex).OrderBy(i => i).ToArray()));
