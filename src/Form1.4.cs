@@ -464,8 +464,8 @@ namespace Resale
 			}
 		}
 		/// <summary>
-		/// The main form is hidden while the viewer is modal. Descriptions are written back and
-		/// marked "modified" only on OK.
+		/// The main form is hidden while the viewer is modal. Descriptions are written back to
+		/// the cells and the rows' ItemData, and marked "modified", only on OK.
 		/// </summary>
 		private void tmiOpenViewer_Click(object sender, EventArgs e)
 		{
@@ -491,6 +491,7 @@ namespace Resale
 				foreach (dlgViewer.DocData data in dlg.pgctrl.doclst)
 				{
 					dgvItem["clmDescription", data.index].Value = data.doc;
+					((ItemData)dgvItem.Rows[data.index].Tag).Description = data.doc;
 					dgvItem["clmDescription", data.index].Tag = "modified";
 				}
 			}

@@ -258,6 +258,7 @@ namespace Resale.Tests
 				Assert.Equal(new[] { "<p>新しい説明</p>", "<p>説明2</p>", "<p>説明3</p>" },
 					h.Ui(() => Enumerable.Range(0, 3).Select(i => (string)dgv["clmDescription", i].Value).ToArray()));
 				Assert.Equal("modified", h.Ui(() => dgv["clmDescription", 0].Tag));
+				Assert.Equal("<p>新しい説明</p>", h.Ui(() => ((Form1.ItemData)dgv.Rows[0].Tag).Description));
 				Assert.True(h.Ui(() => h.Form.Visible));
 			}
 		}
