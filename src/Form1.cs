@@ -31,6 +31,7 @@ namespace Resale
                 }
                 else
                 {
+                    redcfg = false;     // ends without asking or saving, as when the config is not read
                     this.Close();
                     return;
                 }

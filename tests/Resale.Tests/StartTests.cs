@@ -177,6 +177,28 @@ namespace Resale.Tests
 		}
 
 		[Fact]
+		public void CancelledFirstSettingsEndWithoutSaving()
+		{
+			TestHost.Run(CancelledFirstSettingsEndWithoutSaving_Body);
+		}
+
+		static void CancelledFirstSettingsEndWithoutSaving_Body()
+		{
+			TestHost.SetOwnAppId();
+			using (TestHost h = new TestHost())
+			{
+				h.OnMessageBox = (c, t, b) => b == MessageBoxButtons.YesNo ? DialogResult.Yes : DialogResult.OK;
+				h.Start();
+
+				Assert.True(h.WaitClosed(), string.Join("\n", h.Seen));
+				Assert.Empty(h.Errors);
+				Assert.Contains(h.Seen, s => s.StartsWith("dlgSetting"));
+				Assert.DoesNotContain(h.Seen, s => s.Contains("終了してよろしいですか"));
+				Assert.False(File.Exists(TestHost.Bin + "Resale.set"));
+			}
+		}
+
+		[Fact]
 		public void WindowSizeIsRestoredAndTheNewOneSaved()
 		{
 			TestHost.Run(WindowSizeIsRestoredAndTheNewOneSaved_Body);
