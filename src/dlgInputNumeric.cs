@@ -46,7 +46,6 @@ namespace Resale
             this.nudValue.Name = "nudValue";
             this.nudValue.Size = new System.Drawing.Size(150, 22);
             this.nudValue.TabIndex = 0;
-            this.nudValue.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             this.nudValue.ThousandsSeparator = true;
             // 
             // lblUnit
