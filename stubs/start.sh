@@ -3,8 +3,8 @@
 # host the program talks to (Yahoo! login, OAuth, Auctions pages and Web API, and the maker's
 # server). Builds both, makes the stand-in's TLS certificate if missing and has Mono trust it
 # (cert-sync --user, for this HOME), starts the stand-in on a free loopback port with a fresh copy
-# of stubs/StandIn/data, runs Resale.exe with the arguments given (under Xvfb when there is no
-# DISPLAY), and stops the stand-in when the program ends.
+# of stubs/StandIn/data, runs Resale.exe from its own folder with the arguments given (under Xvfb
+# when there is no DISPLAY), and stops the stand-in when the program ends.
 # Env: STANDIN_CERTDIR (certificate folder, default <tmp>/standin-cert), STANDIN_LOG=1 (log requests).
 set -e
 cd "$(dirname "$0")/.."
@@ -38,6 +38,7 @@ PORT=$(head -1 "$WORK/port")
 PROXY="http://127.0.0.1:$PORT"
 RUN=(env -u no_proxy -u NO_PROXY MONO_IOMAP=all http_proxy="$PROXY" HTTP_PROXY="$PROXY" https_proxy="$PROXY" HTTPS_PROXY="$PROXY"
 	mono "$ROOT/src/bin/Debug/net48/Resale.exe" "$@")
+cd "$ROOT/src/bin/Debug/net48"   # run from the program's folder, as a Windows shortcut does (columns.txt)
 set +e
 if [ -z "$DISPLAY" ]; then xvfb-run -a "${RUN[@]}"; else "${RUN[@]}"; fi
 RC=$?
