@@ -4,7 +4,8 @@
 # server). Builds both, makes the stand-in's TLS certificate if missing and has Mono trust it
 # (cert-sync --user, for this HOME), starts the stand-in on a free loopback port with a fresh copy
 # of stubs/StandIn/data, runs Resale.exe with the arguments given (under Xvfb when there is no
-# DISPLAY), and stops the stand-in when the program ends.
+# DISPLAY) with FONTCONFIG_FILE=stubs/fonts.conf (Japanese fonts for the Windows font names the
+# forms use), and stops the stand-in when the program ends.
 # Env: STANDIN_CERTDIR (certificate folder, default <tmp>/standin-cert), STANDIN_LOG=1 (log requests).
 set -e
 cd "$(dirname "$0")/.."
@@ -36,7 +37,7 @@ PORT=$(head -1 "$WORK/port")
 
 # Mono's WebRequest takes its proxy from http_proxy for http and https (CONNECT) alike.
 PROXY="http://127.0.0.1:$PORT"
-RUN=(env -u no_proxy -u NO_PROXY MONO_IOMAP=all http_proxy="$PROXY" HTTP_PROXY="$PROXY" https_proxy="$PROXY" HTTPS_PROXY="$PROXY"
+RUN=(env -u no_proxy -u NO_PROXY MONO_IOMAP=all FONTCONFIG_FILE="$ROOT/stubs/fonts.conf" http_proxy="$PROXY" HTTP_PROXY="$PROXY" https_proxy="$PROXY" HTTPS_PROXY="$PROXY"
 	mono "$ROOT/src/bin/Debug/net48/Resale.exe" "$@")
 set +e
 if [ -z "$DISPLAY" ]; then xvfb-run -a "${RUN[@]}"; else "${RUN[@]}"; fi
