@@ -5,6 +5,8 @@
 // The listing form and the preview are read by the program's GetFormElement through the embedded
 // browser (the stand-in engine, stubs/mono-webkit); the stand-in records what is listed.
 using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -105,6 +107,12 @@ namespace Resale.Tests
 			string text = File.ReadAllText(path, Encoding.GetEncoding("Shift-Jis"));
 			File.Delete(path);
 			return text.Replace("\r", "");
+		}
+
+		// the one listing the stand-in recorded (SubmitForm's auctions.submitted)
+		static NameValueCollection Listed(TestHost h)
+		{
+			return ((List<NameValueCollection>)h.Server.State["auctions.submitted"]).Single();
 		}
 
 		static int Count(string text, string part)
@@ -340,7 +348,7 @@ namespace Resale.Tests
 				// the first listing goes through the form, the preview and the submit, and its row
 				// leaves the grid; then the 300 s interval runs
 				Assert.True(h.WaitFor(() => g.Rows.Count == 1, 30), string.Join("\n", h.Seen));
-				System.Collections.Specialized.NameValueCollection listed = ((System.Collections.Generic.List<System.Collections.Specialized.NameValueCollection>)h.Server.State["auctions.submitted"]).Single();
+				NameValueCollection listed = Listed(h);
 				Assert.Equal(new[] { "f21", "辞書", "21601", "100", "3", "13" },
 					new[] { listed["YahooID"], listed["Title"], listed["category"], listed["StartPrice"], listed["Duration"], listed["loc_cd"] });
 				Assert.True(h.Ui(() => (bool)TestHost.Get(Submit(h), "busy")));
@@ -420,7 +428,7 @@ namespace Resale.Tests
 				Assert.True(nobody >= 0 && f21 > nobody, text);
 				Assert.Contains("登録されている Yahoo JAPAN ID の中に一致するものがありませんでした。", text.Substring(nobody, f21 - nobody));
 				Assert.Contains("正常に出品されました。", text.Substring(f21));
-				Assert.Equal("辞書", ((System.Collections.Generic.List<System.Collections.Specialized.NameValueCollection>)h.Server.State["auctions.submitted"]).Single()["Title"]);
+				Assert.Equal("辞書", Listed(h)["Title"]);
 			}
 		}
 	}
