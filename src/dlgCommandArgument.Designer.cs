@@ -19,7 +19,7 @@ namespace Resale
 		private System.Windows.Forms.ToolStripButton tbtDown;
 		private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
 		private System.Windows.Forms.ToolStripButton tbtMake;
-		private System.Windows.Forms.DataGridView dgvParam;
+		private Resale.DataGridViewEx dgvParam;
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.ToolStripLabel toolStripLabel1;
 		private System.Windows.Forms.DataGridViewComboBoxColumn clmYahooJapanID;
@@ -53,7 +53,7 @@ namespace Resale
 			this.toolStripContainer1 = new System.Windows.Forms.ToolStripContainer();
 			this.toolStripContainer2 = new System.Windows.Forms.ToolStripContainer();
 			this.label1 = new System.Windows.Forms.Label();
-			this.dgvParam = new System.Windows.Forms.DataGridView();
+			this.dgvParam = new Resale.DataGridViewEx();
 			this.clmYahooJapanID = new System.Windows.Forms.DataGridViewComboBoxColumn();
 			this.clmClosingMode = new System.Windows.Forms.DataGridViewComboBoxColumn();
 			this.clmClosingTime = new System.Windows.Forms.DataGridViewComboBoxColumn();

@@ -24,6 +24,8 @@ namespace Resale
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
+			// Mono's ToolStrip sizes a hosted TextBox by its preferred width, 0 there.
+			ttxArgument.TextBox.MinimumSize = ttxArgument.Size;
 		}
 
 		private void dlgCommandLine_Load(object sender, EventArgs e)

@@ -1,6 +1,6 @@
 // Jobs 10 and 13 (cell editing and columns), through Form1's own handlers against the stand-in:
-// typed values with their checks, set / add-subtract / clear (dlgInputNumeric), a flag column
-// (double-click, cmsCheck), the category typed or chosen in dlgCategory (the stand-in's
+// typed values with their checks, a check box clicked, set / add-subtract / clear
+// (dlgInputNumeric), a flag column (double-click, cmsCheck), the category typed or chosen in dlgCategory (the stand-in's
 // categoryTree, data/auctions/categories.txt), the condition column (dlgCondition), and columns
 // hidden, frozen and shown again (dlgColumns), kept in columns.txt across a start.
 using System;
@@ -250,6 +250,29 @@ namespace Resale.Tests
 				h.Ui(() => TestHost.Call(h.Form, "dgvItem_MouseDoubleClick", Grid(h), e));
 				Assert.Equal("", Data(h, 1).YBankIcon);
 				Assert.Null(Cell(h, "clmYBank", 1));
+				Assert.Empty(h.Errors);
+			}
+		}
+
+		[Fact]
+		public void CheckClickedIsStoredWithoutLeavingTheCell()
+		{
+			TestHost.Run(CheckClickedIsStoredWithoutLeavingTheCell_Body);
+		}
+
+		static void CheckClickedIsStoredWithoutLeavingTheCell_Body()
+		{
+			using (TestHost h = Start(Row("腕時計", "2084039760", "1000", "1", "3")))
+			{
+				DataGridView g = Grid(h);
+				MouseEventArgs e = At(h, MouseButtons.Left, 1, "clmCheck", 0);
+				bool before = (bool)Cell(h, "clmCheck", 0);
+				// a click on the box of the current cell, as the grid takes it
+				h.Ui(() => { g.CurrentCell = g["clmCheck", 0]; TestHost.Call(g, "OnMouseClick", e); });
+				Assert.Equal(!before, Cell(h, "clmCheck", 0));
+				h.Ui(() => TestHost.Call(g, "OnMouseClick", e));
+				Assert.Equal(before, Cell(h, "clmCheck", 0));
+				Assert.Equal(g["clmCheck", 0], h.Ui(() => g.CurrentCell));
 				Assert.Empty(h.Errors);
 			}
 		}

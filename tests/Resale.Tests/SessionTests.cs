@@ -226,15 +226,27 @@ namespace Resale.Tests
 						opened = true;
 						return;
 					}
+					if (ids != null)
+						return;
 					ids = (string[])TestHost.Get(d, "id");
 					DataGridView dgv = (DataGridView)TestHost.Get(d, "dgvParam");
 					DataGridViewRow r = dgv.Rows[dgv.Rows.Add()];
-					r.Cells["clmYahooJapanID"].Value = "m9";
-					r.Cells["clmClosingMode"].Value = "移動";
-					r.Cells["clmClosingTime"].Value = "21";
-					TestHost.Call(d, "tbtMake_Click", null, EventArgs.Empty);
-					argument = ((ToolStripTextBox)TestHost.Get(d, "ttxArgument")).Text;
-					d.DialogResult = DialogResult.Cancel;
+					// each value picked from its cell's list; the last cell is not left. Mono ends the
+					// edit in which it first makes the grid's BindingContext (README), so it is made first.
+					_ = dgv.BindingContext;
+					foreach (string[] v in new[] { new[] { "clmYahooJapanID", "m9" }, new[] { "clmClosingMode", "移動" }, new[] { "clmClosingTime", "21" } })
+					{
+						dgv.CurrentCell = r.Cells[v[0]];
+						dgv.BeginEdit(false);
+						((ComboBox)dgv.EditingControl).SelectedItem = v[1];
+					}
+					// after this answer, so that a message it shows is answered too
+					d.BeginInvoke((Action)(() =>
+					{
+						TestHost.Call(d, "tbtMake_Click", null, EventArgs.Empty);
+						argument = ((ToolStripTextBox)TestHost.Get(d, "ttxArgument")).Text;
+						d.DialogResult = DialogResult.Cancel;
+					}));
 				};
 				h.Ui(() => TestHost.Call(h.Form, "tbtSetting_Click", null, EventArgs.Empty));
 				Assert.Equal(new[] { "f21", "m9" }, ids);
