@@ -1,8 +1,9 @@
 // Jobs 10 and 13 (cell editing and columns), through Form1's own handlers against the stand-in:
 // typed values with their checks, a check box clicked, set / add-subtract / clear
-// (dlgInputNumeric), a flag column (double-click, cmsCheck), the category typed or chosen in dlgCategory (the stand-in's
-// categoryTree, data/auctions/categories.txt), the condition column (dlgCondition), and columns
-// hidden, frozen and shown again (dlgColumns), kept in columns.txt across a start.
+// (dlgInputNumeric), a flag column (double-click, cmsCheck), the category typed or chosen in
+// dlgCategory (the stand-in's categoryTree, data/auctions/categories.txt), the condition column
+// (dlgCondition), and columns hidden, frozen and shown again (dlgColumns), kept in columns.txt
+// across a start.
 using System;
 using System.Drawing;
 using System.IO;
