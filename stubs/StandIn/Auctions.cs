@@ -32,7 +32,7 @@ namespace StandIn
 		public const string ApiHost = "auctions.yahooapis.jp";
 		public const string StatusHost = "closeduser.auctions.yahoo.co.jp";
 		public const string ImageHost = "auctions.c.yimg.jp";
-		const string ImagePath = "/images.auctions.yahoo.co.jp/image/";
+		public const string ImagePath = "/images.auctions.yahoo.co.jp/image/";
 
 		public static void Register(Server s)
 		{

@@ -13,12 +13,23 @@
 //        form again with what is missing.
 //   POST /jp/config/submit  checks again, records the listing in State "auctions.submitted"
 //        (Yahoo ID, auction ID, the posted fields) and answers 出品：完了 with the auction ID.
+// The image upload pages, on the host that the form's uploadserver names (this one):
+//   POST /f/imgup/        the posted item fields: a multipart form carrying them, with a file
+//        field ImageFile1..3 and the 確認する button.
+//   POST /f/imgup/index   multipart: each non-empty ImageFile<n> is kept as
+//        data/auctions/<ID>/images/up<k>.<ext>, served by Auctions.cs's image host; the answer
+//        carries the fields with slot n's Image, ImageViewServer, ImageWidth, ImageHeight (read
+//        from the file), ImageFullPath and Image<n>Uploaded set, and the 終了して戻る button. Without
+//        an image: an error page with no button.
+//   POST /f/imgup/back    the posted fields with the 商品情報入力に戻る button, whose form posts to
+//        auction_server + /show/submit.
 // Every page needs the session cookie that login.yahoo.co.jp sets (YahooLogin.User); without it
-// the request is sent to the login page. The image upload host (/f/imgup/) is not served.
+// the request is sent to the login page.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
+using System.Net.Http;
 using System.Text;
 using System.Web;
 using System.Xml;
@@ -36,6 +47,9 @@ namespace StandIn
 			s.Route(Host, "/jp/show/resubmit", Resubmit);
 			s.Route(Host, "/jp/show/preview", Preview);
 			s.Route(Host, "/jp/config/submit", Submit);
+			s.Route(Host, "/f/imgup/", Upload);
+			s.Route(Host, "/f/imgup/index", UploadFiles);
+			s.Route(Host, "/f/imgup/back", UploadBack);
 		}
 
 		static Response Form(Request req)
@@ -103,8 +117,7 @@ namespace StandIn
 				sb.Append("<tr><th>" + Enc(k) + "</th><td>" + Enc(v[k]) + "</td></tr>\n");
 			}
 			sb.Append("</table>\n");
-			foreach (string k in v.AllKeys)
-				if (k != null) Hidden(sb, k, v[k]);
+			HiddenAll(sb, v);
 			sb.Append("<input type=\"submit\" value=\"利用規約とガイドラインに同意して出品する\" onclick=\"this.form.action='http://" + Host + "/jp/config/submit'\">\n");
 			sb.Append("<input type=\"submit\" value=\"修正する\">\n</form>\n");
 			return Page("出品：確認", sb.ToString());
@@ -132,6 +145,80 @@ namespace StandIn
 			}
 			return Page("出品：完了", "<p>出品：完了</p>\n<p>オークションID: <span id=\"auctionid\">" + aid + "</span></p>\n<p>"
 				+ Enc(v["Title"]) + "</p>");
+		}
+
+		static Response Upload(Request req)
+		{
+			if (YahooLogin.User(req) == null) return Response.Redirect(YahooLogin.LoginPage("http://" + Host + "/jp/show/submit"));
+			var sb = new StringBuilder();
+			sb.Append("<form method=\"post\" enctype=\"multipart/form-data\" action=\"http://" + req.Url.Host + "/f/imgup/index\">\n");
+			HiddenAll(sb, req.Form(Euc));
+			for (int i = 1; i <= 3; i++)
+				sb.Append("<p>画像" + i + " <input type=\"file\" name=\"ImageFile" + i + "\"></p>\n");
+			sb.Append("<input type=\"submit\" value=\"確認する\">\n</form>\n");
+			return Page("画像のアップロード", sb.ToString());
+		}
+
+		static Response UploadFiles(Request req)
+		{
+			string user = YahooLogin.User(req);
+			if (user == null) return Response.Redirect(YahooLogin.LoginPage("http://" + Host + "/jp/show/submit"));
+			var v = new NameValueCollection();
+			var files = new List<HttpContent>();
+			var body = new ByteArrayContent(req.Body ?? new byte[0]);
+			body.Headers.TryAddWithoutValidation("Content-Type", req.Headers["Content-Type"]);
+			foreach (HttpContent part in body.ReadAsMultipartAsync().Result.Contents)
+			{
+				string name = part.Headers.ContentDisposition.Name.Trim('"');
+				if (name.StartsWith("ImageFile")) files.Add(part);
+				else v[name] = Euc.GetString(part.ReadAsByteArrayAsync().Result);
+			}
+			// the files come before the fields, so the slots are set once the fields are read
+			int stored = 0;
+			foreach (HttpContent part in files)
+			{
+				string n = part.Headers.ContentDisposition.Name.Trim('"').Substring("ImageFile".Length);
+				byte[] data = part.ReadAsByteArrayAsync().Result;
+				if (data.Length == 0) continue;
+				string dir = Path.Combine(req.Server.DataDir, "auctions", user, "images"), file;
+				lock (req.Server.State)
+				{
+					object o;
+					req.Server.State.TryGetValue("auctions.uploaded", out o);
+					req.Server.State["auctions.uploaded"] = o = (o == null ? 0 : (int)o) + 1;
+					file = "up" + o + Path.GetExtension(part.Headers.ContentDisposition.FileName.Trim('"')).ToLowerInvariant();
+				}
+				Directory.CreateDirectory(dir);
+				File.WriteAllBytes(Path.Combine(dir, file), data);
+				using (var img = System.Drawing.Image.FromStream(new MemoryStream(data)))
+				{
+					v["ImageWidth" + n] = img.Width.ToString();
+					v["ImageHeight" + n] = img.Height.ToString();
+				}
+				v["Image" + n] = file;
+				v["ImageViewServer" + n] = "http://" + Auctions.ImageHost;
+				v["ImageFullPath" + n] = "http://" + Auctions.ImageHost + Auctions.ImagePath + user + "/" + file;
+				v["Image" + n + "Uploaded"] = "1";
+				stored++;
+			}
+			if (stored == 0)
+				return Page("エラー", "<p class=\"error\">アップロードする画像を選んでください。</p>");
+			var sb = new StringBuilder();
+			sb.Append("<form method=\"post\" action=\"http://" + req.Url.Host + "/f/imgup/back\">\n");
+			HiddenAll(sb, v);
+			sb.Append("<p>" + stored + " 枚の画像をアップロードしました。</p>\n<input type=\"submit\" value=\"終了して戻る\">\n</form>\n");
+			return Page("画像のアップロード：確認", sb.ToString());
+		}
+
+		static Response UploadBack(Request req)
+		{
+			if (YahooLogin.User(req) == null) return Response.Redirect(YahooLogin.LoginPage("http://" + Host + "/jp/show/submit"));
+			NameValueCollection v = req.Form(Euc);
+			var sb = new StringBuilder();
+			sb.Append("<form method=\"post\" action=\"http://" + Enc(Val(v, "auction_server", Host + "/jp")) + "/show/submit\">\n");
+			HiddenAll(sb, v);
+			sb.Append("<input type=\"submit\" value=\"商品情報入力に戻る\">\n</form>\n");
+			return Page("画像のアップロード：完了", sb.ToString());
 		}
 
 		// The first thing a listing lacks, as the form names it, or null when it is complete.
@@ -259,6 +346,12 @@ namespace StandIn
 		static void Hidden(StringBuilder sb, string name, string value)
 		{
 			sb.Append("<input type=\"hidden\" name=\"" + Enc(name) + "\" value=\"" + Enc(value) + "\">\n");
+		}
+
+		static void HiddenAll(StringBuilder sb, NameValueCollection v)
+		{
+			foreach (string k in v.AllKeys)
+				if (k != null) Hidden(sb, k, v[k]);
 		}
 
 		static void Text(StringBuilder sb, string label, string name, string value)

@@ -1,7 +1,7 @@
 // Jobs 8 and 9 (submitting listings, by hand and from the command line), through Form1 against
 // the stand-in (its login and its listing form, stubs/StandIn/SubmitForm.cs): the required
 // fields, the closing date and hour in fixed and move mode, the debug-mode error dialog
-// (dlgErrorInfo), Stop, and the command line with its log file.
+// (dlgErrorInfo), Stop, the upload of a local image, and the command line with its log file.
 // The listing form and the preview are read by the program's GetFormElement through the embedded
 // browser (the stand-in engine, stubs/mono-webkit); the stand-in records what is listed.
 using System;
@@ -362,6 +362,32 @@ namespace Resale.Tests
 				Assert.Equal("図鑑", h.Ui(() => g.Rows[0].Cells["clmTitle"].Value));
 				Assert.Equal(true, h.Ui(() => g.Rows[0].Cells["clmCheck"].Value));
 				Assert.Equal("", h.Ui(() => g.Rows[0].Cells["clmTitle"].ErrorText));
+			}
+		}
+
+		[Fact]
+		public void NewListingUploadsItsLocalImage()
+		{
+			TestHost.Run(NewListingUploadsItsLocalImage_Body);
+		}
+
+		static void NewListingUploadsItsLocalImage_Body()
+		{
+			// as Import and 新規 leave it: the image downloaded into the ID's folder, as a file URI
+			string local = TestHost.Bin + "f21/x100000004-1.jpg";
+			Form1.ItemData d = Listing("ゲームソフト");
+			d.Image1.path = new Uri(local).AbsoluteUri;
+			Prepare(0, null, d);
+			using (TestHost h = Start(new StringWriter()))
+			{
+				Directory.CreateDirectory(TestHost.Bin + "f21");
+				File.Copy(Path.Combine(h.DataDir, "auctions", "f21", "images", "x100000004-1.jpg"), local, true);
+				DataGridView g = Grid(h);
+				h.Ui(() => TestHost.Call(h.Form, "tbtSubmit_Click", null, EventArgs.Empty));
+				Assert.True(h.WaitFor(() => g.Rows.Count == 0, 30), string.Join("\n", h.Seen));
+				NameValueCollection listed = Listed(h);
+				Assert.Equal("80x60", listed["ImageWidth1"] + "x" + listed["ImageHeight1"]);
+				Assert.Equal(File.ReadAllBytes(local), new System.Net.WebClient().DownloadData(listed["ImageFullPath1"]));
 			}
 		}
 
