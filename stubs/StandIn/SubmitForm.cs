@@ -105,7 +105,7 @@ namespace StandIn
 
 		static Response Preview(Request req)
 		{
-			if (YahooLogin.User(req) == null) return Response.Redirect(YahooLogin.LoginPage("http://" + Host + "/jp/show/submit"));
+			if (YahooLogin.User(req) == null) return ToLogin();
 			NameValueCollection v = req.Form(Euc);
 			string missing = Check(req.Server, v);
 			if (missing != null) return FormPage(v["category"], v, missing + "を入力してください。");
@@ -126,7 +126,7 @@ namespace StandIn
 		static Response Submit(Request req)
 		{
 			string user = YahooLogin.User(req);
-			if (user == null) return Response.Redirect(YahooLogin.LoginPage("http://" + Host + "/jp/show/submit"));
+			if (user == null) return ToLogin();
 			NameValueCollection v = req.Form(Euc);
 			string missing = Check(req.Server, v);
 			if (missing != null) return FormPage(v["category"], v, missing + "を入力してください。");
@@ -149,7 +149,7 @@ namespace StandIn
 
 		static Response Upload(Request req)
 		{
-			if (YahooLogin.User(req) == null) return Response.Redirect(YahooLogin.LoginPage("http://" + Host + "/jp/show/submit"));
+			if (YahooLogin.User(req) == null) return ToLogin();
 			var sb = new StringBuilder();
 			sb.Append("<form method=\"post\" enctype=\"multipart/form-data\" action=\"http://" + req.Url.Host + "/f/imgup/index\">\n");
 			HiddenAll(sb, req.Form(Euc));
@@ -162,42 +162,43 @@ namespace StandIn
 		static Response UploadFiles(Request req)
 		{
 			string user = YahooLogin.User(req);
-			if (user == null) return Response.Redirect(YahooLogin.LoginPage("http://" + Host + "/jp/show/submit"));
+			if (user == null) return ToLogin();
 			var v = new NameValueCollection();
-			var files = new List<HttpContent>();
+			var files = new List<KeyValuePair<string, HttpContent>>();     // slot number, file part
 			var body = new ByteArrayContent(req.Body ?? new byte[0]);
 			body.Headers.TryAddWithoutValidation("Content-Type", req.Headers["Content-Type"]);
 			foreach (HttpContent part in body.ReadAsMultipartAsync().Result.Contents)
 			{
 				string name = part.Headers.ContentDisposition.Name.Trim('"');
-				if (name.StartsWith("ImageFile")) files.Add(part);
+				if (name.StartsWith("ImageFile")) files.Add(new KeyValuePair<string, HttpContent>(name.Substring("ImageFile".Length), part));
 				else v[name] = Euc.GetString(part.ReadAsByteArrayAsync().Result);
 			}
 			// the files come before the fields, so the slots are set once the fields are read
 			int stored = 0;
-			foreach (HttpContent part in files)
+			foreach (var file in files)
 			{
-				string n = part.Headers.ContentDisposition.Name.Trim('"').Substring("ImageFile".Length);
+				string n = file.Key;
+				HttpContent part = file.Value;
 				byte[] data = part.ReadAsByteArrayAsync().Result;
 				if (data.Length == 0) continue;
-				string dir = Path.Combine(req.Server.DataDir, "auctions", user, "images"), file;
+				string dir = Path.Combine(req.Server.DataDir, "auctions", user, "images"), name;
 				lock (req.Server.State)
 				{
 					object o;
 					req.Server.State.TryGetValue("auctions.uploaded", out o);
 					req.Server.State["auctions.uploaded"] = o = (o == null ? 0 : (int)o) + 1;
-					file = "up" + o + Path.GetExtension(part.Headers.ContentDisposition.FileName.Trim('"')).ToLowerInvariant();
+					name = "up" + o + Path.GetExtension(part.Headers.ContentDisposition.FileName.Trim('"')).ToLowerInvariant();
 				}
 				Directory.CreateDirectory(dir);
-				File.WriteAllBytes(Path.Combine(dir, file), data);
+				File.WriteAllBytes(Path.Combine(dir, name), data);
 				using (var img = System.Drawing.Image.FromStream(new MemoryStream(data)))
 				{
 					v["ImageWidth" + n] = img.Width.ToString();
 					v["ImageHeight" + n] = img.Height.ToString();
 				}
-				v["Image" + n] = file;
+				v["Image" + n] = name;
 				v["ImageViewServer" + n] = "http://" + Auctions.ImageHost;
-				v["ImageFullPath" + n] = "http://" + Auctions.ImageHost + Auctions.ImagePath + user + "/" + file;
+				v["ImageFullPath" + n] = v["ImageViewServer" + n] + Auctions.ImagePath + user + "/" + name;
 				v["Image" + n + "Uploaded"] = "1";
 				stored++;
 			}
@@ -212,13 +213,19 @@ namespace StandIn
 
 		static Response UploadBack(Request req)
 		{
-			if (YahooLogin.User(req) == null) return Response.Redirect(YahooLogin.LoginPage("http://" + Host + "/jp/show/submit"));
+			if (YahooLogin.User(req) == null) return ToLogin();
 			NameValueCollection v = req.Form(Euc);
 			var sb = new StringBuilder();
 			sb.Append("<form method=\"post\" action=\"http://" + Enc(Val(v, "auction_server", Host + "/jp")) + "/show/submit\">\n");
 			HiddenAll(sb, v);
 			sb.Append("<input type=\"submit\" value=\"商品情報入力に戻る\">\n</form>\n");
 			return Page("画像のアップロード：完了", sb.ToString());
+		}
+
+		// the login page, back to the listing form once signed in
+		static Response ToLogin()
+		{
+			return Response.Redirect(YahooLogin.LoginPage("http://" + Host + "/jp/show/submit"));
 		}
 
 		// The first thing a listing lacks, as the form names it, or null when it is complete.
