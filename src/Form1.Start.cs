@@ -38,6 +38,10 @@ namespace Resale
         public Form1()
         {
             InitializeComponent();
+            // Mono's ToolStrip sizes a hosted NumericUpDown by its preferred width, its arrows' 20 px,
+            // and Mono docks its text box (Fill) before its arrows, hiding right-aligned text under them.
+            tudSubmitInterval.Control.MinimumSize = new Size(51, 0);
+            tudSubmitInterval.Control.Controls[1].BringToFront();
 
             regkey = Registry.CurrentUser.CreateSubKey("Software\\" + Application.CompanyName + "\\" + Application.ProductName);
             defaultYDN = new YDNParam(embedYDN);

@@ -404,6 +404,9 @@ namespace Resale
                     {
                         DelDisuseImage(setting.YahooJapanID);
                     }
+                    // Mono's finalizer may dispose the opened drop-down's text box after its font and
+                    // end the process before the registry is saved.
+                    tsbCopy.DropDown.Dispose();
                 }
                 else
                 {

@@ -50,6 +50,12 @@ namespace Resale.Tests
 				DataGridView dgv = (DataGridView)TestHost.Get(h.Form, "dgvItem");
 				Assert.Equal(new[] { "腕時計", "万年筆" }, h.Ui(() => dgv.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["clmTitle"].Value).ToArray()));
 				Assert.Equal("2", h.Ui(() => ((Label)TestHost.Get(h.Form, "lblItemCount")).Text));
+				// the submit interval's number at the box's designer width, beside its arrows, not under them
+				NumericUpDown interval = ((ToolStripNumericUpDownEx)TestHost.Get(h.Form, "tudSubmitInterval")).NumericUpDownControl;
+				TextBox number = h.Ui(() => interval.Controls.OfType<TextBox>().Single());
+				Assert.Equal(51, h.Ui(() => interval.Width));
+				Assert.Equal("300", h.Ui(() => number.Text));
+				Assert.True(h.Ui(() => interval.Controls.Cast<Control>().All(c => c == number || c.Left >= number.Right)));
 				// the user's own ID: no trial of the built-in one
 				Assert.DoesNotContain("/dotnet/trial", log.ToString());
 				Assert.DoesNotContain(h.Seen, s => s.Contains("デフォルトアプリケーションID"));
