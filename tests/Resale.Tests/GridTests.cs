@@ -411,7 +411,9 @@ namespace Resale.Tests
 				}
 
 				// another column of that menu opens the property dialog on its own page, whose
-				// script does not run here: it says so and closes
+				// script does not run here: it says so and closes. It is left open for that, as its
+				// DocumentCompleted may come after the dialog is met
+				h.OnDialog = f => { };
 				dlgProperty.PageInfo page = null;
 				Size size = Size.Empty;
 				h.OnMessageBox = (caption, text, buttons) =>
