@@ -583,7 +583,7 @@ namespace Resale
                 {
                     return "";
                 }
-                foreach (string val in ex.Response.Headers.GetValues("WWW-Authenticate"))
+                foreach (string val in ex.Response.Headers.GetValues("WWW-Authenticate") ?? new string[0])
                 {
                     foreach (string val2 in val.Split(','))
                     {
@@ -891,7 +891,7 @@ namespace Resale
                 Parameter prm = (Parameter)parameter;
                 RowData data;
                 WebClient client;
-                Stream stream;
+                Stream stream = null;
                 bool stat;
                 //全行について画像取得を行う
                 for (int i = 0; i < prm.DataList.Count; i++)
@@ -914,6 +914,7 @@ namespace Resale
                                 }
                                 catch (Exception)
                                 {
+                                    if (stream != null) stream.Close();
                                     data.Objects[j] = null;
                                     stat = false;
                                 }

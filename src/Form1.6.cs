@@ -158,8 +158,9 @@ public partial class Form1 : Form {
 					// response are copied back.
 					httpReq.CookieContainer = new CookieContainer();
 					httpReq.CookieContainer.Add(mainform.Cookies.GetCookies(httpReq.RequestUri));
+					HttpWebResponse	httpRes = null;
 					try {
-						HttpWebResponse	httpRes = (HttpWebResponse)httpReq.GetResponse();
+						httpRes = (HttpWebResponse)httpReq.GetResponse();
 						mainform.Cookies.Add(httpReq.CookieContainer.GetCookies(httpReq.RequestUri));
 						Stream	resStream	= httpRes.GetResponseStream();
 						XmlReader	reader	= XmlReader.Create(resStream);
@@ -202,12 +203,12 @@ public partial class Form1 : Form {
 												}
 											}
 											if (!stpreq.stop) {
-												GetAuctionItem();
+												bool	got	= GetAuctionItem();
 												waitClosed();
-												// nitem counts only items the window accepted. It
-												// decides whether the page is posted and how far idx
-												// moves.
-												if (setItemData(data)) {
+												// nitem counts only items whose details were read
+												// and the window accepted. It decides whether the
+												// page is posted and how far idx moves.
+												if (got && setItemData(data)) {
 													pginfo.nitem++;
 												}
 											}
@@ -261,12 +262,22 @@ public partial class Form1 : Form {
 									break;
 								}
 								break;
+							// The body ended without the end of ResultSet (an Error, say): the run
+							// ends with the last text read.
+							case XmlNodeType.None:
+								exceptionExit(txt + "\n" + namestr);
+								wcread = true;
+								signout = true;
+								break;
 							}
 						}
 						reader.Close();
 						resStream.Close();
 						httpRes.Close();
 					} catch (Exception e) {
+						if (httpRes != null) {
+							httpRes.Close();
+						}
 						string	errmsg	= e.Message;
 						if (e.GetType().Name == "WebException") {
 							string	oautherr = "";
@@ -561,6 +572,9 @@ public partial class Form1 : Form {
 					// Any exception may be retried with a new reader. When Retry gives up, the
 					// method returns false.
 					if (webutl.Retry(e.Message)) {
+						if (reader != null) {
+							reader.Close();
+						}
 						continue;
 					} else {
 						if (reader != null) {

@@ -390,8 +390,7 @@ namespace Resale
                         string query2 = SetData(feparam.elem);
 
                         Uri longuri = new Uri(item.data.ItemUrl);
-                        string server2 = longuri.AbsoluteUri;
-                        server2 = server2.Replace(longuri.PathAndQuery, "");
+                        string server2 = longuri.GetLeftPart(UriPartial.Authority);
 
                         string text2 = webutl.PostData(server2 + "/jp/show/preview", query2);
                         nheader++;
@@ -567,7 +566,9 @@ namespace Resale
                     {
                         str += text.Substring(sub, n - sub);
                     }
-                    sub = lt.IndexOf("</script>", n) + 9;
+                    // A script that is never closed runs to the end of the text.
+                    sub = lt.IndexOf("</script>", n);
+                    sub = (sub < 0) ? lt.Length : sub + 9;
                 }
 
                 if (sub < text.Length)
@@ -702,7 +703,8 @@ namespace Resale
 
                         // WriteTo sends the whole buffer whatever the stream position, so a retry
                         // resends the same body.
-                        mem.WriteTo(htr.GetRequestStream());
+                        using (Stream rs = htr.GetRequestStream())
+                            mem.WriteTo(rs);
 
                         HttpWebResponse res = htr.GetResponse() as HttpWebResponse;
                         mainform.Cookies.Add(htr.CookieContainer.GetCookies(htr.RequestUri));
@@ -757,9 +759,9 @@ namespace Resale
                     return false;
                 }
 
-                // The comparison is case-sensitive, so ".GIF" and every other extension are sent
-                // as pjpeg.
-                string type = (file.Extension == ".gif") ? "gif" : "pjpeg";
+                // Any extension other than .gif and .png is sent as pjpeg.
+                string ext = file.Extension.ToLower();
+                string type = (ext == ".gif") ? "gif" : (ext == ".png") ? "png" : "pjpeg";
 
                 WriteString(mem, enc,
                     GetBoundary() + "\r\n" +

@@ -64,7 +64,7 @@ namespace Resale
                     {
                         //接続するURIを取得
                         HttpWebRequest httpWebRequest;
-                        HttpWebResponse httpWebResponse;
+                        HttpWebResponse httpWebResponse = null;
                         Stream srm;
                         string text;
                         bool bln;
@@ -171,6 +171,7 @@ namespace Resale
                         }
                         catch (Exception ex)
                         {
+                            if (httpWebResponse != null) httpWebResponse.Close();
                             text = ex.Message;
                             // Matches the exact type name, so only WebException itself is checked
                             // for OAuth error codes; anything else is rethrown as a plain

@@ -190,6 +190,29 @@ namespace Resale.Tests
 		}
 
 		[Fact]
+		public void ListingWithoutDetailsIsSkippedAndErrorInPlaceOfTheListEndsTheImport()
+		{
+			TestHost.Run(ListingWithoutDetailsIsSkippedAndErrorInPlaceOfTheListEndsTheImport_Body);
+		}
+
+		static void ListingWithoutDetailsIsSkippedAndErrorInPlaceOfTheListEndsTheImport_Body()
+		{
+			Prepare(s => { s.Retry.maximum = 0; s.Retry.interval = 0; });
+			// an application ID that Yahoo does not know: the details of every listing are refused
+			TestHost.SetOwnAppId("unknown-app");
+			using (TestHost h = StartWithToken())
+			{
+				Import(h, 0);
+				Assert.Contains(h.Seen, s => s.EndsWith("完了しました。"));
+				Assert.Equal(0, h.Ui(() => Grid(h).Rows.Count));
+
+				h.Server.Route("auctions.yahooapis.jp", "/AuctionWebService/V1/myCloseList", req => StandIn.Response.Xml("<Error><Message>メンテナンス中です。</Message></Error>"));
+				Import(h, 0);
+				Assert.Contains(h.Seen, s => s.Contains("メンテナンス中です。"));
+			}
+		}
+
+		[Fact]
 		public void ChangeToNewSavesImagesAndDeletesClosedListing()
 		{
 			TestHost.Run(ChangeToNewSavesImagesAndDeletesClosedListing_Body);
