@@ -459,9 +459,9 @@ namespace Resale
 			else if (dgvItem.Columns[e.ColumnIndex].Name == "clmQuantity")
 			{
 				val = val.Replace(" 個", "");
-				if (val != "" && regex.IsMatch(val))
+				int x;
+				if (val != "" && regex.IsMatch(val) && int.TryParse(val, out x))
 				{
-					int x = int.Parse(val);
 					if (x >= 1 && x <= 9)
 						return;
 				}
@@ -470,9 +470,9 @@ namespace Resale
 			else if (dgvItem.Columns[e.ColumnIndex].Name == "clmDuration")
 			{
 				val = val.Replace(" 日間", "");
-				if (val != "" && regex.IsMatch(val))
+				int x;
+				if (val != "" && regex.IsMatch(val) && int.TryParse(val, out x))
 				{
-					int x = int.Parse(val);
 					if (x >= 2 && x <= 7)
 						return;
 				}
@@ -481,9 +481,9 @@ namespace Resale
 			else if (dgvItem.Columns[e.ColumnIndex].Name == "clmResubmit")
 			{
 				val = val.Replace(" 回", "");
-				if (val != "" && regex.IsMatch(val))
+				int x;
+				if (val != "" && regex.IsMatch(val) && int.TryParse(val, out x))
 				{
-					int x = int.Parse(val);
 					if (x >= 0 && x <= 3)
 						return;
 				}
@@ -515,7 +515,8 @@ namespace Resale
 			str = str.Replace(" 円", "");
 			if (str != "")
 			{
-				if (regex.IsMatch(str) && int.Parse(str) > 0)
+				int x;
+				if (regex.IsMatch(str) && int.TryParse(str, out x) && x > 0)
 					return "";
 			}
 			else
@@ -892,8 +893,8 @@ namespace Resale
 				dlg.unit = "個";
 				break;
 			case "clmDuration":
-				dlg.minval = -4;
-				dlg.maxval = 6;
+				dlg.minval = -5;
+				dlg.maxval = 5;
 				dlg.unit = "日間";
 				break;
 			case "clmResubmit":

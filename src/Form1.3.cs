@@ -135,9 +135,10 @@ namespace Resale
 
         private Boolean LoadSetting()
         {
+            FileStream fs = null;
             try
             {
-                FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + Application.ProductName + ".set", FileMode.Open);
+                fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + Application.ProductName + ".set", FileMode.Open);
                 BinaryFormatter brf = new BinaryFormatter();
                 setting.Deserialize(fs, brf);
 
@@ -147,6 +148,7 @@ namespace Resale
             }
             catch (Exception)
             {
+                if (fs != null) fs.Close();
                 return false;
             }
         }
@@ -154,9 +156,10 @@ namespace Resale
 
         private void SaveSetting()
         {
+            FileStream fs = null;
             try
             {
-                FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + Application.ProductName + ".set", FileMode.Create);
+                fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + Application.ProductName + ".set", FileMode.Create);
                 BinaryFormatter brf = new BinaryFormatter();
                 setting.Serialize(fs, brf);
 
@@ -164,6 +167,7 @@ namespace Resale
             }
             catch (Exception ex)
             {
+                if (fs != null) fs.Close();
                 MessageBox.Show(ex.Message, Application.ProductName,
                            MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
@@ -172,11 +176,12 @@ namespace Resale
 
         private Boolean LoadData()
         {
+            FileStream fs = null;
             try
             {
                 dgvItem.Rows.Clear();
 
-                FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory
+                fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory
                                                 + setting.YahooJapanID + ".dat", FileMode.Open);
                 BinaryFormatter brf = new BinaryFormatter();
 
@@ -211,6 +216,7 @@ namespace Resale
             }
             catch (Exception)
             {
+                if (fs != null) fs.Close();
                 dgvItem.CurrentCell = null;
                 return false;
             }
@@ -219,9 +225,10 @@ namespace Resale
 
         private void SaveData()
         {
+            FileStream fs = null;
             try
             {
-                FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory
+                fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory
                                                 + setting.YahooJapanID + ".dat", FileMode.Create);
                 BinaryFormatter brf = new BinaryFormatter();
 
@@ -241,6 +248,7 @@ namespace Resale
             }
             catch (Exception ex)
             {
+                if (fs != null) fs.Close();
                 MessageBox.Show(ex.Message, Application.ProductName,
                            MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
@@ -532,7 +540,7 @@ namespace Resale
                 if (setting.CorrectClosing)
                 {
                     duration = 7;
-                    endhour = nowhour + 12;
+                    endhour = Math.Min(nowhour + 12, 23);
                 }
                 else
                 {
@@ -641,7 +649,8 @@ namespace Resale
                                 feparam.tag = str;
                                 break;
                             }
-                        } while (!elemfind.Equals(elemfind.Parent));
+                            // HTML is the root: it has no parent to go on to.
+                        } while (elemfind.TagName != "HTML" && !elemfind.Equals(elemfind.Parent));
 
                         break;
                     }
@@ -692,7 +701,7 @@ namespace Resale
                     {
                         if (chld.GetAttribute("selected").ToLower() == "true")
                         {
-                            feparam.elem.Add(elem.GetAttribute("name"), elem.GetAttribute("value"));
+                            feparam.elem.Add(elem.GetAttribute("name"), chld.GetAttribute("value"));
                             findflag = true;
                         }
                     }
@@ -992,9 +1001,10 @@ namespace Resale
                 info = new CategoryInfo();
             }
 
+            XmlReader reader = null;
             try
             {
-                XmlReader reader
+                reader
                     = XmlReader.Create("http://auctions.yahooapis.jp/AuctionWebService/V2/categoryTree?" +
                                          "appid=" + execYDN.appid + "&category=" + id);
                 while (!flag)
@@ -1082,6 +1092,7 @@ namespace Resale
             }
             catch (Exception ex)
             {
+                if (reader != null) reader.Close();
                 StackTrace s = new StackTrace();
                 throw new Exception(ex.Message + "\n場所 " + s.GetFrame(0).GetMethod().ToString());
             }

@@ -168,9 +168,10 @@ namespace Resale
                 string url = (string)rk.GetValue("url", "http://www.vendor.example/dotnet/config/")
                     + Application.ProductName + version.Replace(".", "") + ".xml";
                 bool flag = false;
+                XmlReader xr = null;
                 try
                 {
-                    XmlReader xr = XmlReader.Create(url);
+                    xr = XmlReader.Create(url);
                     while (!flag)
                     {
                         xr.Read();
@@ -303,9 +304,14 @@ namespace Resale
                 }
                 catch (Exception)
                 {
+                    if (xr != null) xr.Close();
                     if (retry == 0)
                     {
                         rk.DeleteValue("url", false);
+                        // The lists are read again, whole, by the retry.
+                        hlpcol.Clear();
+                        proppages.Clear();
+                        adsctrl.contents = null;
                         retry++;
                     }
                     else
@@ -692,11 +698,12 @@ namespace Resale
                     {
                         if (visible)
                         {
-                            WebClient wc = new WebClient();
-                            Stream stream = wc.OpenRead(url);
-                            Image orig = Image.FromStream(stream);
-                            stream.Close();
-                            return GetThumnnail(orig);
+                            using (WebClient wc = new WebClient())
+                            using (Stream stream = wc.OpenRead(url))
+                            using (Image orig = Image.FromStream(stream))
+                            {
+                                return GetThumnnail(orig);
+                            }
                         }
                     }
                 }

@@ -16,8 +16,11 @@ namespace Resale {
 				Application.SetCompatibleTextRenderingDefault(false);
 				try {
 					Application.Run(new Form1());
-				}catch (Exception) {
+				}catch (Exception ex) {
+					MessageBox.Show(ex.Message, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
+				// Held until here, so the mutex is not collected while the form runs.
+				mtx.ReleaseMutex();
 			}
 		}
 	}

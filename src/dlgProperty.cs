@@ -179,6 +179,7 @@ namespace Resale {
 				item1.InnerText = dlg.selectedpath;
 				item.SetAttribute("value", dlg.selectedid);
 			}
+			dlg.Dispose();
 		}
 
 		public void DescriptionRTE_onclick(object sender, EventArgs e) {
@@ -199,6 +200,7 @@ namespace Resale {
 			if (dlg.ShowDialog() == DialogResult.OK) {
 				item.SetAttribute("value", dlg.EditText);
 			}
+			dlg.Dispose();
 		}
 
 		public void image1_onclick(object sender, EventArgs e) {

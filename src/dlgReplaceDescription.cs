@@ -193,7 +193,7 @@ namespace Resale
             this.txtFind.Location = new System.Drawing.Point(154, 12);
             this.txtFind.Name = "txtFind";
             this.txtFind.Size = new System.Drawing.Size(272, 22);
-            this.txtFind.TabIndex = 0;
+            this.txtFind.TabIndex = 1;
             this.txtFind.TextChanged += new System.EventHandler(this.txtFind_TextChanged);
             // 
             // label2
@@ -210,7 +210,7 @@ namespace Resale
             this.txtReplace.Location = new System.Drawing.Point(154, 43);
             this.txtReplace.Name = "txtReplace";
             this.txtReplace.Size = new System.Drawing.Size(272, 22);
-            this.txtReplace.TabIndex = 1;
+            this.txtReplace.TabIndex = 3;
             // 
             // btnFind
             // 
@@ -218,7 +218,7 @@ namespace Resale
             this.btnFind.Location = new System.Drawing.Point(446, 11);
             this.btnFind.Name = "btnFind";
             this.btnFind.Size = new System.Drawing.Size(115, 23);
-            this.btnFind.TabIndex = 3;
+            this.btnFind.TabIndex = 5;
             this.btnFind.Text = "次を検索(&F)";
             this.btnFind.UseVisualStyleBackColor = true;
             this.btnFind.Click += new System.EventHandler(this.btnFind_Click);
@@ -229,7 +229,7 @@ namespace Resale
             this.btnReplaceThis.Location = new System.Drawing.Point(446, 42);
             this.btnReplaceThis.Name = "btnReplaceThis";
             this.btnReplaceThis.Size = new System.Drawing.Size(115, 23);
-            this.btnReplaceThis.TabIndex = 4;
+            this.btnReplaceThis.TabIndex = 6;
             this.btnReplaceThis.Text = "置換して次に(&R)";
             this.btnReplaceThis.UseVisualStyleBackColor = true;
             this.btnReplaceThis.Click += new System.EventHandler(this.btnReplaceThis_Click);
@@ -240,7 +240,7 @@ namespace Resale
             this.btnReplaceAll.Location = new System.Drawing.Point(446, 71);
             this.btnReplaceAll.Name = "btnReplaceAll";
             this.btnReplaceAll.Size = new System.Drawing.Size(115, 23);
-            this.btnReplaceAll.TabIndex = 5;
+            this.btnReplaceAll.TabIndex = 7;
             this.btnReplaceAll.Text = "すべて置換(&A)";
             this.btnReplaceAll.UseVisualStyleBackColor = true;
             this.btnReplaceAll.Click += new System.EventHandler(this.btnReplaceAll_Click);
@@ -251,7 +251,7 @@ namespace Resale
             this.chkCaseSensitive.Location = new System.Drawing.Point(15, 75);
             this.chkCaseSensitive.Name = "chkCaseSensitive";
             this.chkCaseSensitive.Size = new System.Drawing.Size(213, 19);
-            this.chkCaseSensitive.TabIndex = 2;
+            this.chkCaseSensitive.TabIndex = 4;
             this.chkCaseSensitive.Text = "大文字と小文字を区別する(&C)";
             this.chkCaseSensitive.UseVisualStyleBackColor = true;
             // 

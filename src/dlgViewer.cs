@@ -459,7 +459,8 @@ namespace Resale
 			tbtEdit.Enabled = state;
 			tbtAddHeader.Enabled = state;
 			tbtAddFooter.Enabled = state;
-			tcbInputMode.Enabled = state;
+			// The mode stays fixed when there is no RTE (see the load).
+			tcbInputMode.Enabled = state && _rte != "";
 			tbtReplace.Enabled = state;
 		}
 

@@ -144,6 +144,13 @@ namespace Resale.Tests
 					Assert.Contains(h.Seen, s => s.Contains(c[5]));
 					Assert.Equal(c[1], (string)typeof(Form1.ItemData).GetField(c[3]).GetValue(Data(h, 0)));
 				}
+				// more digits than a number holds: refused with the column's message
+				foreach (string[] c in new[] { cases[0], cases[2] })
+				{
+					h.Seen.Clear();
+					Assert.False(Type(h, c[0], 0, "99999999999"), c[0] + " passed");
+					Assert.Contains(h.Seen, s => s.Contains(c[5]));
+				}
 				// an empty price is allowed: no price
 				Assert.True(Type(h, "clmInitprice", 0, ""));
 				Assert.Equal("", Data(h, 0).Initprice);

@@ -226,10 +226,10 @@ namespace Resale.Tests
 				// move: an hour moved back before the one chosen at the start adds a day
 				Assert.Equal(Tuple.Create(true, "4", "9"), Part(closing("Move", 10, 9, 3)));
 				Assert.Equal(Tuple.Create(true, "3", "11"), Part(closing("Move", 10, 11, 3)));
-				// past 7 days: corrected to 7 days, 12 hours from now, or refused
+				// past 7 days: corrected to 7 days, 12 hours from now (at most hour 23), or refused
 				setting.CorrectClosing = true;
 				Tuple<bool, string, string, int> r = closing("Move", 10, 9, 7);
-				Assert.Equal(Tuple.Create(true, "7", (r.Item4 + 12).ToString()), Part(r));
+				Assert.Equal(Tuple.Create(true, "7", Math.Min(r.Item4 + 12, 23).ToString()), Part(r));
 				setting.CorrectClosing = false;
 				Assert.Equal(Tuple.Create(false, "", ""), Part(closing("Move", 10, 9, 7)));
 				Assert.Equal(Tuple.Create(false, "", ""), Part(closing("Fix", 10, 9, 8)));
@@ -264,6 +264,35 @@ namespace Resale.Tests
 					return hour.SelectedIndex;
 				});
 				Assert.Equal(22, end);
+			}
+		}
+
+		[Fact]
+		public void FormPageWithUnclosedScriptOrButtonOutsideAFormIsAnswered()
+		{
+			TestHost.Run(FormPageWithUnclosedScriptOrButtonOutsideAFormIsAnswered_Body);
+		}
+
+		static void FormPageWithUnclosedScriptOrButtonOutsideAFormIsAnswered_Body()
+		{
+			Prepare(0, s => s.DoccmpTimeout = 30);
+			using (TestHost h = Start(new StringWriter()))
+			{
+				// GetFEParam as the submit thread calls it, for the 確認画面へ button
+				TestHost.Set(Submit(h), "manualEvent", new System.Threading.ManualResetEvent(false));
+				Func<string, string> read = page =>
+				{
+					string answer = null;
+					System.Threading.Thread t = new System.Threading.Thread(() => answer = (string)TestHost.Call(Submit(h), "GetFEParam", "確認画面へ", page));
+					t.Start();
+					Assert.True(t.Join(60000), "no answer for " + page + string.Join("\n", h.Errors));
+					return answer;
+				};
+				const string button = "<input type=\"submit\" value=\"確認画面へ\">";
+				// a script that is never closed runs to the end of the page
+				Assert.Equal("", read("<html><body><form>" + button + "</form><script>var a;</body></html>"));
+				// a button outside any form is not found
+				Assert.Equal("キーワードが見つかりません (確認画面へ)", read("<html><body>" + button + "</body></html>"));
 			}
 		}
 
