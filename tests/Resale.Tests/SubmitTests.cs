@@ -285,7 +285,7 @@ namespace Resale.Tests
 					string answer = null;
 					System.Threading.Thread t = new System.Threading.Thread(() => answer = (string)TestHost.Call(Submit(h), "GetFEParam", "確認画面へ", page));
 					t.Start();
-					Assert.True(t.Join(60000), "no answer for " + page + string.Join("\n", h.Errors));
+					Assert.True(t.Join(60000), "no answer for " + page + "\n" + string.Join("\n", h.Errors));
 					return answer;
 				};
 				const string button = "<input type=\"submit\" value=\"確認画面へ\">";
