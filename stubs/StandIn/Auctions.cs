@@ -1,5 +1,5 @@
 // Stand-in module for a seller's closed Yahoo! Auctions listings, as the program's import and
-// change-state threads (Form1.6.cs, Form1.8.cs) read them:
+// change-state threads (Form1.ClosedItem.cs, Form1.ChangeStateCopyItem.cs) read them:
 //   Web API on auctions.yahooapis.jp (XML, UTF-8):
 //     GET /AuctionWebService/V1/myCloseList?list=sold|not_sold&page=<n>   OAuth-signed; one page of
 //         the signed-in account's closed listings: ResultSet totalResultsReturned=..., a Result per

@@ -1,5 +1,5 @@
 // Stand-in module for Yahoo! Auctions' listing pages on host auctions.yahoo.co.jp (EUC-JP), as the
-// program's submit thread (Form1.7.cs) walks them:
+// program's submit thread (Form1.SubmitItem.cs) walks them:
 //   GET  /jp/show/submit?category=<id>&cc=jp  the listing form of a leaf category of
 //        data/auctions/categories.txt, with the 確認画面へ button, the hidden auction_server
 //        ("auctions.yahoo.co.jp/jp"), uploadserver, submit_description, Image1..3 fields and
