@@ -265,7 +265,7 @@ namespace Resale
 
 		private void tbtImport_Click(object sender, System.EventArgs e)
 		{
-			if (!ReadyOath())
+			if (!ReadyOAuth())
 				return;
 
 			PreImport();

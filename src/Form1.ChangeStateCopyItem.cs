@@ -98,7 +98,7 @@ namespace Resale
                         SB.Append("oauth_signature_method=\"HMAC-SHA1\",");
                         SB.Append("oauth_timestamp=\"" + ts + "\",");
                         // The token is read again on each pass, so a refresh through
-                        // GetRefleshToken takes effect on the next request.
+                        // GetRefreshToken takes effect on the next request.
                         SB.Append("oauth_token=\"" + mainform.response.GetValues("oauth_token")[0] + "\",");
                         SB.Append("oauth_version=\"1.0\",");
 
@@ -190,7 +190,7 @@ namespace Resale
                                                     // After a successful refresh flag stays false, and
                                                     // the loop sends the request again with the new
                                                     // token.
-                                                    mainform.GetRefleshToken(postfunc);
+                                                    mainform.GetRefreshToken(postfunc);
                                                 }
                                                 catch (Exception)
                                                 {

@@ -290,7 +290,7 @@ public partial class Form1 : Form {
 								switch (oautherr) {
 								case "token_expired":
 									try {
-										mainform.GetRefleshToken(postfunc);
+										mainform.GetRefreshToken(postfunc);
 									} catch (Exception) {
 										permissionDenied(this);
 										return;

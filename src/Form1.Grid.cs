@@ -245,10 +245,10 @@ namespace Resale
 		}
 
 		/// <summary>
-		/// The twin of GetShppingBlocks: hands every shipping block to the page's setShipBlock
+		/// The twin of GetShippingBlocks: hands every shipping block to the page's setShipBlock
 		/// script with its 1-based slot number as a string.
 		/// </summary>
-		void SetShippingBlicks(HtmlDocument doc, ItemData.ShipBlock[] data)
+		void SetShippingBlocks(HtmlDocument doc, ItemData.ShipBlock[] data)
 		{
 			object[] args = new object[4];
 			for (Int32 i = 0; i < data.Length; i++)
@@ -347,7 +347,7 @@ namespace Resale
 		/// Freezing a column freezes every column left of it too; unfreezing it frees it and every
 		/// column right of it.
 		/// </summary>
-		private void tmiFrozonColumn_Click(object sender, EventArgs e)
+		private void tmiFrozenColumn_Click(object sender, EventArgs e)
 		{
 			DataGridViewColumn column = dgvItem.Columns[(int)cmsColumn.Tag];
 			column.Frozen = !column.Frozen;
@@ -397,7 +397,7 @@ namespace Resale
 		private void dgvItem_ColumnWidthChanged(object sender, DataGridViewColumnEventArgs e)
 		{
 			// The rows are as high as the image column is wide. Widths set by InitializeComponent,
-			// before the window exists, are taken up by Load2's SetRowHeight.
+			// before the window exists, are taken up by FinishLoad's SetRowHeight.
 			if (IsHandleCreated && e.Column.Name.IndexOf("clmImage") >= 0)
 				SetRowHeight();
 		}

@@ -213,7 +213,7 @@ namespace Resale
 				{
 					width = img.Width;
 					height = img.Height;
-					thumb = GetThumnnail(img);
+					thumb = GetThumbnail(img);
 				}
 			}
 			catch (Exception ex)

@@ -147,12 +147,12 @@ namespace Resale
 
 		#region ステート変更
 
-		private void tmiNewState_Click_1(object sender, EventArgs e)
+		private void tmiNewState_Click(object sender, EventArgs e)
 		{
 			StartChangeState(ItemData.StateType.New);
 		}
 
-		private void tmiTemplateState_Click_1(object sender, EventArgs e)
+		private void tmiTemplateState_Click(object sender, EventArgs e)
 		{
 			StartChangeState(ItemData.StateType.Template);
 		}
@@ -180,7 +180,7 @@ namespace Resale
 			// Deleting the closed listing goes through the Web API, so it needs the session
 			// handle.
 			bool delete = newstate == ItemData.StateType.New ? setting.DelCloseOnChangeNew : setting.DelCloseOnChangeTemplate;
-			if (unsold && delete && !ReadyOath())
+			if (unsold && delete && !ReadyOAuth())
 				return;
 
 			PreChangeState(param.DataList.Count);

@@ -1034,7 +1034,7 @@ namespace Resale
 			this.tmiNewState.Name = "tmiNewState";
 			this.tmiNewState.Size = new System.Drawing.Size(154, 22);
 			this.tmiNewState.Text = "新規(&N)";
-			this.tmiNewState.Click += new System.EventHandler(this.tmiNewState_Click_1);
+			this.tmiNewState.Click += new System.EventHandler(this.tmiNewState_Click);
 			// 
 			// tmiTemplateState
 			// 
@@ -1042,7 +1042,7 @@ namespace Resale
 			this.tmiTemplateState.Name = "tmiTemplateState";
 			this.tmiTemplateState.Size = new System.Drawing.Size(154, 22);
 			this.tmiTemplateState.Text = "テンプレート(&T)";
-			this.tmiTemplateState.Click += new System.EventHandler(this.tmiTemplateState_Click_1);
+			this.tmiTemplateState.Click += new System.EventHandler(this.tmiTemplateState_Click);
 			// 
 			// toolStripSeparator4
 			// 
@@ -1545,7 +1545,7 @@ namespace Resale
 			this.tmiFrozenColumn.Name = "tmiFrozenColumn";
 			this.tmiFrozenColumn.Size = new System.Drawing.Size(172, 28);
 			this.tmiFrozenColumn.Text = "固定(&F)";
-			this.tmiFrozenColumn.Click += new System.EventHandler(this.tmiFrozonColumn_Click);
+			this.tmiFrozenColumn.Click += new System.EventHandler(this.tmiFrozenColumn_Click);
 			// 
 			// toolStripSeparator12
 			// 

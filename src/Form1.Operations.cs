@@ -815,7 +815,7 @@ namespace Resale
 			elm.SetAttribute("value", data.Weight);
 			elm = doc.GetElementById("ypkOK");
 			elm.SetAttribute("checked", (data.YpkOK == "1" ? "checked" : null));
-			SetShippingBlicks(doc, data.ShippingMethod);
+			SetShippingBlocks(doc, data.ShippingMethod);
 
 			elm = doc.GetElementById("safetydelivery");
 			elm.SetAttribute("checked", (data.EscrowIcon == "1" ? "checked" : null));
@@ -915,7 +915,7 @@ namespace Resale
 			data.Weight = elm.GetAttribute("value");
 			elm = doc.GetElementById("ypkOK");
 			data.YpkOK = (elm.GetAttribute("checked").ToLower() == "true" ? "1" : "");
-			GetShppingBlocks(doc, data.ShippingMethod);
+			GetShippingBlocks(doc, data.ShippingMethod);
 
 			elm = doc.GetElementById("safetydelivery");
 			data.EscrowIcon = (elm.GetAttribute("checked").ToLower() == "true" ? "1" : "");
@@ -952,7 +952,7 @@ namespace Resale
 				if (data[i] == "") { break; }
 			}
 		}
-		void GetShppingBlocks(HtmlDocument doc, ItemData.ShipBlock[] data)
+		void GetShippingBlocks(HtmlDocument doc, ItemData.ShipBlock[] data)
 		{
 			object[] args = new object[1];
 			Object block = null;

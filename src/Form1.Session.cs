@@ -305,7 +305,7 @@ namespace Resale
         }
         //期限切れ(token_expired)のアクセストークンを Session Handle で取り直す(作業スレッドから)
         //失敗は例外で返す
-        private void GetRefleshToken(PostDataDelegate postfunc)
+        private void GetRefreshToken(PostDataDelegate postfunc)
         {
             string nonce = oauthbase.GenerateNonce();
             string timestamp = oauthbase.GenerateTimeStamp();
@@ -323,7 +323,7 @@ namespace Resale
             SetResponse(postfunc(normurl, normparams + "&oauth_signature=" + Uri.EscapeDataString(sig)));
         }
         //取り込みの前に Session Handle とログインを確かめる
-        private bool ReadyOath()
+        private bool ReadyOAuth()
         {
             if (!HasSessionHandle())
             {

@@ -152,7 +152,7 @@ namespace Resale
                 webBrowser2.Navigate(accspt[ydn]);
             }
             InitProperty();
-            Load2();
+            FinishLoad();
         }
 
         private void Form1_Resize(object sender, EventArgs e)

@@ -524,7 +524,7 @@ namespace Resale
             //form 要素取得
             private string GetFEParam(string key, string text)
             {
-                text = PargeScript(text);
+                text = PurgeScript(text);
 
                 // At least one parse is made, even when Retry.maximum is 0 or 1. Returns "" only
                 // when the page finished loading and the key was found.
@@ -552,7 +552,7 @@ namespace Resale
             }
 
             //<script></script>間を除く
-            private string PargeScript(string text)
+            private string PurgeScript(string text)
             {
                 // The search runs on a lowercased copy so the tags match case-insensitively; the
                 // offsets line up with the original text. The 9 is the length of "</script>".

@@ -428,7 +428,7 @@ namespace Resale
             public volatile StateType state;    //待ち状態
             public ToolStripLabel tlb;
             private System.Windows.Forms.Timer tmr = new System.Windows.Forms.Timer();
-            private string SetRemaing()
+            private string GetRemainingText()
             {
                 if( count > 0 )
                 {
@@ -454,7 +454,7 @@ namespace Resale
                 }
                 if (tlb != null)
                 {
-                    tlb.Text = SetRemaing();
+                    tlb.Text = GetRemainingText();
                 }
             }
 
@@ -479,7 +479,7 @@ namespace Resale
                     tmr.Start();
                     if (tlb != null)
                     {
-                        tlb.Text = SetRemaing();
+                        tlb.Text = GetRemainingText();
                     }
                     return;
                 }
@@ -910,7 +910,7 @@ namespace Resale
                                     stream = client.OpenRead(data.Images[j]);
                                     Image img = Image.FromStream(stream);
                                     stream.Close();
-                                    data.Objects[j] = mainform.GetThumnnail(img);
+                                    data.Objects[j] = mainform.GetThumbnail(img);
                                 }
                                 catch (Exception)
                                 {

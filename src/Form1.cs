@@ -19,7 +19,7 @@ namespace Resale
 {
     public partial class Form1 : Form
     {
-        private void Load2()
+        private void FinishLoad()
         {
             if (!LoadSetting())
             {
@@ -702,7 +702,7 @@ namespace Resale
                             using (Stream stream = wc.OpenRead(url))
                             using (Image orig = Image.FromStream(stream))
                             {
-                                return GetThumnnail(orig);
+                                return GetThumbnail(orig);
                             }
                         }
                     }
@@ -715,7 +715,7 @@ namespace Resale
             catch (Exception) { }
             return null;
         }
-        public Image GetThumnnail(Image orig)
+        public Image GetThumbnail(Image orig)
         {
             // サムネイル画像の縦横を計算
             int dstW;
@@ -732,9 +732,9 @@ namespace Resale
                 dstH = 128;
                 dstW = 128 * orig.Width / orig.Height;
             }
-            return orig.GetThumbnailImage(dstW, dstH, new Image.GetThumbnailImageAbort(dummy), new IntPtr());
+            return orig.GetThumbnailImage(dstW, dstH, new Image.GetThumbnailImageAbort(ThumbnailAbort), new IntPtr());
         }
-        private bool dummy()
+        private bool ThumbnailAbort()
         {
             return false;
         }

@@ -290,7 +290,7 @@ namespace Resale
 			this.Name = "dlgCommandArgument";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "コマンド引数";
-			this.Load += new System.EventHandler(this.dlgCommandLine_Load);
+			this.Load += new System.EventHandler(this.dlgCommandArgument_Load);
 			this.toolStripContainer1.ResumeLayout(false);
 			this.toolStripContainer1.PerformLayout();
 			this.toolStripContainer2.ContentPanel.ResumeLayout(false);

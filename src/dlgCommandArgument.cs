@@ -28,7 +28,7 @@ namespace Resale
 			ttxArgument.TextBox.MinimumSize = ttxArgument.Size;
 		}
 
-		private void dlgCommandLine_Load(object sender, EventArgs e)
+		private void dlgCommandArgument_Load(object sender, EventArgs e)
 		{
 			// Yahoo JAPAN ID リスト
 			DataGridViewComboBoxColumn col = (DataGridViewComboBoxColumn)dgvParam.Columns["clmYahooJapanID"];

@@ -105,7 +105,7 @@ namespace Resale
 			this.tbtOK.Name = "tbtOK";
 			this.tbtOK.Size = new System.Drawing.Size(60, 22);
 			this.tbtOK.Text = "OK";
-			this.tbtOK.Click += new System.EventHandler(this.tbtOK_Click_1);
+			this.tbtOK.Click += new System.EventHandler(this.tbtOK_Click);
 			// 
 			// userControl21
 			// 
@@ -245,8 +245,8 @@ namespace Resale
 			this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Show;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "ビューワ";
-			this.Load += new System.EventHandler(this.dlgPreview_Load);
-			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.dlgPreview_FormClosing);
+			this.Load += new System.EventHandler(this.dlgViewer_Load);
+			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.dlgViewer_FormClosing);
 			this.ResizeEnd += new System.EventHandler(this.dlgViewer_ResizeEnd);
 			this.toolStripContainer1.BottomToolStripPanel.ResumeLayout(false);
 			this.toolStripContainer1.BottomToolStripPanel.PerformLayout();

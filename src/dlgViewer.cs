@@ -75,7 +75,7 @@ namespace Resale
 			InitializeComponent();
 		}
 
-		private void dlgPreview_Load(object sender, EventArgs e)
+		private void dlgViewer_Load(object sender, EventArgs e)
 		{
 
 			userControl21.Mode = SourceViewer2.UserControl2.ModeType.text;
@@ -101,7 +101,7 @@ namespace Resale
 			}
 		}
 
-		private void dlgPreview_FormClosing(object sender, FormClosingEventArgs e)
+		private void dlgViewer_FormClosing(object sender, FormClosingEventArgs e)
 		{
 			if(editor != null)
 				editor.Close();
@@ -133,16 +133,16 @@ namespace Resale
 			Text = text+"ビューワ";
 		}
 
-		void userControl21_FindDocumentCompleted1()
+		void userControl21_FindNextPageCompleted()
 		{
 			// Each handler unsubscribes itself first, so one page load drives exactly one step.
-			userControl21.DocumentCompleted -= userControl21_FindDocumentCompleted1;
+			userControl21.DocumentCompleted -= userControl21_FindNextPageCompleted;
 			FindOperate();
 		}
 
-		void userControl21_FindDocumentCompleted2()
+		void userControl21_FindStartPageCompleted()
 		{
-			userControl21.DocumentCompleted -= userControl21_FindDocumentCompleted2;
+			userControl21.DocumentCompleted -= userControl21_FindStartPageCompleted;
 			FindComplete( fdctrl.Mode, fdctrl.Key , false );
 		}
 
@@ -363,7 +363,7 @@ namespace Resale
 							// Hidden so the pages passed through while searching do not flash on
 							// screen.
 							userControl21.Visible = false;
-							userControl21.DocumentCompleted += userControl21_FindDocumentCompleted1;
+							userControl21.DocumentCompleted += userControl21_FindNextPageCompleted;
 							MovePage(pagenumber);
 						}else{
 							fdctrl.Number = 0;
@@ -374,7 +374,7 @@ namespace Resale
 						{
 							// The search returns to the page it started on before the not-found
 							// result is reported.
-							userControl21.DocumentCompleted += userControl21_FindDocumentCompleted2;
+							userControl21.DocumentCompleted += userControl21_FindStartPageCompleted;
 							MovePage( fdctrl.GetSavePage() );
 						}else{
 							FindComplete( fdctrl.Mode , fdctrl.Key , false );
@@ -620,7 +620,7 @@ namespace Resale
 			if(adctrl.Mode == AddCtrl.AddMode.All){
 				int pagenum = (pgctrl.index +1 < pgctrl.doclst.Count)?pgctrl.index+1:0;
 				if(pagenum != adctrl.SavePage){
-					userControl21.DocumentCompleted += userControl21_AddDocumentCompleted1;
+					userControl21.DocumentCompleted += userControl21_AddNextPageCompleted;
 					MovePage(pagenum);
 				}else{
 					// Returns to the starting page. With a single page no reload is needed.
@@ -631,9 +631,9 @@ namespace Resale
 			}
 		}
 
-		void userControl21_AddDocumentCompleted1()
+		void userControl21_AddNextPageCompleted()
 		{
-			userControl21.DocumentCompleted -= userControl21_AddDocumentCompleted1;
+			userControl21.DocumentCompleted -= userControl21_AddNextPageCompleted;
 			AddOperation();
 		}
 
@@ -676,7 +676,7 @@ namespace Resale
 			Close();
 		}
 
-		private void tbtOK_Click_1(object sender, EventArgs e)
+		private void tbtOK_Click(object sender, EventArgs e)
 		{
 			DialogResult = System.Windows.Forms.DialogResult.OK;
 			Close();

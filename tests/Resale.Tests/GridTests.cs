@@ -1,4 +1,4 @@
-// Jobs 10 and 13 (cell editing and columns), through Form1's own handlers against the stand-in:
+// Cell editing and columns, through Form1's own handlers against the stand-in:
 // typed values with their checks, a check box clicked, set / add-subtract / clear
 // (dlgInputNumeric), a flag column (double-click, cmsCheck), the category typed or chosen in
 // dlgCategory (the stand-in's categoryTree, data/auctions/categories.txt), the condition column

@@ -1,4 +1,4 @@
-// Jobs 11, 14 and 15: the help menu and version box, the ads from the maker's configuration on
+// The help menu and version box, the ads from the maker's configuration on
 // their timer, the description viewer (pages, find and replace, header/footer and edit), and the
 // trial check of the built-in application ID when the trial server cannot decide.
 using System;

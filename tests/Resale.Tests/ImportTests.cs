@@ -1,4 +1,4 @@
-// Jobs 4, 6, 7 and 16 (closed listings): import of sold and not-sold listings, change of state
+// Closed listings: import of sold and not-sold listings, change of state
 // (images saved locally, closed listing deleted), copy, and the deletion of unused images, all
 // through Form1 against the stand-in's Auctions module (data/auctions/f21).
 // The status page reaches the program's SetItemUrl, and the property page's options its GetOption,
@@ -226,7 +226,7 @@ namespace Resale.Tests
 			using (TestHost h = StartWithToken())
 			{
 				h.Ui(() => { Grid(h).ClearSelection(); Grid(h).Rows[0].Selected = true; });
-				h.Ui(() => TestHost.Call(h.Form, "tmiNewState_Click_1", null, EventArgs.Empty));
+				h.Ui(() => TestHost.Call(h.Form, "tmiNewState_Click", null, EventArgs.Empty));
 				Assert.True(h.WaitFor(() => !Busy(h, "changestate"), 30), string.Join("\n", h.Seen));
 
 				Form1.ItemData d = Data(h, "x100000004");
@@ -256,7 +256,7 @@ namespace Resale.Tests
 			using (TestHost h = StartWithToken())
 			{
 				h.Ui(() => { Grid(h).ClearSelection(); Grid(h).Rows[0].Selected = true; });
-				h.Ui(() => TestHost.Call(h.Form, "tmiTemplateState_Click_1", null, EventArgs.Empty));
+				h.Ui(() => TestHost.Call(h.Form, "tmiTemplateState_Click", null, EventArgs.Empty));
 				Assert.True(h.WaitFor(() => !Busy(h, "changestate"), 30), string.Join("\n", h.Seen));
 
 				Assert.Equal("商品削除失敗", h.Ui(() => Grid(h).Rows[0].Cells["clmTitle"].ErrorText));

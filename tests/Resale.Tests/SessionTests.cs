@@ -1,4 +1,4 @@
-// Jobs 2 and 3: the settings (dlgSetting, Resale.set), switching the Yahoo ID, and the Yahoo
+// The settings (dlgSetting, Resale.set), switching the Yahoo ID, and the Yahoo
 // session (login, OAuth 1.0 session handle per ID, its refresh on token_expired and
 // PermissionDenied), all through Form1 against the stand-in's YahooLogin and OAuthService.
 // The session handle is got as the program gets it: its embedded browser (the stand-in engine,
@@ -310,7 +310,7 @@ namespace Resale.Tests
 				Assert.True(h.Ui(() => (bool)TestHost.Call(h.Form, "LoadResponse")));
 				Assert.Equal(token, Token(h)["oauth_token"]);
 				// import is ready: handle and login
-				Assert.True(h.Ui(() => (bool)TestHost.Call(h.Form, "ReadyOath")));
+				Assert.True(h.Ui(() => (bool)TestHost.Call(h.Form, "ReadyOAuth")));
 			}
 		}
 
@@ -374,7 +374,7 @@ namespace Resale.Tests
 				string handle = Token(h)["oauth_session_handle"];
 				Thread.Sleep(2500);
 
-				// a signed Web API call of the program: 401 token_expired, GetRefleshToken, again
+				// a signed Web API call of the program: 401 token_expired, GetRefreshToken, again
 				object cs = TestHost.Get(h.Form, "changestate");
 				Assert.Equal(0, (int)TestHost.Call(cs, "DeleteMyCloseList", "x999"));
 

@@ -1,4 +1,4 @@
-// Job 1, the start: Form1 loaded against the stand-in (config from the maker's server, the
+// The start: Form1 loaded against the stand-in (config from the maker's server, the
 // application ID, the trial of the built-in one, saved settings and list).
 using System;
 using System.Diagnostics;

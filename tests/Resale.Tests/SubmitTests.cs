@@ -1,4 +1,4 @@
-// Jobs 8 and 9 (submitting listings, by hand and from the command line), through Form1 against
+// Submitting listings, by hand and from the command line, through Form1 against
 // the stand-in (its login and its listing form, stubs/StandIn/SubmitForm.cs): the required
 // fields, the closing date and hour in fixed and move mode, the debug-mode error dialog
 // (dlgErrorInfo), Stop, the upload of a local image, and the command line with its log file.

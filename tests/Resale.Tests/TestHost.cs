@@ -4,7 +4,7 @@
 // TestHost.Run(body, args) runs a static test body in a fresh AppDomain: there Mono's
 // Application.ProductName and CompanyName are the program's ("Resale"), as when Resale.exe is
 // started (the entry assembly of the test process is the test host's), and every static of the
-// program starts anew. Run also sets the process's command line to "Resale.exe args" (Load2 reads
+// program starts anew. Run also sets the process's command line to "Resale.exe args" (FinishLoad reads
 // Environment.GetCommandLineArgs()), empties the program's files and Mono's registry of the
 // previous test and makes Mono trust the stand-in's certificate once.
 // HOME, XDG_CONFIG_HOME and MONO_REGISTRY_PATH come from test.runsettings (Mono reads HOME only
