@@ -46,17 +46,16 @@ namespace Resale
 			public delegate int AdsOpenDelegate();
 
 
-                            /// <summary>
-                            /// Deletes one closed listing through the web service. Returns 1 when
-                            /// the response's result element reads "true", 0 for any other or
-                            /// absent result, and -1 after raising the permission handler; any
-                            /// other failure throws. The loop repeats only after a token refresh or
-                            /// a retryable server error.
-                            /// </summary>
-                            private int DeleteMyCloseList(string AuctionID)
+			/// <summary>
+			/// Deletes one closed listing through the web service. Returns 1 when
+			/// the response's result element reads "true", 0 for any other or
+			/// absent result, and -1 after raising the permission handler; any
+			/// other failure throws. The loop repeats only after a token refresh or
+			/// a retryable server error.
+			/// </summary>
+			private int DeleteMyCloseList(string AuctionID)
                 {
-                    bool flag;
-                    flag = false;
+                    bool fail = false;
                     // Resets the retry count once per call, so internal server errors are counted
                     // across all passes of the loop below.
                     webutl.InitRetry();
@@ -187,7 +186,7 @@ namespace Resale
                                             case "token_expired":
                                                 try
                                                 {
-                                                    // After a successful refresh flag stays false, and
+                                                    // After a successful refresh fail stays false, and
                                                     // the loop sends the request again with the new
                                                     // token.
                                                     mainform.GetRefreshToken(postfunc);
@@ -203,28 +202,27 @@ namespace Resale
 												return -1;
 											default:
                                                 text = text + "\nOAuth oauth_problem=" + result;
-                                                flag = true;
+                                                fail = true;
                                                 break;
                                         }
                                         break;
                                      case Form1.OAuthAPIError.Code.InternalError:
                                         // Retry returning false ends retrying, and the error is
                                         // thrown below.
-                                        flag = !webutl.Retry(ex.Message);
+                                        fail = !webutl.Retry(ex.Message);
                                         break;
                                      default:
-                                        flag = true;
+                                        fail = true;
                                         break;
                                  }
                             }
                             else
                             {
-                               flag = true;
+                               fail = true;
                             }
-                            if (flag)
+                            if (fail)
                             {
-                                StackTrace sr;
-                                sr = new StackTrace();
+                                StackTrace sr = new StackTrace();
                                 // Frame 0 is this method, so the message names where the failure
                                 // was raised.
                                 throw new System.Exception(text + "\n場所 " + sr.GetFrame(0).GetMethod().ToString());

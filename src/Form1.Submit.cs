@@ -515,7 +515,6 @@ namespace Resale
             //終了日時の設定
 
             //終了日時設定の初期化
-            Boolean flag;
             Int32 nowhour = DateTime.Now.Hour;
             Int32 endhour = tcbClosingTime.SelectedIndex;
 
@@ -528,14 +527,14 @@ namespace Resale
                 }
             }
 
-            flag = (duration <= 7);
+            Boolean allowed = (duration <= 7);
 
-            if (flag && duration == 7 && nowhour < 12)
+            if (allowed && duration == 7 && nowhour < 12)
             {
-                flag = (endhour <= (nowhour + 12));
+                allowed = (endhour <= (nowhour + 12));
             }
 
-            if (!flag)
+            if (!allowed)
             {
                 if (setting.CorrectClosing)
                 {
@@ -991,7 +990,7 @@ namespace Resale
         public List<CategoryInfo> GetCategory(Boolean child, String id)
         {
             String text = "";
-            Boolean flag = false;
+            Boolean done = false;
 
             List<CategoryInfo> lstcat = new List<CategoryInfo>();
             CategoryInfo info = null;
@@ -1007,7 +1006,7 @@ namespace Resale
                 reader
                     = XmlReader.Create("http://auctions.yahooapis.jp/AuctionWebService/V2/categoryTree?" +
                                          "appid=" + execYDN.appid + "&category=" + id);
-                while (!flag)
+                while (!done)
                 {
                     reader.Read();
 
@@ -1028,7 +1027,7 @@ namespace Resale
                             }
                             else if (reader.LocalName == "Error")
                             {
-                                flag = true;
+                                done = true;
                             }
                             break;
 
@@ -1073,13 +1072,13 @@ namespace Resale
                                         lstcat.Add(info);
                                         info = null;
                                     }
-                                    flag = true;
+                                    done = true;
                                     break;
                             }
                             break;
 
                         case XmlNodeType.None:
-                            flag = true;
+                            done = true;
                             break;
 
                         case XmlNodeType.Attribute:

@@ -371,14 +371,14 @@ namespace Resale
 
                         {   //調整エレメントチェック
                             string[] key = feparam.elem.AllKeys;
-                            bool flag = false;
+                            bool hasSafetyDelivery = false;
                             for (int ii = 0; ii < key.Length; ii++)
                             {
                                 if (key[ii] != "safetydelivery") continue;
-                                flag = true;
+                                hasSafetyDelivery = true;
                                 break;
                             }
-                            if (flag == false)
+                            if (!hasSafetyDelivery)
                             {
                                 feparam.elem.Remove("sd_anonymous");
                                 feparam.elem.Remove("sd_size");
@@ -392,14 +392,14 @@ namespace Resale
                         Uri longuri = new Uri(item.data.ItemUrl);
                         string server2 = longuri.GetLeftPart(UriPartial.Authority);
 
-                        string text2 = webutl.PostData(server2 + "/jp/show/preview", query2);
+                        string previewPage = webutl.PostData(server2 + "/jp/show/preview", query2);
                         nheader++;
                         {
                             string s;
 
-                            if ((s = GetFEParam("利用規約とガイドラインに同意して出品する", text2)) != "")
+                            if ((s = GetFEParam("利用規約とガイドラインに同意して出品する", previewPage)) != "")
                             {
-                                if (ItemError(mode, item.RowIndex, sheader[nheader] + "失敗", s, text2))
+                                if (ItemError(mode, item.RowIndex, sheader[nheader] + "失敗", s, previewPage))
                                 {
                                     error = true;
                                 }
@@ -420,7 +420,7 @@ namespace Resale
                                 string sbt = GetSubmitUrl(feparam.tag);
                                 if (sbt == "")
                                 {
-                                    if (ItemError(mode, item.RowIndex, sheader[nheader] + "失敗", "出品URLが見つかりません", text2))
+                                    if (ItemError(mode, item.RowIndex, sheader[nheader] + "失敗", "出品URLが見つかりません", previewPage))
                                     {
                                         error = true;
                                     }
@@ -433,17 +433,17 @@ namespace Resale
                                 server2 = server2.Replace("page", "edit") + "/jp/config/submit";
                             }
 
-                            string text3 = webutl.PostData(server2, query2);
+                            string resultPage = webutl.PostData(server2, query2);
                             nheader++;
 
                             // Success is recognised only by this text in the response.
-                            if (text3.IndexOf("出品：完了") >= 0)
+                            if (resultPage.IndexOf("出品：完了") >= 0)
                             {
                                 ItemComplete(item.RowIndex);
                             }
                             else
                             {
-                                if (ItemError(mode, item.RowIndex, sheader[nheader] + "失敗", "キーワードが見つかりません (出品：完了)", text3))
+                                if (ItemError(mode, item.RowIndex, sheader[nheader] + "失敗", "キーワードが見つかりません (出品：完了)", resultPage))
                                 {
                                     error = true;
                                 }
@@ -484,11 +484,11 @@ namespace Resale
                 int sub = str.IndexOf("/jp/config/submit");
                 if (sub >= 0)
                 {
-                    int obj = str.LastIndexOf("http", sub);
-                    if (obj >= 0)
+                    int start = str.LastIndexOf("http", sub);
+                    if (start >= 0)
                     {
                         sub += 17;
-                        return str.Substring(obj, sub - obj);
+                        return str.Substring(start, sub - start);
                     }
                 }
                 return "";
