@@ -59,8 +59,7 @@ namespace Resale {
 			InitRetry();
 			while (true) {
 				try {
-					string html = main.GetPage(url, true);
-					return html;
+					return main.GetPage(url, true);
 				} catch (Exception ex) {
 					if (!Retry(ex.Message)) {
 						var st = new StackTrace();
@@ -75,8 +74,7 @@ namespace Resale {
 			InitRetry();
 			while (true) {
 				try {
-					string html = main.PostData(url, data, true);
-					return html;
+					return main.PostData(url, data, true);
 				} catch (Exception ex) {
 					if (!Retry(ex.Message)) {
 						var st = new StackTrace();
