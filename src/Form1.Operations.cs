@@ -470,7 +470,7 @@ namespace Resale
 		private void tmiOpenViewer_Click(object sender, EventArgs e)
 		{
 			dlgViewer dlg = new dlgViewer();
-			dlg.Sorce = viewer.source;
+			dlg.Source = viewer.source;
 			dlg.RTE = EmbedRTEFont(rteedit.source);
 			object szviewer = GetViewerSize();
 			if (szviewer != null)

@@ -813,7 +813,7 @@ namespace Resale
                 dlgErrorInfo dlg = new dlgErrorInfo();
                 dlg.Title = ((ItemData)row.Tag).Title;
                 dlg.Header = header;
-                dlg.Detal = detail;
+                dlg.Detail = detail;
                 dlg.Page = page;
                 return (dlg.ShowDialog() != DialogResult.OK);
             }

@@ -96,7 +96,7 @@ namespace Resale
         /// <summary>
         /// The RTE page source, with the font menu already embedded (Form1.EmbedRTEFont).
         /// </summary>
-        public string Sorce
+        public string Source
         {
             get { return _source; }
             set { _source = value; }
@@ -131,7 +131,7 @@ namespace Resale
                 }
                 else
                 {
-                    // Sorce must be set first and must contain the marker comment, which the
+                    // Source must be set first and must contain the marker comment, which the
                     // content replaces inside the page's editing area.
                     string text1 = _source.Replace("<!-- contents is here -->", _text);
                     this.webBrowser1.DocumentText = text1;

@@ -91,7 +91,7 @@ namespace Resale
         public delegate void JavascriptErrorDelegate();
         public event JavascriptErrorDelegate JavascriptError;
 
-        public string Sorce
+        public string Source
         {
             get { return _source; }
             set { _source = value; }
@@ -129,7 +129,7 @@ namespace Resale
                 }
                 else
                 {
-                    // Sorce must be set first and must contain the marker comment, which the
+                    // Source must be set first and must contain the marker comment, which the
                     // content replaces. DocumentCompleted is raised once the browser finishes
                     // loading.
                     string text1 = _source.Replace("<!-- contents is here -->", _text);

@@ -8,7 +8,7 @@ namespace Resale
 {
     /// <summary>
     /// Description editor. Modal (dlgProperty) it offers OK and Cancel, and OK leaves the edited
-    /// text in EditText. Modeless (dlgViewer) it offers Apply, Apply to all when EnableAApplyll is
+    /// text in EditText. Modeless (dlgViewer) it offers Apply, Apply to all when EnableApplyAll is
     /// set, and Close; each button hands the edited text to the owner through its event, and the
     /// owner does the work.
     /// </summary>
@@ -29,13 +29,13 @@ namespace Resale
         /// <summary>
         /// The command that opened the editor (the owner's button caption); also the title.
         /// </summary>
-        public string comannd = "";
+        public string command = "";
         /// <summary>
         /// Either null or a boxed Size. When it is set, Load places the editor at the owner's
         /// location minus this offset instead of centring it on the owner.
         /// </summary>
         public object diff;
-        public bool EnableAApplyll = false;
+        public bool EnableApplyAll = false;
 
         private Form _parent;
         private string _edittext = "";
@@ -87,13 +87,13 @@ namespace Resale
 
         private void dlgEditDescription_Load(object sender, EventArgs e)
         {
-            this.Text = (this.comannd != null && this.comannd != "") ? this.comannd : "説明の編集";
+            this.Text = (this.command != null && this.command != "") ? this.command : "説明の編集";
             this.ClientSize = (this.size == EditorSize.Small) ? new Size(560, 220) : new Size(640, 480);
 
             // Modal: OK / Cancel. Modeless: Apply (and Apply to all) / Close.
             this.btnOK.Visible = this.Modal;
             this.btnApply.Visible = !this.Modal;
-            this.btnApplyAll.Visible = !this.Modal && this.EnableAApplyll;
+            this.btnApplyAll.Visible = !this.Modal && this.EnableApplyAll;
             this.btnCancel.Text = this.Modal ? "キャンセル" : "閉じる";
 
             if (this.diff != null)
@@ -119,7 +119,7 @@ namespace Resale
             }
 
             this.userControl11.Mode = this.mode;
-            this.userControl11.Sorce = this.RTE;
+            this.userControl11.Source = this.RTE;
             this.userControl11.Text = this._edittext;
             this._opened = true;
         }

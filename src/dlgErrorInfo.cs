@@ -18,7 +18,7 @@ namespace Resale
         private System.Windows.Forms.Label label4;
         private System.Windows.Forms.TextBox txtTitle;
         private System.Windows.Forms.TextBox txtHeader;
-        private System.Windows.Forms.TextBox txtDetal;
+        private System.Windows.Forms.TextBox txtDetail;
         private System.Windows.Forms.TextBox txtPage;
         private System.Windows.Forms.Button btnOK;
         private System.Windows.Forms.Button btnCancel;
@@ -38,10 +38,10 @@ namespace Resale
         }
 
         //エラー内容
-        public string Detal
+        public string Detail
         {
-            get { return this.txtDetal.Text; }
-            set { this.txtDetal.Text = ToLines(value); }
+            get { return this.txtDetail.Text; }
+            set { this.txtDetail.Text = ToLines(value); }
         }
 
         //取得したページ
@@ -79,7 +79,7 @@ namespace Resale
             this.label4 = new System.Windows.Forms.Label();
             this.txtTitle = new System.Windows.Forms.TextBox();
             this.txtHeader = new System.Windows.Forms.TextBox();
-            this.txtDetal = new System.Windows.Forms.TextBox();
+            this.txtDetail = new System.Windows.Forms.TextBox();
             this.txtPage = new System.Windows.Forms.TextBox();
             this.btnOK = new System.Windows.Forms.Button();
             this.btnCancel = new System.Windows.Forms.Button();
@@ -124,16 +124,16 @@ namespace Resale
             this.label3.Name = "label3";
             this.label3.Text = "エラー内容";
             // 
-            // txtDetal
+            // txtDetail
             // 
-            this.txtDetal.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
-            this.txtDetal.Location = new System.Drawing.Point(90, 62);
-            this.txtDetal.Multiline = true;
-            this.txtDetal.Name = "txtDetal";
-            this.txtDetal.ReadOnly = true;
-            this.txtDetal.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
-            this.txtDetal.Size = new System.Drawing.Size(482, 60);
-            this.txtDetal.TabIndex = 4;
+            this.txtDetail.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
+            this.txtDetail.Location = new System.Drawing.Point(90, 62);
+            this.txtDetail.Multiline = true;
+            this.txtDetail.Name = "txtDetail";
+            this.txtDetail.ReadOnly = true;
+            this.txtDetail.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
+            this.txtDetail.Size = new System.Drawing.Size(482, 60);
+            this.txtDetail.TabIndex = 4;
             // 
             // label4
             // 
@@ -186,7 +186,7 @@ namespace Resale
             this.Controls.Add(this.btnOK);
             this.Controls.Add(this.txtPage);
             this.Controls.Add(this.label4);
-            this.Controls.Add(this.txtDetal);
+            this.Controls.Add(this.txtDetail);
             this.Controls.Add(this.label3);
             this.Controls.Add(this.txtHeader);
             this.Controls.Add(this.label2);

@@ -114,7 +114,7 @@ namespace Resale
 			this.userControl21.Mode = SourceViewer2.UserControl2.ModeType.text;
 			this.userControl21.Name = "userControl21";
 			this.userControl21.Size = new System.Drawing.Size(666, 427);
-			this.userControl21.Sorce = null;
+			this.userControl21.Source = null;
 			this.userControl21.TabIndex = 0;
 			this.userControl21.JavascriptError += new SourceViewer2.UserControl2.JavascriptErrorDelegate(this.userControl21_JavascriptError);
 			// 

@@ -51,7 +51,7 @@ namespace Resale
 		private dlgEditDescription editor;
 		private dlgReplaceDescription replace;
 
-		public string Sorce{
+		public string Source{
 			get {
 				return _source;
 			}
@@ -79,7 +79,7 @@ namespace Resale
 		{
 
 			userControl21.Mode = SourceViewer2.UserControl2.ModeType.text;
-			userControl21.Sorce = _source;
+			userControl21.Source = _source;
 			DocData doc = GetCurDoc();
 			if(doc == null){
 				doc = new DocData(-1,"","");
@@ -174,7 +174,7 @@ namespace Resale
 
 			// An editor opened from the Edit button follows the page change. Header and footer
 			// editors keep their own text. The dialog kind is told apart by its tooltip caption.
-			if(editor != null && editor.comannd == tbtEdit.ToolTipText)
+			if(editor != null && editor.command == tbtEdit.ToolTipText)
 				editor.EditText = doc.doc;
 		}
 
@@ -406,10 +406,10 @@ namespace Resale
 			editor.mode = (SourceViewer2.UserControl1.ModeType)tcbInputMode.SelectedIndex;
 			editor.diff = GetDiff((string)Form1.regkey.GetValue("editpos",""));
 			editor.size = dlgEditDescription.EditorSize.Middle;
-			editor.comannd = tbtEdit.ToolTipText;
+			editor.command = tbtEdit.ToolTipText;
 			editor.RTE = RTE;
 			editor.EditText = pgctrl.doclst[pgctrl.index].doc;
-			editor.EnableAApplyll = false;
+			editor.EnableApplyAll = false;
 			editor.Apply += ED_Apply;
 			editor.NoticeResized += ED_NoticeResized;
 			editor.NoticeClose +=ED_NoticeClose;
@@ -485,9 +485,9 @@ namespace Resale
 			editor.mode = (SourceViewer2.UserControl1.ModeType)tcbInputMode.SelectedIndex;
 			editor.diff = GetDiff((string)Form1.regkey.GetValue("hdftpos",""));
 			editor.size = dlgEditDescription.EditorSize.Small;
-			editor.comannd = tbtAddHeader.ToolTipText;
+			editor.command = tbtAddHeader.ToolTipText;
 			editor.RTE = RTE;
-			editor.EnableAApplyll = true;
+			editor.EnableApplyAll = true;
 			editor.Tag = AddCtrl.AddType.Header;
 			editor.Apply += HF_Apply;
 			editor.ApplyAll += HF_ApplyAll;
@@ -503,9 +503,9 @@ namespace Resale
 			editor.mode = (SourceViewer2.UserControl1.ModeType)tcbInputMode.SelectedIndex;
 			editor.diff = GetDiff((string)Form1.regkey.GetValue("hdftpos",""));
 			editor.size = dlgEditDescription.EditorSize.Small;
-			editor.comannd = tbtAddFooter.ToolTipText;
+			editor.command = tbtAddFooter.ToolTipText;
 			editor.RTE = RTE;
-			editor.EnableAApplyll = true;
+			editor.EnableApplyAll = true;
 			editor.Tag = AddCtrl.AddType.Footer;
 			editor.Apply += HF_Apply;
 			editor.ApplyAll += HF_ApplyAll;
@@ -689,7 +689,7 @@ namespace Resale
 		{
 			if(editor != null){
 				string param;
-				if(editor.comannd == tbtEdit.ToolTipText){
+				if(editor.command == tbtEdit.ToolTipText){
 					param = "editpos";
 				}else{
 					param = "hdftpos";

@@ -62,7 +62,7 @@ namespace Resale.Tests
 			for (int i = 0; i < docs.Length; i++)
 				v.pgctrl.doclst.Add(new dlgViewer.DocData(i, "p" + i, docs[i]));
 			UserControl2 uc = (UserControl2)TestHost.Get(v, "userControl21");
-			uc.Sorce = ((Form1.HtmlSource)TestHost.Get(h.Form, "viewer")).source;
+			uc.Source = ((Form1.HtmlSource)TestHost.Get(h.Form, "viewer")).source;
 			PageScriptWorks(uc);
 			return v;
 		}

@@ -327,7 +327,7 @@ namespace Resale.Tests
 					dlgErrorInfo d = f as dlgErrorInfo;
 					if (d != null)
 					{
-						shown.Add(new[] { d.Title, d.Header, d.Detal, d.Page });
+						shown.Add(new[] { d.Title, d.Header, d.Detail, d.Page });
 						f.DialogResult = shown.Count == 1 ? DialogResult.OK : DialogResult.Cancel;
 					}
 					else
