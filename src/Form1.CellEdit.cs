@@ -320,7 +320,7 @@ namespace Resale
 			{
 				ItemData itm = (ItemData)dgvItem.Rows[k].Tag;
 				// Rows with state 2 and no ItemUrl are dropped once the import ends.
-				if (itm.state == 2 && itm.ItemUrl == "")
+				if (itm.state == (int)ItemData.StateType.Unsold && itm.ItemUrl == "")
 					dgvItem.Rows.RemoveAt(k);
 				else
 					++k;

@@ -430,12 +430,12 @@ public partial class Form1 : Form {
 								data.Description = txt;
 								break;
 							case "Location":
-								// The first word of Location maps through optmems[0] to a code,
-								// and an unknown name leaves LocationCode unchanged. The second
-								// word becomes City.
+								// The first word of Location maps through the LocationCode options
+								// to a code, and an unknown name leaves LocationCode unchanged. The
+								// second word becomes City.
 								string[]	pref = txt.Split(' ');
 								if (pref.Length >= 1) {
-									smems = mainform.optmems[0];
+									smems = mainform.optmems[(int)OptionType.LocationCode];
 									string[] s = smems.GetValues(pref[0]);
 									if (s != null) {
 										data.LocationCode = s[0];

@@ -162,19 +162,19 @@ namespace Resale
 			switch (name)
 			{
 			case "clmLocation":
-				cell.Value = GetOptionText(0, data.LocationCode) + (data.City != "" ? (" " + data.City) : "");
+				cell.Value = GetOptionText((int)OptionType.LocationCode, data.LocationCode) + (data.City != "" ? (" " + data.City) : "");
 				break;
 			case "clmChargeForShipping":
-				cell.Value = GetOptionText(1, data.ChargeForShipping);
+				cell.Value = GetOptionText((int)OptionType.ChargeForShipping, data.ChargeForShipping);
 				break;
 			case "clmShipTime":
-				cell.Value = GetOptionText(2, data.ShipTime);
+				cell.Value = GetOptionText((int)OptionType.ShipTime, data.ShipTime);
 				break;
 			case "clmCondition":
-				cell.Value = GetOptionText(3, data.Condition) + (data.ConditionComment != "" ? (" " + data.ConditionComment) : "");
+				cell.Value = GetOptionText((int)OptionType.Condition, data.Condition) + (data.ConditionComment != "" ? (" " + data.ConditionComment) : "");
 				break;
 			case "clmAllowed":
-				cell.Value = GetOptionText(4, data.Allowed) + (data.AllowedComment != "" ? (" " + data.AllowedComment) : "");
+				cell.Value = GetOptionText((int)OptionType.Allowed, data.Allowed) + (data.AllowedComment != "" ? (" " + data.AllowedComment) : "");
 				break;
 			case "clmBankMethod":
 				cell.Value = GetMultiInputValue(data.BankMethod);
@@ -185,10 +185,10 @@ namespace Resale
 				cell.ToolTipText = GetMultiInputToolTipText(data.OtherMethod);
 				break;
 			case "clmGiftSelected":
-				cell.Value = GetOptionText(5, data.GiftSelected);
+				cell.Value = GetOptionText((int)OptionType.GiftSelected, data.GiftSelected);
 				break;
 			case "clmBaggageInfo":
-				cell.Value = GetBaggageInfoText(GetOptionText(6, data.Size), GetOptionText(7, data.Weight));
+				cell.Value = GetBaggageInfoText(GetOptionText((int)OptionType.Size, data.Size), GetOptionText((int)OptionType.Weight, data.Weight));
 				break;
 			case "clmShippingMethod":
 				methods = GetShippingMethodNames(data.YpkOK, data.ShippingMethod);
@@ -196,7 +196,7 @@ namespace Resale
 				cell.ToolTipText = GetMultiInputToolTipText(methods);
 				break;
 			case "clmBlindBusiness":
-				cell.Value = GetOptionText(10, data.BlindBusiness);
+				cell.Value = GetOptionText((int)OptionType.BlindBusiness, data.BlindBusiness);
 				break;
 			}
 		}

@@ -697,7 +697,7 @@ namespace Resale
 			ItemData data = (ItemData)dgvItem.Rows[index].Tag;
 			dlgProperty dlg = new dlgProperty(this);
 			// No icon is shown for state 2.
-			dlg.Icon = data.state != 2 ? icoState[data.state] : null;
+			dlg.Icon = data.state != (int)ItemData.StateType.Unsold ? icoState[data.state] : null;
 			dlg.Text = data.Title + (data.Title != "" ? "の" : "") + "プロパティ";
 			dlg.Size = new Size(property.width, property.height);
 			dlg.Source = property.source;
@@ -779,7 +779,7 @@ namespace Resale
 			elm.SetAttribute("value", data.AllowedComment);
 
 			// 画像
-			bool enabled1 = data.state != 2;
+			bool enabled1 = data.state != (int)ItemData.StateType.Unsold;
 			dlg.SetImage(doc, "1", data.Image1, enabled1, true, noimg);
 			dlg.SetImage(doc, "2", data.Image2, enabled1, data.Image1.path != "", noimg);
 			dlg.SetImage(doc, "3", data.Image3, enabled1, data.Image2.path != "", noimg);

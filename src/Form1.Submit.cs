@@ -94,7 +94,7 @@ namespace Resale
         {
             foreach (DataGridViewRow row in dgvItem.SelectedRows)
             {
-                if (((ItemData)row.Tag).state != 1)
+                if (((ItemData)row.Tag).state != (int)ItemData.StateType.Template)
                 {
                     row.Cells["clmCheck"].Value = true;
                 }
@@ -115,7 +115,7 @@ namespace Resale
         {
             foreach (DataGridViewRow row in dgvItem.SelectedRows)
             {
-                if (((ItemData)row.Tag).state != 1)
+                if (((ItemData)row.Tag).state != (int)ItemData.StateType.Template)
                 {
                     row.Cells["clmCheck"].Value = false;
                 }
@@ -458,8 +458,8 @@ namespace Resale
                         //あんしん取引補助項目の設定
                         if (item.data.EscrowIcon == "1")
                         {
-                            item.data.SafetyDeliverySize = GetSDBaggageInfo(GetOptionText(6, item.data.Size), optmems[8]);
-                            item.data.SafetyDeliveryWeight = GetSDBaggageInfo(GetOptionText(7, item.data.Weight), optmems[9]);
+                            item.data.SafetyDeliverySize = GetSDBaggageInfo(GetOptionText((int)OptionType.Size, item.data.Size), optmems[(int)OptionType.sdSize]);
+                            item.data.SafetyDeliveryWeight = GetSDBaggageInfo(GetOptionText((int)OptionType.Weight, item.data.Weight), optmems[(int)OptionType.sdWeight]);
                         }
 
                         //終了日時の設定

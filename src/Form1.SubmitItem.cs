@@ -115,7 +115,7 @@ namespace Resale
                         // State 0 starts a new listing from the category's blank form; any other
                         // state re-opens the existing listing at ItemUrl, whose form already
                         // carries server-side images.
-                        if (item.data.state == 0)
+                        if (item.data.state == (int)ItemData.StateType.New)
                         {
                             //商品 取得
                             string text = webutl.GetPage("http://auctions.yahoo.co.jp/jp/show/submit?category=" + item.data.CategoryID + "&cc=jp");
@@ -413,7 +413,7 @@ namespace Resale
                         {
                             query2 = SetData(feparam.elem);
 
-                            if (item.data.state == 0)
+                            if (item.data.state == (int)ItemData.StateType.New)
                             {
                                 // A new listing posts to the submit URL found in the preview
                                 // form's tag; an existing one posts to the edit host.

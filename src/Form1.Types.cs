@@ -159,7 +159,7 @@ namespace Resale
                 for (i = 0; i < OtherMethod.Length; i++) {
                     OtherMethod[i] = "";
                 }
-                for (i = 0; i < OtherMethod.Length; i++) {
+                for (i = 0; i < ShippingMethod.Length; i++) {
                     ShippingMethod[i] = new ShipBlock();
                 }
             }

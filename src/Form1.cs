@@ -550,9 +550,9 @@ namespace Resale
         private void SetItemData(bool mode, bool check, int idx, ItemData data)
         {
             dgvItem["clmCheck", idx].Value = check;
-            if (data.state != 2)
+            if (data.state != (int)ItemData.StateType.Unsold)
             {
-                if (data.state == 1)
+                if (data.state == (int)ItemData.StateType.Template)
                 {
                     dgvItem.Rows[idx].Visible = tmiTemplateVisible.Checked;
                 }
@@ -612,9 +612,9 @@ namespace Resale
                 dgvItem["clmDescription", idx].Value = "";
             }
             dgvItem["clmDescription", idx].Tag = "";
-            dgvItem["clmLocation", idx].Value = GetOptionText(0, data.LocationCode) + (data.City != "" ? (" " + data.City) : "");
-            dgvItem["clmChargeForShipping", idx].Value = GetOptionText(1, data.ChargeForShipping);
-            dgvItem["clmShipTime", idx].Value = GetOptionText(2, data.ShipTime);
+            dgvItem["clmLocation", idx].Value = GetOptionText((int)OptionType.LocationCode, data.LocationCode) + (data.City != "" ? (" " + data.City) : "");
+            dgvItem["clmChargeForShipping", idx].Value = GetOptionText((int)OptionType.ChargeForShipping, data.ChargeForShipping);
+            dgvItem["clmShipTime", idx].Value = GetOptionText((int)OptionType.ShipTime, data.ShipTime);
             SetCheckImage("clmYBank", idx, data.YBankIcon, "yes");
             SetCheckImage("clmEasyPayment", idx, data.EasyPaymentIcon, "1");
             SetCheckImage("clmBank", idx, data.Bank, "yes");
@@ -624,8 +624,8 @@ namespace Resale
             SetCheckImage("clmCashOnDelivery", idx, data.CashOnDelivery, "yes");
             dgvItem["clmOtherMethod", idx].Value = GetMultiInputValue(data.OtherMethod);
             dgvItem["clmOtherMethod", idx].ToolTipText = GetMultiInputToolTipText(data.OtherMethod);
-            dgvItem["clmCondition", idx].Value = GetOptionText(3, data.Condition) + (data.ConditionComment != "" ? (" " + data.ConditionComment) : "");
-            dgvItem["clmAllowed", idx].Value = GetOptionText(4, data.Allowed) + (data.AllowedComment != "" ? (" " + data.AllowedComment) : "");
+            dgvItem["clmCondition", idx].Value = GetOptionText((int)OptionType.Condition, data.Condition) + (data.ConditionComment != "" ? (" " + data.ConditionComment) : "");
+            dgvItem["clmAllowed", idx].Value = GetOptionText((int)OptionType.Allowed, data.Allowed) + (data.AllowedComment != "" ? (" " + data.AllowedComment) : "");
             dgvItem["clmImage1", idx].Value = GetImageValue(mode, dgvItem.Columns["clmImage1"].Visible, data.Image1.path);
             dgvItem["clmImage1", idx].ToolTipText = data.Image1.comment;
             dgvItem["clmImage2", idx].Value = GetImageValue(mode, dgvItem.Columns["clmImage2"].Visible, data.Image2.path);
@@ -661,14 +661,14 @@ namespace Resale
             SetCheckImage("clmShowCase1", idx, data.ShowCase1, "1");
             SetCheckImage("clmBoldSelected", idx, data.BoldSelected, "yes");
             SetCheckImage("clmHighlightliStingSelected", idx, data.HighlightListingSelected, "yes");
-            dgvItem["clmGiftSelected", idx].Value = GetOptionText(5, data.GiftSelected);
+            dgvItem["clmGiftSelected", idx].Value = GetOptionText((int)OptionType.GiftSelected, data.GiftSelected);
             SetCheckImage("clmWrappingSelected", idx, data.WrappingSelected, "yes");
-            dgvItem["clmBaggageInfo", idx].Value = GetBaggageInfoText(GetOptionText(6, data.Size), GetOptionText(7, data.Weight));
+            dgvItem["clmBaggageInfo", idx].Value = GetBaggageInfoText(GetOptionText((int)OptionType.Size, data.Size), GetOptionText((int)OptionType.Weight, data.Weight));
             string[] methods = GetShippingMethodNames(data.YpkOK, data.ShippingMethod);
             dgvItem["clmShippingMethod", idx].Value = GetMultiInputValue(methods);
             dgvItem["clmShippingMethod", idx].ToolTipText = GetMultiInputToolTipText(methods);
             SetCheckImage("clmSafetyDelivery", idx, data.EscrowIcon, "1");
-            dgvItem["clmBlindBusiness", idx].Value = GetOptionText(10, data.BlindBusiness);
+            dgvItem["clmBlindBusiness", idx].Value = GetOptionText((int)OptionType.BlindBusiness, data.BlindBusiness);
             SetCheckImage("clmWorldwide", idx, data.IsWorldwide, "1");
 
             dgvItem.Rows[idx].Tag = data;
