@@ -13,11 +13,10 @@ namespace Resale
 		{
 			get
 			{
-				int width, height;
 				// Subtracts only visible scroll bars, e.g. width 504 minus a 17-wide bar gives
 				// 487.
-				width = ClientSize.Width - (VerticalScrollBar.Visible ? VerticalScrollBar.Width : 0);
-				height = ClientSize.Height - (HorizontalScrollBar.Visible ? HorizontalScrollBar.Height : 0);
+				int width = ClientSize.Width - (VerticalScrollBar.Visible ? VerticalScrollBar.Width : 0);
+				int height = ClientSize.Height - (HorizontalScrollBar.Visible ? HorizontalScrollBar.Height : 0);
 				return (new Size(width, height));
 			}
 		}

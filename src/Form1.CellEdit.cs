@@ -790,9 +790,9 @@ namespace Resale
 			dlgInputNumeric dlg = new dlgInputNumeric();
 
 			dlg.Text = "設定";
-			Point hti = (Point)contextMenuStrip1.Tag;
+			Point pt = (Point)contextMenuStrip1.Tag;
 
-			switch (dgvItem.Columns[hti.X].Name)
+			switch (dgvItem.Columns[pt.X].Name)
 			{
 			case "clmInitprice":
 			case "clmBidorbuy":
@@ -820,8 +820,8 @@ namespace Resale
 			}
 			// With one row, the dialog starts from that cell's number. An empty cell (-1) or a
 			// multi-row selection starts from minval.
-			if (hti.Y >= 0)
-				dlg.value = (int)dgvItem[hti.X, hti.Y].Tag;
+			if (pt.Y >= 0)
+				dlg.value = (int)dgvItem[pt.X, pt.Y].Tag;
 			else
 				dlg.value = -1;
 			if (dlg.value < 0)
@@ -837,7 +837,7 @@ namespace Resale
 					string s = num.ToString();
 					ItemData itm = (ItemData)dgvItem.Rows[cel.RowIndex].Tag;
 
-					switch (dgvItem.Columns[hti.X].Name)
+					switch (dgvItem.Columns[pt.X].Name)
 					{
 					case "clmInitprice":
 						itm.Initprice = s;
@@ -875,9 +875,9 @@ namespace Resale
 			dlgInputNumeric dlg = new dlgInputNumeric();
 
 			dlg.Text = "加減算";
-			Point hti = (Point)contextMenuStrip1.Tag;
+			Point pt = (Point)contextMenuStrip1.Tag;
 
-			switch (dgvItem.Columns[hti.X].Name)
+			switch (dgvItem.Columns[pt.X].Name)
 			{
 			case "clmInitprice":
 			case "clmBidorbuy":

@@ -216,27 +216,27 @@ namespace Resale
 			if (args.Length > 1)
 			{
 				string param = args[1];
-				string[] state = param.Split('&');
-				for (Int32 i = 0; i < state.Length; i++)
+				string[] entries = param.Split('&');
+				for (Int32 i = 0; i < entries.Length; i++)
 				{
-					state[i] = state[i].Trim();
-					string[] id = state[i].Split('=');
+					entries[i] = entries[i].Trim();
+					string[] pair = entries[i].Split('=');
 					CommandParam prm = new CommandParam();
-					prm.id = id[0];
+					prm.id = pair[0];
 					// An entry without "=" keeps only its ID, and a letter other than f/m leaves
 					// clsmode unset. Both are then screened by CheckCmdParam. The hour must follow
 					// the letter, or Int32.Parse throws.
-					if (id.Length == 2)
+					if (pair.Length == 2)
 					{
-						if (id[1][0] == 'f' || id[1][0] == 'F')
+						if (pair[1][0] == 'f' || pair[1][0] == 'F')
 						{
 							prm.clsmode = ClosingMode.Fix;
 						}
-						else if (id[1][0] == 'm' || id[1][0] == 'M')
+						else if (pair[1][0] == 'm' || pair[1][0] == 'M')
 						{
 							prm.clsmode = ClosingMode.Move;
 						}
-						prm.clstime = Int32.Parse(id[1].Substring(1));
+						prm.clstime = Int32.Parse(pair[1].Substring(1));
 					}
 					lst.Add(prm);
 				}
@@ -328,10 +328,10 @@ namespace Resale
 		#endregion
 
 		#region 広告ビューア処理
-		private void dispAds(bool bload)
+		private void dispAds(bool reload)
 		{
 			HtmlSource instance = adsctrl.contents[adsctrl.index];
-			if (bload)
+			if (reload)
 			{
 				// If fetching fails, the current dialog and document stay as they are.
 				if (!instance.GetSource(this)) { return; }
@@ -341,7 +341,7 @@ namespace Resale
 			{
 				// A reload replaces the open dialog; without a reload, an open dialog is left
 				// alone. A modal dialog blocks here until it closes.
-				if (bload)
+				if (reload)
 				{
 					adsctrl.dlg.Close();
 					adsctrl.dlg = null;
@@ -514,7 +514,7 @@ namespace Resale
 				Int32 cx = Int32.Parse(arg[1]);
 				arg = lst[1].Split('=');
 				Int32 cy = Int32.Parse(arg[1]);
-				return (Object)new Size(cx, cy);
+				return new Size(cx, cy);
 			}
 			return null;
 		}
@@ -552,7 +552,7 @@ namespace Resale
 			}
 			if (setted)
 			{
-				tmiTrue.Checked = preset ? true : false;
+				tmiTrue.Checked = preset;
 				tmiFalse.Checked = !tmiTrue.Checked;
 			}
 			else
@@ -779,10 +779,10 @@ namespace Resale
 			elm.SetAttribute("value", data.AllowedComment);
 
 			// 画像
-			bool enabled1 = data.state != (int)ItemData.StateType.Unsold;
-			dlg.SetImage(doc, "1", data.Image1, enabled1, true, noimg);
-			dlg.SetImage(doc, "2", data.Image2, enabled1, data.Image1.path != "", noimg);
-			dlg.SetImage(doc, "3", data.Image3, enabled1, data.Image2.path != "", noimg);
+			bool imagesEnabled = data.state != (int)ItemData.StateType.Unsold;
+			dlg.SetImage(doc, "1", data.Image1, imagesEnabled, true, noimg);
+			dlg.SetImage(doc, "2", data.Image2, imagesEnabled, data.Image1.path != "", noimg);
+			dlg.SetImage(doc, "3", data.Image3, imagesEnabled, data.Image2.path != "", noimg);
 			dlg.SetDD(doc, noimg);
 
 			elm = doc.GetElementById("minBidRating");
@@ -955,11 +955,10 @@ namespace Resale
 		void GetShippingBlocks(HtmlDocument doc, ItemData.ShipBlock[] data)
 		{
 			object[] args = new object[1];
-			Object block = null;
 			for (Int32 i = 0; i < data.Length; i++)
 			{
 				args[0] = (i + 1).ToString();
-				block = doc.InvokeScript("getShipBlock", args);
+				Object block = doc.InvokeScript("getShipBlock", args);
 				// The script returns a COM object, so its properties are read by late binding.
 				data[i].Name = block.GetType().InvokeMember("Name", BindingFlags.GetProperty, null, block, null).ToString();
 				data[i].SinglePrice = block.GetType().InvokeMember("SinglePrice", BindingFlags.GetProperty, null, block, null).ToString();

@@ -193,17 +193,14 @@ namespace Resale
                 }
 
                 //データ件数
-                Int32 count, idx;
-                Boolean check;
-                ItemData data;
-                count = (Int32)brf.Deserialize(fs);
+                Int32 count = (Int32)brf.Deserialize(fs);
 
                 for (Int32 i = 0; i < count; i++)
                 {
-                    check = (Boolean)brf.Deserialize(fs);
-                    data = new ItemData();
+                    Boolean check = (Boolean)brf.Deserialize(fs);
+                    ItemData data = new ItemData();
                     data.Deserialize(fs, brf);
-                    idx = dgvItem.Rows.Add();
+                    Int32 idx = dgvItem.Rows.Add();
                     SetItemData(false, check, idx, data);
                 }
 
@@ -259,11 +256,11 @@ namespace Resale
 
         private void tbtSubmit_Click(object sender, EventArgs e)
         {
-            Boolean mode = false;
+            Boolean debugMode = false;
 
             if ((GetAsyncKeyState(Keys.ControlKey) & 0x8000) != 0)
             {
-                mode = true;
+                debugMode = true;
                 toolStripLabel6.Text = "Debug";
             }
 
@@ -277,7 +274,7 @@ namespace Resale
 
             PreSubmit();
 
-            submititem.Start(mode);
+            submititem.Start(debugMode);
         }
 
         private void PreSubmit()
@@ -628,7 +625,7 @@ namespace Resale
             HtmlElementCollection elemcfm, elemopt;
             HtmlElement elemfind = null;
 
-            Boolean findflag = false;
+            Boolean found = false;
             for (Int32 i = 0; i < elemcin.Count; i++)
             {
                 String typearg = elemcin[i].GetAttribute("type").ToLower();
@@ -644,7 +641,7 @@ namespace Resale
                             elemfind = elemfind.Parent;
                             if (elemfind.TagName == "FORM")
                             {
-                                findflag = true;
+                                found = true;
                                 feparam.tag = str;
                                 break;
                             }
@@ -656,7 +653,7 @@ namespace Resale
                 }
             }
 
-            if (!findflag)
+            if (!found)
             {
                 return false;
             }
@@ -695,18 +692,18 @@ namespace Resale
                 {
                     elemopt = elem.GetElementsByTagName("option");
                     //selected="selected"のvalue取得
-                    findflag = false;
+                    found = false;
                     foreach (HtmlElement chld in elemopt)
                     {
                         if (chld.GetAttribute("selected").ToLower() == "true")
                         {
                             feparam.elem.Add(elem.GetAttribute("name"), chld.GetAttribute("value"));
-                            findflag = true;
+                            found = true;
                         }
                     }
 
                     //selected="selected"はなかった
-                    if (!findflag)
+                    if (!found)
                     {
                         //最初の値、なければ空
                         if (elemopt.Count > 0)
@@ -921,8 +918,8 @@ namespace Resale
             if (dlg.ShowDialog() == DialogResult.OK)
             {
                 //コピー前にユーザーIDを確認
-                Boolean f = (setting.YahooJapanID != dlg.setting.YahooJapanID);
-                if (f)
+                Boolean idChanged = (setting.YahooJapanID != dlg.setting.YahooJapanID);
+                if (idChanged)
                 {
                     //ユーザーIDを切り替える前に、前のユーザーIDの商品を保存しておく。
                     SaveData();
@@ -938,7 +935,7 @@ namespace Resale
 
                 setting.Copy(dlg.setting);
 
-                if (f)
+                if (idChanged)
                 {
                     this.Text = setting.YahooJapanID + " - " + Application.ProductName;
                     LoadData();
@@ -973,10 +970,10 @@ namespace Resale
             }
             else
             {
-                Int32 num = Int32.Parse(name.Replace("helpitem", ""));
+                Int32 helpIndex = Int32.Parse(name.Replace("helpitem", ""));
                 try
                 {
-                    System.Diagnostics.Process.Start(hlpcol[num].url);
+                    System.Diagnostics.Process.Start(hlpcol[helpIndex].url);
                 }
                 catch (Exception ex)
                 {

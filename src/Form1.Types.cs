@@ -553,14 +553,14 @@ namespace Resale
                 Unsupported,
             }
             //UserAPIError取得
-            public Code GetOAuthAPIError(WebException ex, ref string unauthorized)
+            public Code GetOAuthAPIError(WebException ex, ref string problem)
             {
                 OAuthAPIError.Code err = (OAuthAPIError.Code)(-1);
-                unauthorized = "";
+                problem = "";
                 if (ex.Message.IndexOf("401") >= 0)
                 {
                     err = OAuthAPIError.Code.Unauthorized;
-                    unauthorized = GetOAuthProblem(ex);
+                    problem = GetOAuthProblem(ex);
                 }
                 else if (ex.Message.IndexOf("403") >= 0)
                 {

@@ -486,7 +486,7 @@ namespace Resale
         {
             int i;
             int rowidx = idx;
-            HtmlElementCollection tds, aels, imgs;
+            HtmlElementCollection tds, rowCells, imgs;
             ItemData data;
             string url;
             for (i = 0; i < nitem; i++)
@@ -498,22 +498,22 @@ namespace Resale
                 {
                     if (td.InnerText == data.AuctionID)
                     {
-                        aels = td.Parent.GetElementsByTagName("td");
-                        foreach (HtmlElement aameth in aels)
+                        rowCells = td.Parent.GetElementsByTagName("td");
+                        foreach (HtmlElement cell in rowCells)
                         {
-                            imgs = aameth.GetElementsByTagName("img");
-                            bool flag = false;
+                            imgs = cell.GetElementsByTagName("img");
+                            bool resubmit = false;
                             foreach (HtmlElement img in imgs)
                             {
                                 if (img.GetAttribute("alt") == "再出品")
                                 {
-                                    flag = true;
+                                    resubmit = true;
                                     break;
                                 }
                             }
-                            if (flag)
+                            if (resubmit)
                             {
-                                imgs = aameth.GetElementsByTagName("a");
+                                imgs = cell.GetElementsByTagName("a");
                                 foreach (HtmlElement a in imgs)
                                 {
                                     url = a.GetAttribute("href");
@@ -844,7 +844,6 @@ namespace Resale
         private bool imageobj_SetImageObject(ImageObject.RowData data, string msg)
         {
             int row = data.RowIndex;
-            DataGridViewRow dgvrow = dgvItem.Rows[row];
             for (int j = 0; j < data.Objects.Length; j++)
             {
                 dgvItem["clmImage" + (j + 1).ToString(), row].Value = data.Objects[j];
@@ -858,9 +857,8 @@ namespace Resale
         private bool imageobj_SetImageObjectHandler(ImageObject.RowData data, string msg)
         {
             SetImageObjectDelegate setdg = new SetImageObjectDelegate(imageobj_SetImageObject);
-            IAsyncResult ir;
             object[] param = { data, msg };
-            ir = this.BeginInvoke(setdg, param);
+            IAsyncResult ir = this.BeginInvoke(setdg, param);
             return (bool)this.EndInvoke(ir);
         }
     }

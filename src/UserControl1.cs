@@ -133,8 +133,7 @@ namespace Resale
                 {
                     // Source must be set first and must contain the marker comment, which the
                     // content replaces inside the page's editing area.
-                    string text1 = _source.Replace("<!-- contents is here -->", _text);
-                    this.webBrowser1.DocumentText = text1;
+                    this.webBrowser1.DocumentText = _source.Replace("<!-- contents is here -->", _text);
                 }
             }
         }

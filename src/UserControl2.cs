@@ -132,8 +132,7 @@ namespace Resale
                     // Source must be set first and must contain the marker comment, which the
                     // content replaces. DocumentCompleted is raised once the browser finishes
                     // loading.
-                    string text1 = _source.Replace("<!-- contents is here -->", _text);
-                    this.webBrowser1.DocumentText = text1;
+                    this.webBrowser1.DocumentText = _source.Replace("<!-- contents is here -->", _text);
                 }
             }
         }
@@ -158,13 +157,12 @@ namespace Resale
         {
             // Swaps from both ends toward the middle. With an odd length, the middle item stays
             // put.
-            int length = args.Length / 2;
-            object obj;
-            for (int i = 0, j = args.Length - 1; i < length; i++, j--)
+            int half = args.Length / 2;
+            for (int i = 0, j = args.Length - 1; i < half; i++, j--)
             {
-                obj = args[i];
+                object tmp = args[i];
                 args[i] = args[j];
-                args[j] = obj;
+                args[j] = tmp;
             }
         }
 
@@ -210,10 +208,10 @@ namespace Resale
         /// </summary>
         private int FindText(int mode, bool enbcase, string key, int number, string text, int disp)
         {
-            string ss = this.textBox1.Text.ToLower();
+            string lowerText = this.textBox1.Text.ToLower();
 
             int count = 0, pos = 0;
-            while ((pos = ss.IndexOf(key.ToLower(), pos)) >= 0)
+            while ((pos = lowerText.IndexOf(key.ToLower(), pos)) >= 0)
             {
                 count++;
 
@@ -246,7 +244,7 @@ namespace Resale
                             this.textBox1.Text = this.textBox1.Text.Substring(0, pos)
                                                + text
                                                + this.textBox1.Text.Substring(pos + key.Length);
-                            ss = this.textBox1.Text.ToLower();
+                            lowerText = this.textBox1.Text.ToLower();
                             // Occurrences of the key inside the replacement are counted but
                             // skipped, so numbering matches a fresh count of the new text.
                             // Example: key "a" with replacement "aa" on match 1 makes number 2, so

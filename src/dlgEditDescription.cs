@@ -101,21 +101,21 @@ namespace Resale
                 // As dlgReplaceDescription: the owner's location minus the offset, kept on the
                 // primary screen.
                 var diff = (Size)this.diff;
-                var tmp = this._parent.Location;
-                var pt = new Point(tmp.X - diff.Width, tmp.Y - diff.Height);
-                var rect2 = Screen.PrimaryScreen.Bounds;
-                var l = (pt.X < rect2.Left) ? rect2.Left : pt.X;
-                l = (l + this.Width > rect2.Right) ? rect2.Right - this.Width : l;
-                var t = (pt.Y < rect2.Top) ? rect2.Top : pt.Y;
-                t = (t + this.Height > rect2.Bottom) ? rect2.Bottom - this.Height : t;
+                var owner = this._parent.Location;
+                var pt = new Point(owner.X - diff.Width, owner.Y - diff.Height);
+                var screen = Screen.PrimaryScreen.Bounds;
+                var l = (pt.X < screen.Left) ? screen.Left : pt.X;
+                l = (l + this.Width > screen.Right) ? screen.Right - this.Width : l;
+                var t = (pt.Y < screen.Top) ? screen.Top : pt.Y;
+                t = (t + this.Height > screen.Bottom) ? screen.Bottom - this.Height : t;
                 this.Location = new Point(l, t);
             }
             else
             {
                 // With no offset, the editor is centred on the owner window.
-                var tmp = this._parent.Location;
-                this.Location = new Point(tmp.X + (this._parent.Width - this.Width) / 2,
-                                          tmp.Y + (this._parent.Height - this.Height) / 2);
+                var owner = this._parent.Location;
+                this.Location = new Point(owner.X + (this._parent.Width - this.Width) / 2,
+                                          owner.Y + (this._parent.Height - this.Height) / 2);
             }
 
             this.userControl11.Mode = this.mode;

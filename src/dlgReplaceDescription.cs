@@ -89,30 +89,28 @@ namespace Resale
                 // The cast fails if diff holds anything other than a Size. Example: an owner at
                 // (100, 50) with diff (30, 20) puts the dialog at (70, 30).
                 var diff = (Size)this.diff;
-                var tmp = this._parent.Location;
-                var pt = new Point(tmp.X - diff.Width, this._parent.Location.Y - diff.Height);
+                var owner = this._parent.Location;
+                var pt = new Point(owner.X - diff.Width, owner.Y - diff.Height);
 
-                var rect = Screen.PrimaryScreen.Bounds;
-                var rect2 = new Rectangle(rect.Location, Screen.PrimaryScreen.Bounds.Size);
+                var screen = Screen.PrimaryScreen.Bounds;
 
                 // Clamp to the primary screen, left and top first, then right and bottom. A dialog
                 // larger than the screen therefore ends up aligned to the right or bottom edge.
                 // Example: width 592 on a 1920-wide screen with l = 1500 gives l = 1328.
-                var l = (pt.X < rect2.Left) ? rect2.Left : pt.X;
-                l = (l + this.Width > rect2.Right) ? rect2.Right - this.Width : l;
-                var t = (pt.Y < rect2.Top) ? rect2.Top : pt.Y;
-                t = (t + this.Height > rect2.Bottom) ? rect2.Bottom - this.Height : t;
+                var l = (pt.X < screen.Left) ? screen.Left : pt.X;
+                l = (l + this.Width > screen.Right) ? screen.Right - this.Width : l;
+                var t = (pt.Y < screen.Top) ? screen.Top : pt.Y;
+                t = (t + this.Height > screen.Bottom) ? screen.Bottom - this.Height : t;
 
                 this.Location = new Point(l, t);
             }
             else
             {
                 // With no offset, the dialog is centred on the owner window.
-                var tmp = this._parent.Location;
-                var center = new Point(tmp.X + this._parent.Size.Width / 2,
-                                       this._parent.Location.Y + this._parent.Size.Height / 2);
-                var loc = new Point(center.X - this.Width / 2, center.Y - this.Height / 2);
-                this.Location = loc;
+                var owner = this._parent.Location;
+                var center = new Point(owner.X + this._parent.Size.Width / 2,
+                                       owner.Y + this._parent.Size.Height / 2);
+                this.Location = new Point(center.X - this.Width / 2, center.Y - this.Height / 2);
             }
         }
 

@@ -429,10 +429,8 @@ namespace Resale
 		/// </summary>
 		private string SetDiff(Form dst , Form src )
 		{
-			Size diff;
-			Point pt;
-			pt = src.Location;
-			diff = new Size(pt.X - dst.Location.X , src.Location.Y - dst.Location.Y );
+			Point pt = src.Location;
+			Size diff = new Size(pt.X - dst.Location.X , pt.Y - dst.Location.Y );
 			return "x="+diff.Width.ToString()+"&y="+diff.Height.ToString();
 		}
 
@@ -443,13 +441,11 @@ namespace Resale
 		private object GetDiff(string str)
 		{
 			if(str != ""){
-				string[] param1,param;
-				int x,y;
-				param=str.Split(new char[]{'&'});
-				param1=param[0].Split(new char[]{'='});
-				x = int.Parse(param1[1]);
-				param1=param[1].Split(new char[]{'='});
-				y = int.Parse(param1[1]);
+				string[] pairs=str.Split(new char[]{'&'});
+				string[] pair=pairs[0].Split(new char[]{'='});
+				int x = int.Parse(pair[1]);
+				pair=pairs[1].Split(new char[]{'='});
+				int y = int.Parse(pair[1]);
 				return new Size(x,y);
 			}
 			return null;
