@@ -106,14 +106,14 @@ public partial class Form1 : Form {
 			// Starts unsignaled, so the first PostPage blocks until the window responds.
 			manualEvent = new ManualResetEvent(false);
 			string[]	listkind = new string[2] {"not_sold", "sold"};
-			bool	signout = false;
+			bool	done = false;
 			StackTrace	tb = new StackTrace();
 			// This method's signature, appended to every error message.
 			string	namestr = tb.GetFrame(0).GetMethod().ToString();
 			pginfo.SetMember(1, param.idx, 0);
 			webutl.InitRetry();
 			wtctclosed.state = WaitCtrl.StateType.Go;
-			while (!signout) {
+			while (!done) {
 				// Polls until the state leaves Wait. A stop request ends the thread here without
 				// raising Complete.
 				while (wtctclosed.state == WaitCtrl.StateType.Wait) {
@@ -226,14 +226,14 @@ public partial class Form1 : Form {
 												exceptionExit(ex.Message + "\n" + namestr);
 											}
 											wcread = true;
-											signout = true;
+											done = true;
 										}
 										auctid = "";
 										title  = "";
 									} catch (Exception ex) {
 										exceptionExit(ex.Message + "\n" + namestr);
 										wcread = true;
-										signout = true;
+										done = true;
 									}
 									break;
 								case "ResultSet":
@@ -252,11 +252,11 @@ public partial class Form1 : Form {
 											webutl.InitRetry();
 										} else {
 											complete("完了しました。");
-											signout = true;
+											done = true;
 										}
 									} catch (Exception ex) {
 										exceptionExit(ex.Message + "\n" + namestr);
-										signout = true;
+										done = true;
 									}
 									wcread = true;
 									break;
@@ -267,7 +267,7 @@ public partial class Form1 : Form {
 							case XmlNodeType.None:
 								exceptionExit(txt + "\n" + namestr);
 								wcread = true;
-								signout = true;
+								done = true;
 								break;
 							}
 						}
@@ -282,7 +282,7 @@ public partial class Form1 : Form {
 						if (e.GetType().Name == "WebException") {
 							string	oautherr = "";
 							// An expired token is refreshed and the loop asks for the same page
-							// again, since signout stays false. A failed refresh or
+							// again, since done stays false. A failed refresh or
 							// permission_denied raises PermissionDenied and ends the thread
 							// without ExceptionExit.
 							switch (mainform.oautherror.GetOAuthAPIError((WebException)e, ref oautherr)) {
@@ -301,23 +301,23 @@ public partial class Form1 : Form {
 									return;
 								default:
 									errmsg += "\nOAuth oauth_problem=" + oautherr;
-									signout = true;
+									done = true;
 									break;
 								}
 								break;
 							case OAuthAPIError.Code.InternalError:
 								// Server errors retry the same page until Retry gives up. The
 								// retry count is reset only when a new page begins.
-								signout = !webutl.Retry(e.Message);
+								done = !webutl.Retry(e.Message);
 								break;
 							default:
-								signout = true;
+								done = true;
 								break;
 							}
 						} else {
-							signout = true;
+							done = true;
 						}
-						if (signout) {
+						if (done) {
 							exceptionExit(errmsg + "\n" + namestr);
 						}
 					}
