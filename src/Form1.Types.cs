@@ -890,8 +890,6 @@ namespace Resale
             {
                 Parameter prm = (Parameter)parameter;
                 RowData data;
-                WebClient client;
-                Stream stream = null;
                 bool stat;
                 //全行について画像取得を行う
                 for (int i = 0; i < prm.DataList.Count; i++)
@@ -906,15 +904,15 @@ namespace Resale
                             {
                                 try
                                 {
-                                    client = new WebClient();
-                                    stream = client.OpenRead(data.Images[j]);
-                                    Image img = Image.FromStream(stream);
-                                    stream.Close();
-                                    data.Objects[j] = mainform.GetThumbnail(img);
+                                    using (WebClient client = new WebClient())
+                                    using (Stream stream = client.OpenRead(data.Images[j]))
+                                    using (Image img = Image.FromStream(stream))
+                                    {
+                                        data.Objects[j] = mainform.GetThumbnail(img);
+                                    }
                                 }
                                 catch (Exception)
                                 {
-                                    if (stream != null) stream.Close();
                                     data.Objects[j] = null;
                                     stat = false;
                                 }
