@@ -135,6 +135,9 @@ namespace Resale
                     GetPage(LoginUrl + "?logout=1", true);
                 }
                 catch (Exception) { }
+                //認可ページを開く webBrowser1 のログインも終える(読み込み完了では何もしない)
+                ((DocumentCompletedParam)webBrowser1.Tag).SetMember(DocumentCompletedMode.AccessStatistics, null);
+                webBrowser1.Navigate(LoginUrl + "?logout=1");
             }
             Cookies = new CookieContainer();
         }

@@ -199,6 +199,44 @@ namespace Resale.Tests
 		}
 
 		[Fact]
+		public void SwitchedIdGetsItsOwnSessionHandleAndListings()
+		{
+			TestHost.Run(SwitchedIdGetsItsOwnSessionHandleAndListings_Body);
+		}
+
+		static void SwitchedIdGetsItsOwnSessionHandleAndListings_Body()
+		{
+			SavedTwoIds();
+			using (TestHost h = new TestHost())
+			{
+				h.Start();
+				Assert.Empty(h.Errors);
+				// the browser logs in as f21 for its handle
+				GetSessionHandle(h);
+
+				h.OnMessageBox = (c, t, b) => b == MessageBoxButtons.YesNo ? DialogResult.Yes : DialogResult.OK;
+				h.OnDialog = d =>
+				{
+					((ListBox)TestHost.Get(d, "lstID")).SelectedIndex = 1;
+					TestHost.Call(d, "btnOK_Click", null, EventArgs.Empty);
+				};
+				h.Ui(() => TestHost.Call(h.Form, "tbtSetting_Click", null, EventArgs.Empty));
+				Assert.True(h.WaitFor(() => h.Seen.Any(s => s.Contains("'m9' の Session Handle を取得")), 30), string.Join("\n", h.Seen));
+				Assert.Contains(h.Seen, s => s.EndsWith("'m9' の Session Handle を取得しました。"));
+				Assert.Equal("m9", Token(h)["xoauth_yahoo_guid"]);
+				Assert.Contains("xoauth_yahoo_guid=m9", File.ReadAllText(SavedTokenFile("m9")));
+
+				// Import of not-sold listings asks for m9's
+				h.Ui(() => ((ToolStripComboBox)TestHost.Get(h.Form, "tcbClosedItem")).SelectedIndex = 1);
+				h.Ui(() => TestHost.Call(h.Form, "tbtImport_Click", null, EventArgs.Empty));
+				Assert.True(h.WaitFor(() => h.Seen.Any(s => s.EndsWith("完了しました。")), 30), string.Join("\n", h.Seen));
+				DataGridView dgv = (DataGridView)TestHost.Get(h.Form, "dgvItem");
+				string[] ids = h.Ui(() => dgv.Rows.Cast<DataGridViewRow>().Select(r => ((Form1.ItemData)r.Tag).AuctionID).ToArray());
+				Assert.Equal(new[] { "m200", "m200000002", "m200000003" }, ids.OrderBy(i => i));
+			}
+		}
+
+		[Fact]
 		public void SettingDialogOpensArgumentBuilderWithTheIds()
 		{
 			TestHost.Run(SettingDialogOpensArgumentBuilderWithTheIds_Body);
