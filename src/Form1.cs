@@ -410,9 +410,11 @@ namespace Resale
                     {
                         DelDisuseImage(setting.YahooJapanID);
                     }
-                    // Mono's finalizer may dispose the opened drop-down's text box after its font and
-                    // end the process before the registry is saved.
+                    // Mono's finalizer may dispose an opened drop-down's text box (the copy drop-down's,
+                    // or ttxImageComment in the image menu) after its font and end the process before
+                    // the registry is saved.
                     tsbCopy.DropDown.Dispose();
+                    cmsImage.Dispose();
                 }
                 else
                 {
