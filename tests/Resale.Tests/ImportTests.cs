@@ -80,7 +80,7 @@ namespace Resale.Tests
 		}
 
 		// Runs tbtImport (combo index 0 = sold, 1 = not sold) and waits for it to end.
-		static void Import(TestHost h, int kind)
+		internal static void Import(TestHost h, int kind)
 		{
 			h.Ui(() => ((ToolStripComboBox)TestHost.Get(h.Form, "tcbClosedItem")).SelectedIndex = kind);
 			h.Ui(() => TestHost.Call(h.Form, "tbtImport_Click", null, EventArgs.Empty));

@@ -227,12 +227,9 @@ namespace Resale.Tests
 				Assert.Contains("xoauth_yahoo_guid=m9", File.ReadAllText(SavedTokenFile("m9")));
 
 				// Import of not-sold listings asks for m9's
-				h.Ui(() => ((ToolStripComboBox)TestHost.Get(h.Form, "tcbClosedItem")).SelectedIndex = 1);
-				h.Ui(() => TestHost.Call(h.Form, "tbtImport_Click", null, EventArgs.Empty));
-				Assert.True(h.WaitFor(() => h.Seen.Any(s => s.EndsWith("完了しました。")), 30), string.Join("\n", h.Seen));
-				DataGridView dgv = (DataGridView)TestHost.Get(h.Form, "dgvItem");
-				string[] ids = h.Ui(() => dgv.Rows.Cast<DataGridViewRow>().Select(r => ((Form1.ItemData)r.Tag).AuctionID).ToArray());
-				Assert.Equal(new[] { "m200", "m200000002", "m200000003" }, ids.OrderBy(i => i));
+				ImportTests.Import(h, 1);
+				Assert.Contains(h.Seen, s => s.EndsWith("完了しました。"));
+				Assert.Equal(new[] { "USBキーボード 英語配列", "単行本 初版", "掛け時計" }, Titles(h).OrderBy(t => t, StringComparer.Ordinal));
 			}
 		}
 
